@@ -1,0 +1,106 @@
+using Core;
+using Core.ENUM;
+using Core.HELPERS;
+using Core.INTERFACES;
+using Core.MVC;
+using Main.MODELS._Servicos;
+using Main.OBJETOS;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+
+namespace Main.CONTROLLERS
+{
+    /// <summary>
+    /// Links clients to a professional's portfolio through CarteiraClientes rows.
+    /// </summary>
+    public class CarteiraClientesController : CONTROLLER
+    {
+        CarteiraClientesModel carteiras = new CarteiraClientesModel();
+        ProfissionalModel profissionais = new ProfissionalModel();
+
+        public IEnumerable GetListProfissionais(string pBuscaProfissional = null)
+        {
+            var lista = (List<Profissional>)profissionais.MODEL_GetList<Profissional>(pBuscaProfissional);
+
+            return lista;
+        }
+
+        /// <summary>
+        /// Only the professional id filters the list; the search text is not passed on.
+        /// </summary>
+        public List<Cliente_CarteiraClientes> GetListClientes(long pProfissional_id, string pBuscaProfissional = null)
+        {
+            var lista = (List<Cliente_CarteiraClientes>)carteiras.GetList<Cliente_CarteiraClientes>(pProfissional_id);
+
+            return lista;
+        }
+
+        internal Cliente ChamaListaClientes()
+        {
+            Cliente cliente = Cliente.ChamaLista();
+
+            return cliente;
+        }
+
+        /// <summary>
+        /// Saves without a confirmation prompt; a failure is reported through Mensagem and not
+        /// rethrown.
+        /// </summary>
+        internal void Salva(CarteiraClientes pCarteira)
+        {
+            try
+            {
+                carteiras.MODEL_SalvaSemConfirmacao(pCarteira);
+            }
+            catch (Exception e)
+            {
+                Mensagem.UpdateFalha(e, "");
+            }
+        }
+
+        /// <summary>
+        /// Every entry must be a Cliente_CarteiraClientes or the cast in the loop throws. Each is
+        /// copied to a CarteiraClientes keeping its id and active flag. Rows saved before a failure
+        /// stay saved, and the success message appears once, only after the whole list went
+        /// through.
+        /// </summary>
+        internal void Salva(ICollection Lista)
+        {
+            try
+            {
+                foreach (Cliente_CarteiraClientes item in Lista)
+                {
+                    var lCarteira = new CarteiraClientes
+                    {
+                        id = item.id,
+                        profissional_id = item.profissional_id,
+                        cliente_id = item.cliente_id,
+                        ativo = item.ativo
+                    };
+
+                    carteiras.MODEL_SalvaSemConfirmacao(lCarteira);    
+                    
+                }
+
+                Mensagem.UpdateSucesso("Carteira de clientes do profissional");
+  
+            }
+            catch (Exception ex)
+            {
+                Mensagem.Falha("atualizar Carteira de Clientes", ex);
+            }   
+        }
+
+        internal void Delete(CarteiraClientes pCarteiraCliente)
+        {            
+            // Nothing is deleted unless the user confirms.
+            if (Mensagem.ConfirmaDelete("Cliente da Carteira"))
+            {
+                carteiras.MODEL_DeletaSemConfirmacao(pCarteiraCliente);
+                Mensagem.DeleteSucesso("Cliente da Carteira", eGenero.Masculino);
+            }
+        }
+    }
+}

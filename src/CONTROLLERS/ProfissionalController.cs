@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using Main.OBJETOS;
+using Core.MVC;
+using System.Windows.Controls;
+using System.Windows;
+using Main.MODELS._Servicos;
+using Core.ENUM;
+using Core.HELPERS;
+using Main.MODELS._Auxiliares;
+
+namespace Main.CONTROLLERS
+{
+    /// <summary>
+    /// Holds the model, the last loaded list of professionals and the state and city models that
+    /// feed the address combos.
+    /// </summary>
+    public class ProfissionalController : CONTROLLER
+    {
+        public ProfissionalModel model = new ProfissionalModel();
+        public List<Profissional> listFornecedor;
+        public Profissional fornecedor = new Profissional();
+        public EstadoModel estadoModel = new EstadoModel();
+        public CidadeModel cidadeModel = new CidadeModel();
+        public int indexList;
+        /// <summary>
+        /// Errors are routed to the base exception handler and reported as false, so callers only
+        /// see success or failure.
+        /// </summary>
+        public bool SalvarProfissional(Profissional pProfissional)
+            {
+                try
+                {
+                    model.SetProfissional(pProfissional);
+                    return model.Salva();
+                }
+                catch (Exception e)
+                {
+                    CONTROLLER_TrataException(e);
+                    return false;
+                }
+            }
+
+        /// <summary>
+        /// Both branches make the same call, so a null filter reaches the model unchanged.
+        /// </summary>
+        internal void GetListProfissionais(Profissional pFiltro = null)
+        {
+
+            if (pFiltro != null)
+            {
+                listFornecedor = model.GetListProfissionais(pFiltro);
+                return;
+            }
+            listFornecedor = model.GetListProfissionais(pFiltro);
+
+        }
+
+        /// <summary>
+        /// Null and empty search text both go to the model as given; the result is also kept in
+        /// listFornecedor.
+        /// </summary>
+        internal List<Profissional> GetListProfissionais(string pFiltroClient = null)
+        {
+            if (!String.IsNullOrEmpty(pFiltroClient))
+            {
+                listFornecedor = model.GetListProfissionais(pFiltroClient);
+            }
+            else { listFornecedor = model.GetListProfissionais(pFiltroClient); }
+            return listFornecedor;
+        }
+
+        /// <summary>
+        /// Replaces listFornecedor with the inactive professionals, so any later use of that field
+        /// sees this list.
+        /// </summary>
+        internal List<Profissional> GetListProfissionaisInativos(string pFiltroClient = null)
+        {
+                listFornecedor = model.GetListProfissionaisInativos(pFiltroClient);
+            return listFornecedor;
+        }
+
+        internal List<Estado> GetListEstados()
+        {
+            return estadoModel.GetListEstados();
+        }
+
+        internal List<Cidade> GetListCidades(long pEstadoId)
+        {
+            return cidadeModel.GetListCidades(pEstadoId);
+        }
+
+        /// <summary>
+        /// A failed delete is shown in a message box and not rethrown, so the caller cannot tell it
+        /// failed.
+        /// </summary>
+        public void DeleteProfissional(Profissional pProfissional)
+        {
+            try
+            {
+                model.Deleta(pProfissional);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("Não foi possível deletar fornecedor. Motivo: " + ex.Message);
+
+            }
+        }
+
+        internal long GetProximoCodigo()
+        {  
+            return model.GetProximoCodigo(); 
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Controls;
+using Core.DATABASE;
+using Core.MVC;
+using Core.HELPERS;
+using Main.OBJETOS;
+
+namespace Main.MODELS._Auxiliares
+{
+    public class EmpresaModel:MODEL
+    {
+        public String TABELA = "tempresas";
+
+        public Empresa empresa = new Empresa();
+
+        public EmpresaModel()
+        {
+            MODEL_SetTabela(TABELA);
+        }
+
+        public List<Empresa> BuscaAllEmpresas()
+        {
+            var list = MODEL_GetAll<Empresa>() as List<Empresa>;
+            return list;
+        }
+
+        public List<Empresa> BuscaEmpresas(Empresa pFiltroCliente)
+        {
+            if (pFiltroCliente == null)
+            {
+                return BuscaAllEmpresas();
+            }
+            else
+            {
+                var list = MODEL_GetList<Empresa>(pFiltroCliente) as List<Empresa>;
+                return list;
+            }
+        }
+
+        public void SetCliente(Empresa pEmpresa)
+        {
+            empresa = pEmpresa;
+        }
+
+        public Boolean Salvar(Empresa emp)
+        {
+            MODEL_Salva(emp);
+            return true;
+        }
+
+        public void Deletar()
+        {
+            db.Delete(TABELA, "id = " + empresa.id);
+        }
+    }
+}

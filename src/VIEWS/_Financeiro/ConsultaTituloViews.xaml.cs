@@ -1,0 +1,53 @@
+using System;
+using System.Windows.Controls;
+using Core.MVC;
+using Main.CONTROLLERS._Financeiro;
+using Main.OBJETOS;
+using Core.ENUM;
+using Core.HELPERS;
+
+namespace Main.VIEWS._Financeiro
+{
+    /// <summary>
+    /// Interaction logic for ConsultaTitulosView.xaml
+    /// </summary>
+    public partial class ConsultaTituloViews : VIEW
+    {
+        TitulosController controller = new TitulosController();
+
+        public ConsultaTituloViews()
+        {
+            InitializeComponent();
+            VIEW_SetMenuBar(MenuBar, "P,SR");
+        }
+
+        #region Métodos sobrepostos
+
+        /// <summary>
+        /// Método Responsável por Buscar títulos quando o usuário clicar
+        /// no menu Pesquisar e no ToolBar
+        /// </summary>
+        public override void VIEW_PesquisarDados(object sender, System.Windows.RoutedEventArgs e)
+        {
+            // An empty number or instalment box is sent as 0. Text that is not a number makes
+            // long.Parse throw.
+            long NumeroDoTitulo = 0;
+            long parcelaDoTitulo = 0;
+
+            if (!String.IsNullOrWhiteSpace(txtNumero.Text))
+            {
+                 NumeroDoTitulo = long.Parse(txtNumero.Text);
+            }
+
+            if (!String.IsNullOrWhiteSpace(txtParcela.Text))
+            {
+                parcelaDoTitulo = long.Parse(txtParcela.Text);
+            }           
+
+            // Every date picker must hold a date, or the nullable cast throws. The end emission
+            // date is passed before the start date, in the order the controller takes them.
+            controller.GetListTitulos(NumeroDoTitulo, parcelaDoTitulo, (DateTime)dtpDataEmissaoFim.SelectedDate, (DateTime)dtpDataEmissaoIni.SelectedDate, (DateTime)dtpVencimentoIni.SelectedDate, (DateTime)dtpVencimentoFim.SelectedDate);
+        }        
+        #endregion
+    }
+}
