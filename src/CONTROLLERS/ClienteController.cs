@@ -7,7 +7,6 @@ using System.Data.SqlClient;
 using Core.UTIL;
 using Core.MVC;
 using Core.HELPERS;
-using Core.PERSISTENCIA;
 using Core.ENUM;
 using Main.MODELS._Cadastros;
 using Main.OBJETOS;

@@ -5,7 +5,6 @@ using Main.OBJETOS;
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using Core.Service;
 using Core.HELPERS;
 
 namespace Main.CONTROLLERS

@@ -18,7 +18,7 @@ namespace Main.CONTROLLERS
         /// pEstadoId is not used; the whole list is saved with the condition " 1=1 ", which matches
         /// every row.
         /// </summary>
-        public void SalvaEstados(List<Estado> pListEstado,long pEstadoId)
+        public void SalvaEstados(List<Estado> pListEstado,long pEstadoId = 0)
         {
             estadoModel.Salvar(pListEstado, " 1=1 ");
         }

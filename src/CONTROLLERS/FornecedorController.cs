@@ -9,7 +9,6 @@ using Main.MODELS._Auxiliares;
 using Main.MODELS._Cadastros;
 using Core.MVC;
 using Core.HELPERS;
-using Core.STATICS;
 
 namespace Main.CONTROLLERS
 {

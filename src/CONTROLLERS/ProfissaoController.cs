@@ -4,8 +4,6 @@ using Main.MODELS._Cadastros;
 using Main.OBJETOS;
 using System.Windows;
 using Core.HELPERS;
-using Core.Service;
-using Core.STATICS;
 
 
 namespace Main.CONTROLLERS

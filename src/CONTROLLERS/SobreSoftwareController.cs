@@ -5,7 +5,6 @@ using Main.MODELS;
 using Main.OBJETOS;
 using Main.VIEWS;
 using Main.VIEWS.V_SobreSoftware;
-using Core.STATICS;
 using Core.MVC;
 using Core.HELPERS;
 using System.Diagnostics;

@@ -33,7 +33,7 @@ namespace Main.MODELS
         new Parametro(9, "FIN", "0008", "Tipo Movimento Abertura Caixa", "Código do valor_unitario de Movimento do Caixa para Abertura de Caixa", "1", "N"),
         new Parametro(10, "FIN", "0009", "Conta Caixa", "Conta que representa o caixa da empresa", "1", "N"),
         new Parametro(11, "FIN", "0010", "Conta Sangria", "Conta para sangria do caixa", "3", "N"),
-        new Parametro(11, "COM", "0011", "Cliente Generico", "Cliente que representa uma venda sem cliente", "1", "N"),
+        new Parametro(2, "COM", "0011", "Cliente Generico", "Cliente que representa uma venda sem cliente", "1", "N"),
         new Parametro(12, "FIN", "0012", "Tipo Movimento Transferecia", "Código do valor_unitario de Movimento do Caixa para Transferencia entre Contas", "10", "N"),
         new Parametro(13, "FIN", "0013", "Tipo Movimento Sangria", "Código do valor_unitario de Movimento para Sangrias do Caixa", "2", "N"),
         new Parametro(14, "AGE", "0014", "Inicio do horarioAgenda de trabalho", "Hora de inicial para marcar agendamentos", @"6:00", "T")

@@ -7,7 +7,6 @@ using Main.CONTROLLERS;
 using Main.OBJETOS;
 using Core.MVC;
 using Core.HELPERS;
-using Main.OBJETOS._Cadastros;
 using Main.MODELS;
 using Main.MODELS._Financeiro;
 using Main.MODELS._Auxiliares;

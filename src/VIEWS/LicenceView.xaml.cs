@@ -3,12 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Core.AppConfig;
 using System.Threading;
-using Main.CONTROLLERS._Movimento._Financeiro;
-using Main.OBJETOS._Movimento._Financeiro;
 using Main.OBJETOS;
-using Main.CONTROLLERS._Movimento;
-using CONTROLS.WINFORMS;
-using Main.UTILS;
 using LicenceValidator;
 
 namespace Main.VIEWS

@@ -83,6 +83,10 @@ namespace Main.VIEWS
             // This button is gated directly, outside the Tag filter: it is enabled only for
             // tp_usuario 0 or 1.
             btnPrincipalContas.IsEnabled = usuario.tp_usuario <= 1;
+
+            var sobre = new SobreSoftwareController();
+            mitSobre.Click += sobre.ContextMenu_SobreEmpresa_Click;
+            mitVisitarSite.Click += sobre.ContextMenu_VisitarSite_Click;
         }
 
         /// <summary>

@@ -2,11 +2,9 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Core.HELPERS;
-using Main.EXCEPTIONS;
 using Main.CONTROLLERS;
 using Core.INTERFACES;
 using Core.UTIL;
-using Core.Faturamento.CONTROLLERS;
 using Core.AppConfig;
 using System.Net;
 

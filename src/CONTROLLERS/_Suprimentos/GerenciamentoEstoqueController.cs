@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Core.OBJETOS;
 using Core.MVC;
-using Core.EXTENSIONS;
 
 using Main.OBJETOS;
 using Main.VIEWS;

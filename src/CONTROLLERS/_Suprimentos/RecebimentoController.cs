@@ -51,7 +51,7 @@ namespace Main.CONTROLLERS._Suprimentos
 
             // Only active items are offered; the unit price starts at the item's catalogue price
             // and can be edited afterwards.
-            Item item = listaSelecao.ShowLista(new ItemModel(), new[] { "codigo", "descricao", "preco_unitario" }, where:"ativo=1") as Item;
+            Item item = listaSelecao.ShowLista<Item>(new ItemModel(), new[] { "codigo", "descricao", "preco_unitario" }, pWhere:"ativo=1") as Item;
 
             if (item == null)
                 return;
@@ -116,7 +116,7 @@ namespace Main.CONTROLLERS._Suprimentos
             ListaParaSelecaoView listaSelecao = new ListaParaSelecaoView();
 
             // Cancelling the picker sets the supplier to null.
-            Fornecedor fornecedor = listaSelecao.ShowLista(new FornecedorModel(), new string[] { "codigo", "nome" })  as Fornecedor;
+            Fornecedor fornecedor = listaSelecao.ShowLista<Fornecedor>(new FornecedorModel(), new string[] { "codigo", "nome" })  as Fornecedor;
 
             recebimento.obj_Fornecedor = fornecedor;
 

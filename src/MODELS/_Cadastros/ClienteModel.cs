@@ -98,7 +98,7 @@ namespace Main.MODELS._Cadastros
         {
             EstatisticaCliente est = GetEstatistica(pClienteId);
             if(est == null){
-                est = new EstatisticaCliente();
+                est = new EstatisticaCliente { cliente_id = pClienteId };
                 db.Insert(TB_ESTATISTICA, "cliente_id", pClienteId.ToString());
             }
             est.ultima_comanda_id = pComandaId;

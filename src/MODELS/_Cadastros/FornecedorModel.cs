@@ -8,7 +8,7 @@ namespace Main.MODELS._Cadastros
     public class FornecedorModel : MODEL
     {
         public string TABELA = "tfornecedores";
-        public string camposObrigatorios = "|nome|cidade_id|estado_id|valor_unitario|";
+        public string camposObrigatorios = "|nome|cidade_id|estado_id|tipo|";
         public Fornecedor objeto = new Fornecedor();
 
         public FornecedorModel()

@@ -6,7 +6,6 @@ using Core.MVC;
 using Main.OBJETOS;
 using System.Windows;
 using Main.CONTROLLERS;
-using Core.STATICS;
 using Core.HELPERS;
 using Main.VIEWS;
 

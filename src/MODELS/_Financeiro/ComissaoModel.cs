@@ -59,7 +59,7 @@ namespace Main.MODELS._Financeiro
         /// </summary>
         internal List<AuxItensComanda> GetListItensComissaoAPagar(Profissional pProfissional, Servico pServico, DateTime pInicio, DateTime pFim)
         {
-            var espera = new EsperaProcessoView(valorInicial: 0, porcentagem: 0.1, valorPara100porcento: 1);
+            var espera = new EsperaProcessoView(pValorAtual: 0, pValorUnidade: 0.1, pValorMaximo: 1);
             espera.Show();
             espera.Processando("Buscando Profissionais");
 

@@ -5,7 +5,6 @@ using Core.ENUM;
 using Core.HELPERS;
 using Core.MVC;
 using Main.OBJETOS;
-using Main.VIEWS.FINANCEIRO;
 using Main.VIEWS;
 using System.Collections;
 using System.Collections.Generic;

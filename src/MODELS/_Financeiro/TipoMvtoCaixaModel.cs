@@ -3,7 +3,6 @@ using Main.OBJETOS;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Core.DAO;
 using Core.HELPERS;
 using Main.MODELS._Auxiliares;
 

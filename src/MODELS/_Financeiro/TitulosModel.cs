@@ -27,7 +27,7 @@ namespace Main.MODELS._Financeiro
 
             if (numero != 0)
             {
-                filtro.Append(" AND numero = " + numero);
+                filtro.Append(" AND numero_titulo = " + numero);
             }
 
             if (parcela != 0)

@@ -176,7 +176,7 @@ namespace Main.MODELS._Servicos
                                    horario.servicos_id,
                                    horario.hora_inicio,
                                    horario.firme,
-                                   horario.detalhes,
+                                   horario.observacao,
                                    horario.data
                                    FROM thorarios horario,
                                         tclientes cli,

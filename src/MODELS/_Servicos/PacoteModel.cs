@@ -3,7 +3,6 @@ using System.Linq;
 using Core.DATABASE;
 using Core.HELPERS;
 using Core.MVC;
-using CoreSysHair.DATABASE;
 using Main.OBJETOS;
 
 namespace Main.MODELS._Servicos

@@ -1,4 +1,3 @@
-using Core.MODELS;
 using Core.MVC;
 using Main.OBJETOS;
 using System;

@@ -2,22 +2,18 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CoreSysHair.DATABASE;
-using CoreSysHair.INTERFACES.MYSQL;
 using Core.DATABASE;
 using Core.HELPERS;
 using Core.MVC;
 using Main.OBJETOS;
 using Main.VIEWS;
-using CoreSysHair.INTERFACES;
-using LicenceValidator.HELPER;
 
 namespace Main.MODELS._Servicos
 {
     public class ProfissionalModel : MODEL
     {
         private string TABELA = "tprofissionais";
-        private string camposObrigatorios = "|nome|cidade_id|estado_id|valor_unitario|telefone|";
+        private string camposObrigatorios = "|nome|cidade_id|estado_id|tipo|telefone|";
         public Profissional profissional;
 
         public ProfissionalModel()
@@ -184,7 +180,7 @@ namespace Main.MODELS._Servicos
         {
             try
             {
-                double taxa = db.SelectOneRow<double>("tservicos_profissional", "taxa_comicao", "profissional_id = " + this.profissional.id + " AND servico_id = " + pServico_id);
+                double taxa = db.SelectOneRow<double>("tservicos_profissional", "taxa_comissao", "profissional_id = " + this.profissional.id + " AND servico_id = " + pServico_id);
 
                 return taxa;
             }
@@ -226,10 +222,10 @@ namespace Main.MODELS._Servicos
                                            prof.email,
                                            prof.telefone_pri,
                                            prof.telefone_sec,
-                                           prof.valor_unitario,
+                                           prof.tipo,
                                            prof.cpf_cnpj,
                                            prof.sexo,
-                                           prof.detalhes,
+                                           prof.observacao,
                                            prof.url_foto
                                       FROM tprofissionais prof
                                          , tservicos_profissional srv_prof

@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using Core.MVC;
-using Core.PERSISTENCIA;
 using Main.OBJETOS;
 
 namespace Main.MODELS._Servicos
 {
     public class VendaPacoteModel : MODEL
     {
-        private string TABELA = "tpacote_cliente";
+        private string TABELA = "tpacotes_cliente";
         private string TB_ITENS_PACOTE_CLIENTE = "titens_pacote_cliente";
 
         public VendaPacoteModel()

@@ -8,7 +8,6 @@ using Main.CONTROLLERS;
 using Main.OBJETOS;
 using Main.MODELS._Cadastros;
 using Core.HELPERS;
-using CoreSysHair.DATABASE;
 using System.Data;
 using System.Text;
 

@@ -1,7 +1,6 @@
 using System;
 using Core.AppConfig;
 using Core.ENUM;
-using Main.VIEWS._Clientes;
 using System.Windows;
 using System.Windows.Controls;
 using Core.MVC;

@@ -1,4 +1,5 @@
 using Core.HELPERS;
+using Core.INTERFACES;
 using Core.MVC;
 using Main.CONTROLLERS._Financeiro;
 using Main.MODELS._Financeiro;

@@ -12,21 +12,15 @@ using Core.HELPERS;
 using Core.UTIL;
 using Main.OBJETOS;
 using Main.CONTROLLERS;
-using Main.HELPERS._System.InputBuscaFactory;
 using Core.MVC;
-using Core.MODELS;
 using Main.MODELS._Financeiro;
 using Core;
-using Core.VALIDATOR;
-using Core.VALIDATOR.RULES;
 using Main.VIEWS;
 using System.Windows.Controls.Primitives;
 using Main.CONTROLLERS._Financeiro;
-using Main.REPORTS.rOrcamento;
 
 
 using Microsoft.Reporting.WinForms;
-using Main.REPORTS._LAYOUT;
 using Main.REPORTS.RComanda;
 using System.Windows.Markup;
 

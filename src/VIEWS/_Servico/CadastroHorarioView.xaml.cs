@@ -129,7 +129,7 @@ namespace Main.VIEWS._Servico
 
             ListaParaSelecaoView lps = new ListaParaSelecaoView();
             // The filter limits the list to professionals with ativo = 1.
-            this.profissionalSelecionado = (Profissional)lps.ShowLista<Profissional>(this.profissionalModel, new string[] { "codigo", "nome" }, userFilter : "ativo = 1");
+            this.profissionalSelecionado = (Profissional)lps.ShowLista<Profissional>(this.profissionalModel, new string[] { "codigo", "nome" }, pWhere : "ativo = 1");
             txtProfissionalCodigo.DataContext = txtProfissionalNome.DataContext = profissionalSelecionado;
         }
 

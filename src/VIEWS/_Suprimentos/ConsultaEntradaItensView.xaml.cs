@@ -49,7 +49,7 @@ namespace Main.VIEWS._Suprimentos
 
             // The typed supplier code is passed to the picker; cancelling clears the supplier
             // filter to null.
-            controller.fornecedor = listaSelect.ShowLista(new FornecedorModel(), new[] { "codigo", "nome" }, codigo:txtFornecedorCodigo.Text) as Fornecedor;
+            controller.fornecedor = listaSelect.ShowLista<Fornecedor>(new FornecedorModel(), new[] { "codigo", "nome" }, pFiltro:txtFornecedorCodigo.Text) as Fornecedor;
 
             controller.CONTROLLER_PropriedadeAlterada("");
         }

@@ -10,13 +10,10 @@ using Core.AppConfig;
 using Core.DATABASE;
 using Core.HELPERS;
 using Core.MVC;
-using DAL;
 using Main.CONTROLLERS;
 using Main.CONTROLLERS._Suprimentos;
-using Main.DATABASE;
 using Main.MODELS;
 using Main.MODELS._Financeiro;
-using Main.MODELS._Produtos;
 using Main.OBJETOS;
 
 namespace Main.VIEWS._Suprimentos

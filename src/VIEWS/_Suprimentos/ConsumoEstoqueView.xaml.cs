@@ -49,7 +49,7 @@ namespace Main.VIEWS._Suprimentos
 
             // Only items with consumo = 1 are listed. A cancelled selection may leave obj_Item
             // null before the balance refresh.
-            controller.movimento.obj_Item = lst.ShowLista(new ItemModel(), new string[] { "codigo", "descricao", "preco_unitario" }, null, criterio: "consumo = 1") as Item;
+            controller.movimento.obj_Item = lst.ShowLista<Item>(new ItemModel(), new string[] { "codigo", "descricao", "preco_unitario" }, null, pWhere: "consumo = 1") as Item;
             controller.AtualizaSaldoAtual();
         }
         

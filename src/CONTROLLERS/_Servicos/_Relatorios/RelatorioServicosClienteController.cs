@@ -11,7 +11,6 @@ using Core;
 using Core.MVC;
 using Main.MODELS._Cadastros;
 using Main.REPORTS;
-using Main.OBJETOS._Servicos;
 
 namespace Main.CONTROLLERS._Servicos._Relatorios {
     public class RelatorioServicosClienteController : CONTROLLER  {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using Core.MVC;
-using Main.OBJETOS._Servicos;
 using Main.MODELS._Servicos;
 using Main.OBJETOS;
 using Main.MODELS._Cadastros;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Core.MVC;
 using Main.OBJETOS;
-using Main.MODELS._Servicos.Relatorios;
 using Main.REPORTS;
 using Main.CONTROLLERS._Servicos._Relatorios;
 using Main.CONTROLLERS._Cadastros.Relatorio;

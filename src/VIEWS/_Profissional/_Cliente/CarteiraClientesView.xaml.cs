@@ -11,11 +11,9 @@ using Main.CONTROLLERS;
 using Main.MODELS._Servicos;
 
 using Main.OBJETOS;
-using Main.OBJETOS.AUX;
 
 using Core.MVC;
 using Core.HELPERS;
-using Core.FUNCOES;
 using Core.ENUM;
 
 namespace Main.VIEWS._Profissional._Cliente

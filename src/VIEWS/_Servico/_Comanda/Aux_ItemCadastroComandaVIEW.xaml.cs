@@ -119,7 +119,7 @@ namespace Main.VIEWS._Servico._Comanda
 
             ListaParaSelecaoView listaSelecao = new ListaParaSelecaoView();
 
-            Servico servicoSelecionado = listaSelecao.ShowLista (new ServicoModel(), new[] { "codigo", "descricao", "valor" }, codigo:txtServicoCodigo_ItemComanda.Text, where: param, orderby:"codigo desc") as Servico;
+            Servico servicoSelecionado = listaSelecao.ShowLista<Servico> (new ServicoModel(), new[] { "codigo", "descricao", "valor" }, pFiltro:txtServicoCodigo_ItemComanda.Text, pWhere: param, pOrderby:"codigo desc") as Servico;
             
             itemSelecionado.servico = servicoSelecionado;
 
@@ -150,7 +150,7 @@ namespace Main.VIEWS._Servico._Comanda
         {
             ListaParaSelecaoView listaSelecao = new ListaParaSelecaoView();
 
-            Profissional profissionalSelecionado = listaSelecao.ShowLista (new ProfissionalModel(), new[] { "codigo", "nome" }, codigo:txtProfissionalCodigo_ItemComanda.Text, where:"ativo = 1", orderby:"codigo desc") as Profissional;
+            Profissional profissionalSelecionado = listaSelecao.ShowLista<Profissional> (new ProfissionalModel(), new[] { "codigo", "nome" }, pFiltro:txtProfissionalCodigo_ItemComanda.Text, pWhere:"ativo = 1", pOrderby:"codigo desc") as Profissional;
             itemSelecionado.profissional = profissionalSelecionado;
             // Recalculates with the new professional, but taxaComissao keeps its previous value.
             btnCalcularValore_Click(sender, e);
@@ -224,7 +224,7 @@ namespace Main.VIEWS._Servico._Comanda
         {
             ListaParaSelecaoView listaSelecao = new ListaParaSelecaoView();
 
-            itemSelecionado.obj_Item = listaSelecao.ShowLista(new ItemModel(), new[] { "codigo", "descricao", "preco_unitario" }) as Item;
+            itemSelecionado.obj_Item = listaSelecao.ShowLista<Item>(new ItemModel(), new[] { "codigo", "descricao", "preco_unitario" }) as Item;
             
             if (itemSelecionado.obj_Item != null)
             {

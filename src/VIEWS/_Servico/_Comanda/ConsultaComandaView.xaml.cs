@@ -7,12 +7,9 @@ using Main.CONTROLLERS;
 
 using Main.MODELS._Servicos;
 using Main.MODELS._Cadastros;
-using Main.MODELS.AUX;
 using Main.MODELS;
 
 using Main.OBJETOS;
-using Main.OBJETOS.AUX;
-using Main.OBJETOS._Servico;
 
 using Core.MVC;
 using Core.HELPERS;
@@ -64,14 +61,14 @@ namespace Main.VIEWS._Servico._Comanda
             ListaParaSelecaoView lista = new ListaParaSelecaoView();
             // The selection list replaces the field, and AtualizaDataContext then rebinds the code
             // and name boxes to the new object.
-            cliente = (Cliente)(lista.ShowLista<Cliente>(new ClienteModel(), strProcura: txtClienteCodigo.Text, atributos: new string[]{"codigo", "nome"}));
+            cliente = (Cliente)(lista.ShowLista<Cliente>(new ClienteModel(), pFiltro: txtClienteCodigo.Text, arrColunasClasse: new string[]{"codigo", "nome"}));
             AtualizaDataContext();
         }
 
         private void btnProfissionalSelecao_Click(object sender, RoutedEventArgs e)
         {
             ListaParaSelecaoView lista = new ListaParaSelecaoView();
-            profissional = (Profissional)(lista.ShowLista<Profissional>(new ProfissionalModel(), strProcura: txtProfissionalCodigo.Text, atributos: new string[] { "codigo", "nome" }));
+            profissional = (Profissional)(lista.ShowLista<Profissional>(new ProfissionalModel(), pFiltro: txtProfissionalCodigo.Text, arrColunasClasse: new string[] { "codigo", "nome" }));
             AtualizaDataContext();
         }
 

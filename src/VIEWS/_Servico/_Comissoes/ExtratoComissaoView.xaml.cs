@@ -8,7 +8,6 @@ using Core.MVC;
 using Main.MODELS._Servicos;
 using Main.OBJETOS;
 using Main.CONTROLLERS;
-using Main.OBJETOS._Servicos;
 
 namespace Main.VIEWS._Servico._Comissoes
 {

@@ -72,7 +72,7 @@ namespace Main.VIEWS._Servico._Comissoes
 
         private void btnSelecaoProfissional_Click(object sender, RoutedEventArgs e)
         {
-            filtro.profissional = new ListaParaSelecaoView().ShowLista<Profissional>(new MODELS._Servicos.ProfissionalModel(), new string[] { "codigo", "nome" }, buscaGeral: txtProfissionalCodigo.Text) as Profissional;
+            filtro.profissional = new ListaParaSelecaoView().ShowLista<Profissional>(new MODELS._Servicos.ProfissionalModel(), new string[] { "codigo", "nome" }, pFiltro: txtProfissionalCodigo.Text) as Profissional;
 
             AtualizaDataContext();
         }

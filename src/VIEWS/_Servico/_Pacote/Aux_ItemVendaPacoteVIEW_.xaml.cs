@@ -46,7 +46,7 @@ namespace Main.VIEWS._Servico._Pacote
       {
         Main.VIEWS.ListaParaSelecaoView lista = new ListaParaSelecaoView();
         Servico servico = lista.ShowLista<Servico>(new ServicoModel(), new string[] { "codigo", "descricao" },
-          this.txtServicoCodigo_ItemComanda.Text, order:"codigo desc") as Servico;
+          this.txtServicoCodigo_ItemComanda.Text, pOrderby:"codigo desc") as Servico;
 
         this.itemSelecionado.servico = servico;
       }
@@ -58,7 +58,7 @@ namespace Main.VIEWS._Servico._Pacote
     {
       Main.VIEWS.ListaParaSelecaoView lista = new ListaParaSelecaoView();
       Main.OBJETOS.Profissional profissional = lista.ShowLista<Profissional>(new ProfissionalModel(),
-        new string[] { "codigo", "nome" }, this.txtProfissionalCodigo_ItemComanda.Text, "ativo = 1",order:"codigo desc") as Profissional;
+        new string[] { "codigo", "nome" }, this.txtProfissionalCodigo_ItemComanda.Text, "ativo = 1",pOrderby:"codigo desc") as Profissional;
       this.itemSelecionado.profissional = profissional;
       this.DataContext = itemSelecionado;
     }

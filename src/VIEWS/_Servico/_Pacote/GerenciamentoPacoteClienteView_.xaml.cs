@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Core.MVC;
 using Core.UTIL;
 using Main.MODELS._Cadastros;
-using Main.MODELS._Comissao;
 using Main.MODELS._Servicos;
 using Main.OBJETOS;
 using Main.CONTROLLERS._Servicos;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Core.MVC;
-using Main.CONTROLLERS._Suprimentos._Relatorio;
 using Main.REPORTS;
 using System.Data;
 using Main.CONTROLLERS._Suprimentos;

@@ -1,0 +1,358 @@
+-- Estrutura do banco do salão: uma tabela por nome usado no programa.
+-- MODEL.AtualizandoEstrutura() divide este arquivo em ';' no fim da linha e executa cada comando
+-- no banco configurado (o banco é criado pelo programa). Só CREATE TABLE IF NOT EXISTS, então
+-- rodar de novo não muda nada. Sem chaves estrangeiras: o código confere as referências.
+
+-- Cadastros: clientes, fornecedores, profissionais
+CREATE TABLE IF NOT EXISTS tclientes (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  nome VARCHAR(255) DEFAULT '',
+  estado_id BIGINT NOT NULL DEFAULT 0,
+  cidade_id BIGINT NOT NULL DEFAULT 0,
+  bairro VARCHAR(255) DEFAULT '',
+  endereco VARCHAR(255) DEFAULT '',
+  email VARCHAR(255) DEFAULT '',
+  telefone_pri VARCHAR(255) DEFAULT '',
+  telefone_sec VARCHAR(255) DEFAULT '',
+  tipo VARCHAR(255) DEFAULT '',
+  cpf_cnpj VARCHAR(255) DEFAULT '',
+  sexo VARCHAR(255) DEFAULT '',
+  observacao TEXT,
+  url_foto VARCHAR(255) DEFAULT '',
+  dt_nascimento DATE DEFAULT NULL,
+  cliente_resp_id BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS testatisticas_cliente (
+  cliente_id BIGINT NOT NULL PRIMARY KEY,
+  ultima_comanda_id BIGINT NOT NULL DEFAULT 0,
+  ultima_visita DATETIME DEFAULT NULL,
+  ultimo_valor_gasto DOUBLE NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tfornecedores (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  nome VARCHAR(255) DEFAULT '',
+  estado_id BIGINT NOT NULL DEFAULT 0,
+  cidade_id BIGINT NOT NULL DEFAULT 0,
+  bairro VARCHAR(255) DEFAULT '',
+  endereco VARCHAR(255) DEFAULT '',
+  email VARCHAR(255) DEFAULT '',
+  telefone_pri VARCHAR(255) DEFAULT '',
+  telefone_sec VARCHAR(255) DEFAULT '',
+  tipo VARCHAR(255) DEFAULT '',
+  cpf_cnpj VARCHAR(255) DEFAULT '',
+  observacao TEXT,
+  url_foto VARCHAR(255) DEFAULT ''
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tprofissionais (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  cidade_id BIGINT NOT NULL DEFAULT 0,
+  estado_id BIGINT NOT NULL DEFAULT 0,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  nome VARCHAR(255) DEFAULT '',
+  bairro VARCHAR(255) DEFAULT '',
+  endereco VARCHAR(255) DEFAULT '',
+  email VARCHAR(255) DEFAULT '',
+  telefone_pri VARCHAR(255) DEFAULT '',
+  telefone_sec VARCHAR(255) DEFAULT '',
+  tipo VARCHAR(255) DEFAULT '',
+  cpf_cnpj VARCHAR(255) DEFAULT '',
+  sexo VARCHAR(255) DEFAULT '',
+  observacao TEXT,
+  url_foto VARCHAR(255) DEFAULT '',
+  ativo BIGINT NOT NULL DEFAULT 0,
+  taxa_comissao DOUBLE NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tprofissoes (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  descricao VARCHAR(255) DEFAULT ''
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tcarteira_clientes (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  profissional_id BIGINT NOT NULL DEFAULT 0,
+  cliente_id BIGINT NOT NULL DEFAULT 0,
+  ativo BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- Serviços, agenda e comissões por profissional
+CREATE TABLE IF NOT EXISTS tservicos (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  descricao VARCHAR(255) DEFAULT '',
+  valor DOUBLE NOT NULL DEFAULT 0,
+  taxa_comissao DOUBLE NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tservicos_profissional (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  profissional_id BIGINT NOT NULL DEFAULT 0,
+  servico_id BIGINT NOT NULL DEFAULT 0,
+  taxa_comissao DOUBLE NOT NULL DEFAULT 0,
+  ativo BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS thorarios (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  profissional_id BIGINT NOT NULL DEFAULT 0,
+  cliente_id BIGINT NOT NULL DEFAULT 0,
+  servicos_id BIGINT NOT NULL DEFAULT 0,
+  hora_inicio TIME DEFAULT NULL,
+  firme BIGINT NOT NULL DEFAULT 0,
+  observacao TEXT,
+  data DATE DEFAULT NULL
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- Comandas: cabeçalho, itens, pagamentos e comissões pagas
+CREATE TABLE IF NOT EXISTS tcomandas (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  num_comanda BIGINT NOT NULL DEFAULT 0,
+  cliente_id BIGINT NOT NULL DEFAULT 0,
+  dt_emis DATE DEFAULT NULL,
+  dt_sistema DATETIME DEFAULT NULL,
+  valor_total DOUBLE NOT NULL DEFAULT 0,
+  observacao TEXT,
+  valor_pago DOUBLE NOT NULL DEFAULT 0,
+  fechada BIGINT NOT NULL DEFAULT 0,
+  num_pacote BIGINT NOT NULL DEFAULT 0,
+  caixa_id BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS titens_comanda (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  comanda_id BIGINT NOT NULL DEFAULT 0,
+  horario_id BIGINT NOT NULL DEFAULT 0,
+  servico_id BIGINT NOT NULL DEFAULT 0,
+  profissional_id BIGINT NOT NULL DEFAULT 0,
+  descricao VARCHAR(255) DEFAULT '',
+  valor_comissao DOUBLE NOT NULL DEFAULT 0,
+  data_movimento DATE DEFAULT NULL,
+  pacote_id BIGINT NOT NULL DEFAULT 0,
+  realizado BIGINT NOT NULL DEFAULT 0,
+  data_realizacao DATETIME DEFAULT NULL,
+  item_id BIGINT NOT NULL DEFAULT 0,
+  quantidade BIGINT NOT NULL DEFAULT 0,
+  valor_unitario DOUBLE NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS thist_pagamentos_comanda (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  sequencia BIGINT NOT NULL DEFAULT 0,
+  descricao VARCHAR(255) DEFAULT '',
+  comanda_id BIGINT NOT NULL DEFAULT 0,
+  vlr_movimento DOUBLE NOT NULL DEFAULT 0,
+  data_movimento DATETIME DEFAULT NULL
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS thist_pagamentos_comissao (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  data DATE DEFAULT NULL,
+  titens_comanda_id BIGINT NOT NULL DEFAULT 0,
+  profissional_id BIGINT NOT NULL DEFAULT 0,
+  valor DOUBLE NOT NULL DEFAULT 0,
+  grupo BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- Pacotes de serviços e pacotes vendidos a clientes
+CREATE TABLE IF NOT EXISTS tpacotes (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  descricao VARCHAR(255) DEFAULT ''
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS titens_pacote (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  pacote_id BIGINT NOT NULL DEFAULT 0,
+  servico_id BIGINT NOT NULL DEFAULT 0,
+  quantidade BIGINT NOT NULL DEFAULT 0,
+  valor DOUBLE NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tpacotes_cliente (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  numero BIGINT NOT NULL DEFAULT 0,
+  cliente_id BIGINT NOT NULL DEFAULT 0,
+  pacote_id BIGINT NOT NULL DEFAULT 0,
+  data_emissao DATETIME DEFAULT NULL,
+  fechado BIGINT NOT NULL DEFAULT 0,
+  observacao TEXT
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS titens_pacote_cliente (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  pacote_cliente_id BIGINT NOT NULL DEFAULT 0,
+  profissional_id BIGINT NOT NULL DEFAULT 0,
+  servico_id BIGINT NOT NULL DEFAULT 0,
+  data_emissao DATETIME DEFAULT NULL,
+  data_realizacao DATETIME DEFAULT NULL,
+  realizado BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- Financeiro: caixas, lançamentos, contas, tipos de movimento, títulos
+CREATE TABLE IF NOT EXISTS tcaixas (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  dt_caixa DATE DEFAULT NULL,
+  dt_abertura DATE DEFAULT NULL,
+  hora_abertura TIME DEFAULT NULL,
+  dt_fechamento DATE DEFAULT NULL,
+  hora_fechamento TIME DEFAULT NULL,
+  sld_inicial DOUBLE NOT NULL DEFAULT 0,
+  sld_final DOUBLE NOT NULL DEFAULT 0,
+  observacao TEXT,
+  situacao VARCHAR(255) DEFAULT '',
+  sld_caixa DOUBLE NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tlancamentos_fluxo_caixa (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  num_lcto BIGINT NOT NULL DEFAULT 0,
+  data_lcto DATE DEFAULT NULL,
+  hora_lcto TIME DEFAULT NULL,
+  caixa_id BIGINT NOT NULL DEFAULT 0,
+  comanda_id BIGINT NOT NULL DEFAULT 0,
+  cliente_id BIGINT NOT NULL DEFAULT 0,
+  fornecedor_id BIGINT NOT NULL DEFAULT 0,
+  vlr_lcto DOUBLE NOT NULL DEFAULT 0,
+  ind_cred_deb VARCHAR(255) DEFAULT '',
+  observacao TEXT,
+  tipo_mvto_caixa_id BIGINT NOT NULL DEFAULT 0,
+  status_lcto VARCHAR(255) DEFAULT '',
+  hist_mov_comanda_id BIGINT NOT NULL DEFAULT 0,
+  descricao VARCHAR(255) DEFAULT '',
+  profissional_id BIGINT NOT NULL DEFAULT 0,
+  conta_id BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS thist_transferencias_contas (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  lcto_fluxo_caixa_orig BIGINT NOT NULL DEFAULT 0,
+  lcto_fluxo_caixa_dest BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tcontas (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  descricao VARCHAR(255) DEFAULT '',
+  detalhes TEXT
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS ttipos_mvto_caixa (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  descricao VARCHAR(255) DEFAULT '',
+  ind_cred_deb VARCHAR(255) DEFAULT '',
+  ind_ativo_inativo BIGINT NOT NULL DEFAULT 0,
+  movimento_transferencia BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS ttitulos (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  tipo VARCHAR(255) DEFAULT '',
+  numero_titulo BIGINT NOT NULL DEFAULT 0,
+  parcela BIGINT NOT NULL DEFAULT 0,
+  descricao VARCHAR(255) DEFAULT '',
+  hist_mov_comanda_id BIGINT NOT NULL DEFAULT 0,
+  data_emissao DATE DEFAULT NULL,
+  data_vencimento DATE DEFAULT NULL,
+  data_pagamento DATE DEFAULT NULL,
+  ab BIGINT NOT NULL DEFAULT 0,
+  valor DOUBLE NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- Suprimentos: itens, categorias, estoque e recebimentos
+CREATE TABLE IF NOT EXISTS titens (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo VARCHAR(255) DEFAULT '',
+  descricao VARCHAR(255) DEFAULT '',
+  unidade_medida VARCHAR(255) DEFAULT '',
+  preco_unitario DOUBLE NOT NULL DEFAULT 0,
+  data_cadastro DATETIME DEFAULT NULL,
+  url_imagem VARCHAR(255) DEFAULT '',
+  sub_categoria_itens_id BIGINT NOT NULL DEFAULT 0,
+  ativo BIGINT NOT NULL DEFAULT 0,
+  observacao TEXT,
+  consumo BIGINT NOT NULL DEFAULT 0,
+  preco_compra DOUBLE NOT NULL DEFAULT 0,
+  atualiza_preco_compra BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tcategoria_itens (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  descricao VARCHAR(255) DEFAULT ''
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tsub_categoria_itens (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  descricao VARCHAR(255) DEFAULT '',
+  categoria_itens_id BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tmovimentos_estoque (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  tipo VARCHAR(255) DEFAULT '',
+  quantidade DOUBLE NOT NULL DEFAULT 0,
+  valor_unitario DOUBLE NOT NULL DEFAULT 0,
+  data_movimento DATE DEFAULT NULL,
+  observacao TEXT,
+  recebimento_id BIGINT NOT NULL DEFAULT 0,
+  item_id BIGINT NOT NULL DEFAULT 0,
+  item_comanda_id BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS trecebimentos (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  numero_documento BIGINT NOT NULL DEFAULT 0,
+  data_entrada DATE DEFAULT NULL,
+  fornecedor_id BIGINT NOT NULL DEFAULT 0,
+  observacao TEXT
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+-- Configuração: empresa, usuários, parâmetros, estados e cidades
+CREATE TABLE IF NOT EXISTS tempresas (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  razao_social VARCHAR(255) DEFAULT '',
+  nome_fantasia VARCHAR(255) DEFAULT '',
+  url_logo VARCHAR(255) DEFAULT '',
+  cnpj VARCHAR(255) DEFAULT '',
+  endereco VARCHAR(255) DEFAULT ''
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tusuarios (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  codigo BIGINT NOT NULL DEFAULT 0,
+  nome VARCHAR(255) DEFAULT '',
+  login VARCHAR(255) DEFAULT '',
+  senha VARCHAR(255) DEFAULT '',
+  tp_usuario BIGINT NOT NULL DEFAULT 0
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tparametros (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  prefixo VARCHAR(255) DEFAULT '',
+  codigo VARCHAR(255) DEFAULT '',
+  nome VARCHAR(255) DEFAULT '',
+  descricao TEXT,
+  resposta VARCHAR(255) DEFAULT '',
+  tipo_resposta VARCHAR(255) DEFAULT ''
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS testados (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  sigla VARCHAR(255) DEFAULT '',
+  nome VARCHAR(255) DEFAULT ''
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS tcidades (
+  id BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+  estado_id BIGINT NOT NULL DEFAULT 0,
+  nome VARCHAR(255) DEFAULT ''
+) ENGINE=InnoDB DEFAULT CHARSET=utf8mb4;
