@@ -16,7 +16,7 @@ namespace Tests
     /// </summary>
     public class BancoDeTeste
     {
-        public const string BANCO = "salao_teste";
+        public static readonly string BANCO = Environment.GetEnvironmentVariable("SALAO_TESTE_BANCO") ?? "salao_teste";
         private static bool iniciado;
 
         public static void Configura()
