@@ -63,6 +63,7 @@ namespace Tests
                 var erro = Assert.Throws<Core.EXCEPTIONS.DatabaseException>(() => new MODEL().TentaConectar());
                 Assert.True(erro.isErroGrave);
                 Assert.False(new MODEL().isConectavel());
+                Assert.False(new MODEL().AbreServidor());
             }
             finally
             {

@@ -38,6 +38,7 @@ namespace Main.VIEWS
                     Mensagem.Erro("A data do computador está errada. Favor ajuste para: " + dataAtual.Date.ToString("dd/MM/yyyy"), "Atenção");
                     new DebugHelper("Erro-Inicializacao-log").Log("Erro inicialização: Data errada: " + DateTime.Now.Date.ToShortDateString());
                     this.Close();
+                    return;
                 }
             }
             catch (Exception)
@@ -61,6 +62,7 @@ namespace Main.VIEWS
                     if (!lc.licenca.isValida)
                     {
                         this.Close();
+                        return;
                     }
                 }
 #endif
