@@ -26,6 +26,7 @@ namespace Main.VIEWS._Suprimentos
       if (pItem != null)
       {
         controller.itemSelecionado = pItem;
+        controller.AtualizaSaldoAtual();
       }
       controller.movimento.data_movimento = DateTime.Now;
       this.DataContext = controller;
