@@ -38,14 +38,15 @@ namespace Main.CONTROLLERS._Suprimentos
         }
 
         /// <summary>
-        /// The three balances come from separate queries. The end-date balance and the running
-        /// balances of the list are computed independently.
+        /// The three balances come from separate queries. The opening balance counts only the
+        /// movements before the initial date, so the list's running balance ends at the end-date
+        /// balance.
         /// </summary>
         public void ExecutaPesquisa()
         {
             if (this.ValidaPesquisa())
             {
-                estoqueInicial = estoqueModel.GetSaldoItemEstqDataReferencia(item, dataMovimentoIni);
+                estoqueInicial = dataMovimentoIni > DateTime.MinValue ? estoqueModel.GetSaldoItemEstqDataReferencia(item, dataMovimentoIni.AddDays(-1)) : 0;
                 estoqueFinal = estoqueModel.GetSaldoItemEstqDataReferencia(item, dataMovimentoFim);
                 estoqueAtual = estoqueModel.GetSaldoItemEstqDataReferencia(item, DateTime.Now);
                 
