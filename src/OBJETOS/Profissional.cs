@@ -32,7 +32,7 @@ namespace Main.OBJETOS
         public string observacao { get; set; }
         public string url_foto { get; set; }
 
-        public long ativo { get; set; }
+        public long ativo { get; set; } = 1;
         public double taxa_comissao { get; set; }
 
         internal bool isAtivo()

@@ -74,8 +74,7 @@ namespace Main.MODELS._Servicos
                 msg = "Profissional não pode ser excluído, pois existem registros em uma ou mais comandas.";
                 Mensagem.Show(msg);
             }
-
-            if (db.ForeingKey(pProfissional.id, "thorarios", "profissional_id"))
+            else if (db.ForeingKey(pProfissional.id, "thorarios", "profissional_id"))
             {
                 msg = "Profissional não pode ser excluído, pois existem horarios registrados.";
                 Mensagem.Show(msg);

@@ -63,7 +63,7 @@ namespace Main.VIEWS._Profissional {
             Valida.SetObrigatorio(txtNome, "nome");
             Valida.SetObrigatorio(cbxCidade, "cidade");
             Valida.SetObrigatorio(cbxEstado, "estado");
-            Valida.SetObrigatorio(cbxTipoPessoa, "valor_unitario");
+            Valida.SetObrigatorio(cbxTipoPessoa, "tipo");
             Valida.SetObrigatorio(txtEndereco, "endereco");
             Valida.SetObrigatorio(txtTelefone1, "telefone");
         }
