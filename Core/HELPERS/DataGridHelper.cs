@@ -48,11 +48,11 @@ namespace Core.HELPERS
         }
 
         /// <summary>
-        /// Libera (true) ou impede (false) editar, incluir e excluir linhas na grade.
+        /// Libera (true) ou impede (false) que a própria grade inclua e exclua linhas; as células
+        /// continuam editáveis (a tela inclui e exclui pelos seus botões).
         /// </summary>
         public static void SetHabiltaAlteracao(DataGrid pGrade, bool pHabilita)
         {
-            pGrade.IsReadOnly = !pHabilita;
             pGrade.CanUserAddRows = pHabilita;
             pGrade.CanUserDeleteRows = pHabilita;
         }
