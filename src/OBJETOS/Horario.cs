@@ -41,7 +41,7 @@ namespace Main.OBJETOS
 
         /// <summary>
         /// Checks run in a fixed order: professional, service, client, then date or hour. Returns
-        /// the label of the first failing check exactly as written, or null when all pass.
+        /// the name of the first missing field, or null when all pass.
         /// </summary>
         public string GetCampoInvalido()
         {
@@ -53,13 +53,13 @@ namespace Main.OBJETOS
             {
                 if (servicos_id == 0)
                 {
-                    return "pagamento";
+                    return "serviço";
                 }
                 else
                 {
                     if (cliente_id == 0)
                     {
-                        return "profissional";
+                        return "cliente";
                     }
                     else
                     {

@@ -91,7 +91,7 @@ namespace Main.VIEWS._Servico
         private void SetHorarios()
         {
             cbxHoraInicio.ItemsSource = agendaModel.GetHorariosTimeSpan();
-            cbxHoraFim.ItemsSource = agendaModel.GetHorariosTimeSpan();
+            cbxHoraFim.ItemsSource = agendaModel.GetHorariosTimeSpan().ConvertAll(h => h + agendaModel.GetIntervaloHorarios());
         }
 
         private void SetDataContext()
