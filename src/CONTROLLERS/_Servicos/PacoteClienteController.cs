@@ -48,7 +48,7 @@ namespace Main.CONTROLLERS._Servicos
         {
             if (Valida.IsObjetoSelecionado(clienteSelecionado, "Cliente"))
             {
-                itensComandaNaoRealizados = comandaModel.GetListItensComanda(clienteSelecionado);
+                itensComandaNaoRealizados = comandaModel.GetListItensComanda(clienteSelecionado, 0);
                 if (pacoteSelecionado != null)
                 {
                     itensComandaNaoRealizados = itensComandaNaoRealizados.Where(x => x.pacote_id == pacoteSelecionado.id).ToList();       

@@ -29,7 +29,7 @@ namespace Main.VIEWS._Servico._Pacote
         #region VIEW Funcoes
         public override void VIEW_PesquisarDados(object sender, RoutedEventArgs e)
         {
-            // The grid's ItemsSource is bound to ListItensPendenteCliente; Items.Refresh redraws
+            // The grid's ItemsSource is bound to itensComandaNaoRealizados; Items.Refresh redraws
             // it after the controller reloads the list.
             controller.ListItensPendenteClienteRefresh();
             dgdItensPacoteCliente.Items.Refresh();
