@@ -106,9 +106,9 @@ namespace Main.MODELS._Financeiro
                 var it = new AuxItensComanda();
                 ObjetoHelper.SetBase<AuxItensComanda>(ref it, item, typeof(ItensComanda));
 
-                // The order lookup is limited to pInicio..pFim, while the item's own date was
-                // already filtered; it.comanda is dereferenced just below.
-                it.comanda = comandas.Where(x => x.id == it.comanda_id).FirstOrDefault();
+                // The orders loaded above are the plain ones issued in pInicio..pFim; an item of a
+                // package, or of an order issued outside that range, is looked up by its id.
+                it.comanda = comandas.Where(x => x.id == it.comanda_id).FirstOrDefault() ?? new ComandaModel().GetComandaById(it.comanda_id);
 
                 if (it.profissional_id != 0)
                 {

@@ -109,7 +109,7 @@ namespace Main.VIEWS._Servico._Comissoes
         {
             // Pays the selected rows and then searches again, so paid items drop out of the list.
             controller.PagaComissao(itensComanda);
-            VIEW_PesquisarDados(sender, e);
+            VIEW_GenericoExecuteProcesso(sender, e);
         }
     }
 }
