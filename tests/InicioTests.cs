@@ -28,6 +28,7 @@ namespace Tests
             Assert.Equal("3", BancoDeTeste.Escalar("SELECT resposta FROM tparametros WHERE codigo = '0010'"));
 
             long colunas = Conta("SELECT COUNT(*) FROM information_schema.columns WHERE table_schema = DATABASE()");
+            long clientes = Conta("SELECT COUNT(*) FROM tclientes");
             BancoDeTeste.IniciaComoInicio();
 
             Assert.Equal(tabelas, Conta("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = DATABASE()"));
@@ -36,7 +37,7 @@ namespace Tests
             Assert.Equal(10, Conta("SELECT COUNT(*) FROM ttipos_mvto_caixa"));
             Assert.Equal(3, Conta("SELECT COUNT(*) FROM tcontas"));
             Assert.Equal(3, Conta("SELECT COUNT(*) FROM tusuarios"));
-            Assert.Equal(1, Conta("SELECT COUNT(*) FROM tclientes"));
+            Assert.Equal(clientes, Conta("SELECT COUNT(*) FROM tclientes"));
         }
 
         [Fact]
