@@ -42,7 +42,7 @@ namespace Main.CONTROLLERS._Financeiro._Relatorios
             Caixa caixa = new CaixaModel().ListaSelecao();
 
             if (caixa != null)
-                Core.HELPERS.IntervaloHelper.Formata(intervaloCodigosCaixas, caixa.codigo);
+                intervaloCodigosCaixas = Core.HELPERS.IntervaloHelper.Formata(intervaloCodigosCaixas, caixa.codigo);
 
             CONTROLLER_PropriedadeAlterada("");
         }
