@@ -338,7 +338,7 @@ namespace Main.VIEWS._Financeiro
             Conta ContaDestinoDesc = controller.contaModel.ContaDefaultSangria();
             TipoMovimento tipoMvto = controller.tipoMvtoCaixaModel.GetTipoMvtoDefaultSangria();
 
-            new TransferenciaContasView(ContaDeOrigemDesc.id, ContaDestinoDesc.id, tipoMvto.id,0).ShowDialog();
+            new TransferenciaContasView(ContaDeOrigemDesc.codigo, ContaDestinoDesc.codigo, tipoMvto.id,0).ShowDialog();
             VIEW_PesquisarDados(sender, e);
 
         }

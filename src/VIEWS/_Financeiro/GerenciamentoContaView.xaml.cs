@@ -370,7 +370,7 @@ namespace Main.VIEWS._Financeiro
         private void btnTransferencia_Click(object sender, RoutedEventArgs e)
         {
             if(this.ValidaSelecaoConta()){
-                TransferenciaContasView vw = new TransferenciaContasView(conta.id,0,0,0);
+                TransferenciaContasView vw = new TransferenciaContasView(conta.codigo,0,0,0);
                 vw.ShowDialog();
             }
             this.VIEW_PesquisarDados(sender, e);

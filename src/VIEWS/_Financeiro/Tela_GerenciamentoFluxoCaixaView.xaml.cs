@@ -158,7 +158,7 @@ namespace Main.VIEWS._Financeiro
         {
             if (ValidaSelecaoConta())
             {
-                TransferenciaContasView tv = new TransferenciaContasView(conta.id, 0, 0, 0);
+                TransferenciaContasView tv = new TransferenciaContasView(conta.codigo, 0, 0, 0);
                 tv.ShowDialog();
             }
 
