@@ -44,9 +44,8 @@ namespace Main.VIEWS._Financeiro
                 parcelaDoTitulo = long.Parse(txtParcela.Text);
             }           
 
-            // Every date picker must hold a date, or the nullable cast throws. The end emission
-            // date is passed before the start date, in the order the controller takes them.
-            controller.GetListTitulos(NumeroDoTitulo, parcelaDoTitulo, (DateTime)dtpDataEmissaoFim.SelectedDate, (DateTime)dtpDataEmissaoIni.SelectedDate, (DateTime)dtpVencimentoIni.SelectedDate, (DateTime)dtpVencimentoFim.SelectedDate);
+            // Every date picker must hold a date, or the nullable cast throws.
+            dgdLancamentos.ItemsSource = controller.GetListTitulos(NumeroDoTitulo, parcelaDoTitulo, (DateTime)dtpDataEmissaoIni.SelectedDate, (DateTime)dtpDataEmissaoFim.SelectedDate, (DateTime)dtpVencimentoIni.SelectedDate, (DateTime)dtpVencimentoFim.SelectedDate);
         }        
         #endregion
     }
