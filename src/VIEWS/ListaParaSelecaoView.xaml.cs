@@ -43,7 +43,7 @@ namespace Main.VIEWS
                     where += string.Format("OR {0} = '{1}' ", campo[0], EscapaTexto(pFiltro));
                 }
 
-                where = " AND " + where.Substring(2);
+                where = " AND (" + where.Substring(2) + ")";
             }
             if (!string.IsNullOrEmpty(pWhere))
             {
