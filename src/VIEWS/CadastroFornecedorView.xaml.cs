@@ -45,8 +45,12 @@ namespace Main.VIEWS
 
         public override void VIEW_SalvarDados(object sender, RoutedEventArgs e)
         {
-            // The document numbers and telephones come from masked boxes that are not bound, so
-            // they are copied into the record by hand, and only after validation passes.
+            // The state, city, telephones and document numbers come from controls that are not
+            // bound, so they are copied into the record by hand; the ones validated go first.
+            controller.estado = cbxEstado.SelectedItem as Estado;
+            controller.cidade = cbxCidade.SelectedItem as Cidade;
+            controller.fornecedor.telefone_pri = txtTelefone1.Text;
+            controller.fornecedor.telefone_sec = txtTelefone2.Text;
             if (Mensagem.ValidacaoObrigatorio(controller.fornecedor.ValidaObjeto()))
             {
                 // Only the box for the current person type is read; the hidden one is ignored, so
@@ -59,8 +63,6 @@ namespace Main.VIEWS
                 {
                     controller.fornecedor.cpf_cnpj = txtCpf.Text;
                 }
-                controller.fornecedor.telefone_pri = txtTelefone1.Text;
-                controller.fornecedor.telefone_sec = txtTelefone2.Text;
 
                 if (controller.Salva())
                 {
@@ -86,6 +88,7 @@ namespace Main.VIEWS
 
         private void cbxEstado_SelectionChanged(object sender = null, SelectionChangedEventArgs e = null)
         {
+            controller.estado = cbxEstado.SelectedItem as Estado;
             controller.ListCidadesRefresh();
             cbxCidade.Items.Refresh();
         }
@@ -99,6 +102,9 @@ namespace Main.VIEWS
             if (fornecedor != null)
             {
                 controller.SetFornecedor(fornecedor);
+                txtCpf.Text = txtCnpj.Text = fornecedor.cpf_cnpj;
+                txtTelefone1.Text = fornecedor.telefone_pri;
+                txtTelefone2.Text = fornecedor.telefone_sec;
                 // The state is set first and the city list reloaded for it. Only then can the city
                 // be selected; otherwise its id would not be in the city combo's items.
                 cbxEstado.SelectedValue = controller.estado.id;
