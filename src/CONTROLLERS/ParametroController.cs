@@ -12,8 +12,8 @@ namespace Main.CONTROLLERS
         public ParametrosModel model = new ParametrosModel();
 
         /// <summary>
-        /// One confirmation covers the whole list; an exception stops at that parameter, leaving
-        /// earlier ones saved.
+        /// One confirmation covers the whole list; an exception, or a value that does not fit its
+        /// type (Parametro.IsValido), stops at that parameter, leaving earlier ones saved.
         /// </summary>
         internal void Salva(IEnumerable pLista)
         {
@@ -27,6 +27,8 @@ namespace Main.CONTROLLERS
                     // The answer is copied from GetResposta into resposta before saving, so the
                     // stored field matches the edited value.
                     parametro.resposta = parametro.GetResposta();
+                    if (!parametro.IsValido())
+                        throw new ParametroException("Parâmetro " + parametro.codigo + ": valor inválido para o tipo " + parametro.tipo_resposta + ".");
                     model.MODEL_SalvaSemConfirmacao<Parametro>(parametro);
                 }
                 Mensagem.SalvarSucesso();
