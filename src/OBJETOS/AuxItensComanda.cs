@@ -89,8 +89,8 @@ namespace Main.OBJETOS
             set
             {
                 this._pacote = value;
-                // value must not be null, since its id is read without a check.
-                pacote_id = _pacote.id;
+                if (_pacote != null)
+                    pacote_id = _pacote.id;
             }
         }
         #endregion
