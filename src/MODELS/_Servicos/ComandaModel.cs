@@ -82,12 +82,10 @@ namespace Main.MODELS._Servicos
 
       var itensSalvos = MODEL_AtualizaListaSemConfirmacao_Return<ItensComanda>(TB_ITENS, itens, String.Format("comanda_id = {0}", pComanda.id));
 
-      // Only saved items with a nonzero item_id post a stock movement, but the loop bound is that
-      // count while indexing itensSalvos from position 0, so the two sets line up only when those
-      // items come first in the list.
-      for (int i = 0; i < itensSalvos.Count(x => x.item_id != 0); i++)
+      // Only saved items with a nonzero item_id post a stock movement.
+      foreach (var item in itensSalvos.Where(x => x.item_id != 0))
       {
-        estoqueModel.SalvaMovimentoDeComanda(itensSalvos[i]);
+        estoqueModel.SalvaMovimentoDeComanda(item);
       }
     }
 
