@@ -8,7 +8,7 @@ namespace Main.OBJETOS
     public class Cliente_Comanda : Comanda
     {
         /// <summary>
-        /// caixa_id and obj_Cliente are not copied, so they keep their defaults here.
+        /// obj_Cliente is not copied, so it keeps its default here.
         /// </summary>
         public Cliente_Comanda(Comanda comanda)
         {
@@ -22,6 +22,7 @@ namespace Main.OBJETOS
             this.valor_pago = comanda.valor_pago;
             this.observacao = comanda.observacao;
             this.fechada = comanda.fechada;
+            this.caixa_id = comanda.caixa_id;
             
 
         }
