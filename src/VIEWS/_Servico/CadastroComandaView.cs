@@ -544,8 +544,9 @@ namespace Main.VIEWS._Servico
             double totalRestante = comanda.valor_total - comanda.valor_pago;
             Aux_PagamentoCadastroComandaView view = new Aux_PagamentoCadastroComandaView(totalRestante,item);
             view.ShowDialog();
-            // The payment is added whatever way the dialog was closed.
-            pagamentos.Add(item);
+            // A cancelled dialog returns itemSelecionado as null and adds nothing.
+            if (view.itemSelecionado != null)
+                pagamentos.Add(item);
             AtualizaDataGrids();
         }
 
