@@ -113,7 +113,7 @@ namespace Main.VIEWS._Servico
                 pagamentos[i].comanda_id = comanda.id;
             }
             DataGridsRefresh();
-            if (controller.SalvaComanda(comanda, listItens, pagamentos))
+            if (comanda.num_pacote != 0 ? controller.SalvaPacote(comanda, listItens, pagamentos) : controller.SalvaComanda(comanda, listItens, pagamentos))
             {
                 // Reloads by ticket number so the view holds the stored record, including an id
                 // that may have just been assigned, before items and payments are fetched again.
@@ -571,6 +571,8 @@ namespace Main.VIEWS._Servico
             try
             {
                 itensAux.ForEach(x => listItensAtuais.Add(x));
+                if (itensAux.Count > 0 && comanda.num_pacote == 0)
+                    comanda.num_pacote = controller.GetProximoNumeroPacote();
                 dgdItensComanda.Items.Refresh();
             }
             catch(NullReferenceException ex)
