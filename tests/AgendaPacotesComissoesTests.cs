@@ -19,27 +19,6 @@ namespace Tests
     {
         public AgendaPacotesComissoesTests() { BancoDeTeste.Garante(); }
 
-        private static Profissional NovoProfissional(long pCodigo)
-        {
-            var p = new Profissional { codigo = pCodigo, nome = "PROF " + pCodigo, ativo = 1 };
-            new ProfissionalModel().MODEL_SalvaSemConfirmacao(p);
-            return p;
-        }
-
-        private static Cliente NovoCliente(long pCodigo)
-        {
-            var c = new Cliente { codigo = pCodigo, nome = "CLIENTE " + pCodigo };
-            new ClienteModel().MODEL_SalvaSemConfirmacao(c);
-            return c;
-        }
-
-        private static Servico NovoServico(long pCodigo, float pValor = 50)
-        {
-            var s = new Servico { codigo = pCodigo, descricao = "SERVICO " + pCodigo, valor = pValor, taxa_comissao = 10 };
-            new ServicoModel().MODEL_SalvaSemConfirmacao(s);
-            return s;
-        }
-
         /// <summary>Comanda gravada pelas chamadas do ComandaModel, com os itens dados.</summary>
         private static Comanda NovaComanda(Cliente pCliente, List<ItensComanda> pItens, long pNumPacote = 0)
         {
@@ -67,10 +46,10 @@ namespace Tests
         [Fact]
         public void AgendaDoDiaVemDosParametrosEMostraAsMarcacoesDoDiaPorProfissional()
         {
-            var a = NovoProfissional(6201);
-            var b = NovoProfissional(6202);
-            var cli = NovoCliente(6201);
-            var serv = NovoServico(6201);
+            var a = BancoDeTeste.NovoProfissional("PROF 6201");
+            var b = BancoDeTeste.NovoProfissional("PROF 6202");
+            var cli = BancoDeTeste.NovoCliente("CLIENTE 6201");
+            var serv = BancoDeTeste.NovoServico("SERVICO 6201");
             var dia = new DateTime(2031, 3, 17);
             var controller = new AgendaServicoController();
 
@@ -85,15 +64,15 @@ namespace Tests
             Assert.Equal(24, grade.Count);
             Assert.Equal("06:00:00", grade[0].linhas);
             Assert.Equal("17:30:00", grade[23].linhas);
-            int colA = Array.IndexOf(grade[0].colunas, "6201-PROF 6201");
-            int colB = Array.IndexOf(grade[0].colunas, "6202-PROF 6202");
+            int colA = Array.IndexOf(grade[0].colunas, a.codigo + "-PROF 6201");
+            int colB = Array.IndexOf(grade[0].colunas, b.codigo + "-PROF 6202");
             Assert.True(colA >= 0 && colB >= 0);
 
             var nove = grade.Single(x => x.linhas == "09:00:00");
             var noveMeia = grade.Single(x => x.linhas == "09:30:00");
             var dez = grade.Single(x => x.linhas == "10:00:00");
-            Assert.Equal("6201-CLIENTE 6201", nove.linha_coluna_valor[colA]);
-            Assert.Equal("6201-CLIENTE 6201", noveMeia.linha_coluna_valor[colA]);
+            Assert.Equal(cli.codigo + "-CLIENTE 6201", nove.linha_coluna_valor[colA]);
+            Assert.Equal(cli.codigo + "-CLIENTE 6201", noveMeia.linha_coluna_valor[colA]);
             Assert.Null(dez.linha_coluna_valor[colA]);
             Assert.Null(nove.linha_coluna_valor[colB]);
 
@@ -109,9 +88,9 @@ namespace Tests
         [Fact]
         public void HorarioOcupadoEAchadoAntesDeGravarELivreNao()
         {
-            var prof = NovoProfissional(6203);
-            var cli = NovoCliente(6203);
-            var serv = NovoServico(6203);
+            var prof = BancoDeTeste.NovoProfissional("PROF 6203");
+            var cli = BancoDeTeste.NovoCliente("CLIENTE 6203");
+            var serv = BancoDeTeste.NovoServico("SERVICO 6203");
             var dia = new DateTime(2031, 3, 18);
             new AgendaServicoController().SalvaHorario(Marcacao(prof, cli, serv, dia, new TimeSpan(11, 0, 0)));
 
@@ -146,10 +125,10 @@ namespace Tests
         [Fact]
         public void PacoteVendidoComProximoNumeroMostraOQueRestaUsar()
         {
-            var cli = NovoCliente(6211);
-            var prof = NovoProfissional(6211);
-            var s1 = NovoServico(6211, 50);
-            var s2 = NovoServico(6212, 30);
+            var cli = BancoDeTeste.NovoCliente("CLIENTE 6211");
+            var prof = BancoDeTeste.NovoProfissional("PROF 6211");
+            var s1 = BancoDeTeste.NovoServico("SERVICO 6211", 50);
+            var s2 = BancoDeTeste.NovoServico("SERVICO 6212", 30);
             var pacoteModel = new PacoteModel();
             var pacote = new Pacote { codigo = 6211, descricao = "PACOTE 6211" };
             pacoteModel.MODEL_SalvaSemConfirmacao(pacote);
@@ -194,9 +173,9 @@ namespace Tests
         [Fact]
         public void PagamentoDeComissaoGravaUmHistoricoPorItemNoProximoGrupo()
         {
-            var prof = NovoProfissional(6221);
-            var cli = NovoCliente(6221);
-            var serv = NovoServico(6221);
+            var prof = BancoDeTeste.NovoProfissional("PROF 6221");
+            var cli = BancoDeTeste.NovoCliente("CLIENTE 6221");
+            var serv = BancoDeTeste.NovoServico("SERVICO 6221");
             var itens = new List<ItensComanda>
             {
                 new ItensComanda { servico_id = serv.id, profissional_id = prof.id, quantidade = 1, valor_unitario = 50, valor_comissao = 5, realizado = 1, data_movimento = new DateTime(2031, 3, 3) },

@@ -2,6 +2,9 @@ using System;
 using Core.AppConfig;
 using Core.MVC;
 using Main.MODELS;
+using Main.MODELS._Cadastros;
+using Main.MODELS._Servicos;
+using Main.OBJETOS;
 using MySqlConnector;
 using Xunit;
 
@@ -47,6 +50,32 @@ namespace Tests
             conexao.Open();
             using var comando = new MySqlCommand(pSql, conexao);
             return comando.ExecuteScalar();
+        }
+
+        public static long Conta(string pSql) => Convert.ToInt64(Escalar(pSql));
+
+        public static Cliente NovoCliente(string pNome)
+        {
+            var model = new ClienteModel();
+            var cliente = new Cliente { codigo = model.GetProximoCodigo(), nome = pNome };
+            model.MODEL_SalvaSemConfirmacao(cliente);
+            return cliente;
+        }
+
+        public static Profissional NovoProfissional(string pNome)
+        {
+            var model = new ProfissionalModel();
+            var profissional = new Profissional { codigo = model.GetProximoCodigo(), nome = pNome, ativo = 1 };
+            model.MODEL_SalvaSemConfirmacao(profissional);
+            return profissional;
+        }
+
+        public static Servico NovoServico(string pDescricao, float pValor = 50)
+        {
+            var model = new ServicoModel();
+            var servico = new Servico { codigo = model.GetProximoCodigo(), descricao = pDescricao, valor = pValor, taxa_comissao = 10 };
+            model.MODEL_SalvaSemConfirmacao(servico);
+            return servico;
         }
 
         /// <summary>

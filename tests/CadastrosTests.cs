@@ -17,8 +17,6 @@ namespace Tests
     {
         public CadastrosTests() { BancoDeTeste.Garante(); }
 
-        private static long Conta(string pSql) => Convert.ToInt64(BancoDeTeste.Escalar(pSql));
-
         private static Cliente NovoCliente(ClienteController pController, string pNome, string pSexo = "F")
         {
             return new Cliente
@@ -56,14 +54,14 @@ namespace Tests
             var lida = controller.GetClientebyId(ana.id);
             Assert.Equal("(11) 5555-6666", lida.telefone_sec);
             Assert.Equal("/fotos/ana.png", lida.url_foto);
-            Assert.Equal(1, Conta("SELECT COUNT(*) FROM tclientes WHERE codigo = " + ana.codigo));
+            Assert.Equal(1, BancoDeTeste.Conta("SELECT COUNT(*) FROM tclientes WHERE codigo = " + ana.codigo));
             Assert.Equal(ana.id, controller.GetClientebyId(controller.GetClientebyId(bia.id).cliente_resp_id).id);
 
             // Sem e-mail (camposObrigatorios): a recusa mostra uma mensagem, que aqui não abre; nada é gravado.
             var semEmail = NovoCliente(controller, "Caio Sem Email", "M");
             semEmail.email = "";
             Assert.ThrowsAny<Exception>(() => controller.SalvarCliente(semEmail));
-            Assert.Equal(0, Conta("SELECT COUNT(*) FROM tclientes WHERE nome = 'Caio Sem Email'"));
+            Assert.Equal(0, BancoDeTeste.Conta("SELECT COUNT(*) FROM tclientes WHERE nome = 'Caio Sem Email'"));
 
             Apaga(controller, ana, bia);
         }
@@ -114,7 +112,7 @@ namespace Tests
             Assert.Equal(502, estatistica.ultima_comanda_id);
             Assert.Equal(120.25, estatistica.ultimo_valor_gasto);
             Assert.Equal(DateTime.Today, estatistica.ultima_visita.Date);
-            Assert.Equal(1, Conta("SELECT COUNT(*) FROM testatisticas_cliente WHERE cliente_id = " + cliente.id));
+            Assert.Equal(1, BancoDeTeste.Conta("SELECT COUNT(*) FROM testatisticas_cliente WHERE cliente_id = " + cliente.id));
             Apaga(controller, cliente);
         }
 

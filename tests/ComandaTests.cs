@@ -24,8 +24,6 @@ namespace Tests
     {
         public ComandaTests() { BancoDeTeste.Garante(); }
 
-        private static long Conta(string pSql) => Convert.ToInt64(BancoDeTeste.Escalar(pSql));
-
         #region Cadastros usados pelas comandas
 
         /// <summary>O caixa aberto, aberto como CaixaView o abre quando não há nenhum.</summary>
@@ -39,30 +37,6 @@ namespace Tests
                 caixas.Salvar();
             }
             return caixas.GetCaixaAberto();
-        }
-
-        private static Cliente NovoCliente(string pNome)
-        {
-            var model = new ClienteModel();
-            var cliente = new Cliente { codigo = model.GetProximoCodigo(), nome = pNome };
-            model.MODEL_SalvaSemConfirmacao(cliente);
-            return cliente;
-        }
-
-        private static Profissional NovoProfissional(string pNome)
-        {
-            var model = new ProfissionalModel();
-            var profissional = new Profissional { codigo = model.GetProximoCodigo(), nome = pNome, ativo = 1 };
-            model.MODEL_SalvaSemConfirmacao(profissional);
-            return profissional;
-        }
-
-        private static Servico NovoServico(string pDescricao, float pValor)
-        {
-            var model = new ServicoModel();
-            var servico = new Servico { codigo = model.GetProximoCodigo(), descricao = pDescricao, valor = pValor, taxa_comissao = 10 };
-            model.MODEL_SalvaSemConfirmacao(servico);
-            return servico;
         }
 
         private static Item NovoProduto(string pDescricao, float pPreco)
@@ -159,12 +133,12 @@ namespace Tests
         public void ComandaNovaRecebeProximoNumeroECaixaEGravaItensPagamentosLancamentosDeCaixaEEstoque()
         {
             Caixa caixa = CaixaAberto();
-            Cliente cliente = NovoCliente("Cliente Comanda Gravacao");
-            Profissional profissional = NovoProfissional("Profissional Comanda Gravacao");
-            Servico servico = NovoServico("Corte Comanda Gravacao", 80);
+            Cliente cliente = BancoDeTeste.NovoCliente("Cliente Comanda Gravacao");
+            Profissional profissional = BancoDeTeste.NovoProfissional("Profissional Comanda Gravacao");
+            Servico servico = BancoDeTeste.NovoServico("Corte Comanda Gravacao", 80);
             Item produto = NovoProduto("Xampu Comanda Gravacao", 25);
             var controller = new ComandaController();
-            long maior = Conta("SELECT COALESCE(MAX(num_comanda), 0) FROM tcomandas");
+            long maior = BancoDeTeste.Conta("SELECT COALESCE(MAX(num_comanda), 0) FROM tcomandas");
 
             Comanda comanda = NovaComanda(controller, cliente);
             Assert.Equal(maior + 1, comanda.num_comanda);
@@ -196,20 +170,20 @@ namespace Tests
             long tipoComanda = new TipoMvtoCaixaModel().GetDefaulMovimentoComanda().id;
             long contaCaixa = new ContaModel().ContaDefaultCaixa().id;
             string lctos = $"FROM tlancamentos_fluxo_caixa l JOIN thist_pagamentos_comanda p ON p.id = l.hist_mov_comanda_id WHERE l.comanda_id = {gravada.id}";
-            Assert.Equal(2, Conta($"SELECT COUNT(*) {lctos} AND l.vlr_lcto = p.vlr_movimento AND l.caixa_id = {caixa.id} AND l.cliente_id = {cliente.id} AND l.ind_cred_deb = 'C' AND l.status_lcto = 'INC' AND l.tipo_mvto_caixa_id = {tipoComanda} AND l.conta_id = {contaCaixa}"));
+            Assert.Equal(2, BancoDeTeste.Conta($"SELECT COUNT(*) {lctos} AND l.vlr_lcto = p.vlr_movimento AND l.caixa_id = {caixa.id} AND l.cliente_id = {cliente.id} AND l.ind_cred_deb = 'C' AND l.status_lcto = 'INC' AND l.tipo_mvto_caixa_id = {tipoComanda} AND l.conta_id = {contaCaixa}"));
 
             // Só o produto baixa estoque: uma saída da quantidade vendida.
-            Assert.Equal(1, Conta($"SELECT COUNT(*) FROM tmovimentos_estoque m JOIN titens_comanda i ON i.id = m.item_comanda_id WHERE i.comanda_id = {gravada.id}"));
-            Assert.Equal(1, Conta($"SELECT COUNT(*) FROM tmovimentos_estoque WHERE item_id = {produto.id} AND tipo = 'S' AND ABS(quantidade) = 2"));
+            Assert.Equal(1, BancoDeTeste.Conta($"SELECT COUNT(*) FROM tmovimentos_estoque m JOIN titens_comanda i ON i.id = m.item_comanda_id WHERE i.comanda_id = {gravada.id}"));
+            Assert.Equal(1, BancoDeTeste.Conta($"SELECT COUNT(*) FROM tmovimentos_estoque WHERE item_id = {produto.id} AND tipo = 'S' AND ABS(quantidade) = 2"));
         }
 
         [Fact]
         public void ComandaComNumeroJaGravadoSemClienteOuSemValorERecusada()
         {
             CaixaAberto();
-            Cliente cliente = NovoCliente("Cliente Comanda Recusa");
-            Profissional profissional = NovoProfissional("Profissional Comanda Recusa");
-            Servico servico = NovoServico("Escova Comanda Recusa", 40);
+            Cliente cliente = BancoDeTeste.NovoCliente("Cliente Comanda Recusa");
+            Profissional profissional = BancoDeTeste.NovoProfissional("Profissional Comanda Recusa");
+            Servico servico = BancoDeTeste.NovoServico("Escova Comanda Recusa", 40);
             var controller = new ComandaController();
 
             // Duas telas abertas ao mesmo tempo recebem o mesmo número; só a primeira grava.
@@ -218,7 +192,7 @@ namespace Tests
             Assert.Equal(primeira.num_comanda, segunda.num_comanda);
             Assert.True(SalvaComanda(controller, primeira, new List<AuxItensComanda> { ItemServico(profissional, servico) }, new List<HistPagamentoComanda>()));
             Assert.False(SalvaComanda(controller, segunda, new List<AuxItensComanda> { ItemServico(profissional, servico) }, new List<HistPagamentoComanda>()));
-            Assert.Equal(1, Conta($"SELECT COUNT(*) FROM tcomandas WHERE num_comanda = {primeira.num_comanda}"));
+            Assert.Equal(1, BancoDeTeste.Conta($"SELECT COUNT(*) FROM tcomandas WHERE num_comanda = {primeira.num_comanda}"));
             Assert.Equal(primeira.num_comanda + 1, controller.GetProximoNumeroComanda());
 
             // A própria comanda gravada de novo não conta como repetida.
@@ -236,10 +210,10 @@ namespace Tests
         public void ItemEPagamentoRemovidosDaComandaSaemAoGravarEValorAlteradoAtualizaOLancamento()
         {
             CaixaAberto();
-            Cliente cliente = NovoCliente("Cliente Comanda Edicao");
-            Profissional profissional = NovoProfissional("Profissional Comanda Edicao");
-            Servico corte = NovoServico("Corte Comanda Edicao", 60);
-            Servico unha = NovoServico("Unha Comanda Edicao", 30);
+            Cliente cliente = BancoDeTeste.NovoCliente("Cliente Comanda Edicao");
+            Profissional profissional = BancoDeTeste.NovoProfissional("Profissional Comanda Edicao");
+            Servico corte = BancoDeTeste.NovoServico("Corte Comanda Edicao", 60);
+            Servico unha = BancoDeTeste.NovoServico("Unha Comanda Edicao", 30);
             var controller = new ComandaController();
             Comanda comanda = NovaComanda(controller, cliente);
             Assert.True(SalvaComanda(controller, comanda,
@@ -262,19 +236,19 @@ namespace Tests
             Assert.Equal(60, gravada.valor_total);
             Assert.Equal(60, gravada.valor_pago);
             Assert.Equal(60d, Convert.ToDouble(BancoDeTeste.Escalar($"SELECT vlr_lcto FROM tlancamentos_fluxo_caixa WHERE hist_mov_comanda_id = {cartao.id}")));
-            Assert.Equal(1, Conta($"SELECT COUNT(*) FROM tlancamentos_fluxo_caixa WHERE hist_mov_comanda_id = {cartao.id}"));
+            Assert.Equal(1, BancoDeTeste.Conta($"SELECT COUNT(*) FROM tlancamentos_fluxo_caixa WHERE hist_mov_comanda_id = {cartao.id}"));
         }
 
         [Fact]
         public void PacoteLancadoNaComandaViraUmItemPorSessaoComPacoteServicoEPendenteDeRealizacao()
         {
             CaixaAberto();
-            Cliente cliente = NovoCliente("Cliente Comanda Pacote");
-            Profissional profissional = NovoProfissional("Profissional Comanda Pacote");
-            Servico hidratacao = NovoServico("Hidratacao Comanda Pacote", 70);
-            Servico escova = NovoServico("Escova Comanda Pacote", 45);
+            Cliente cliente = BancoDeTeste.NovoCliente("Cliente Comanda Pacote");
+            Profissional profissional = BancoDeTeste.NovoProfissional("Profissional Comanda Pacote");
+            Servico hidratacao = BancoDeTeste.NovoServico("Hidratacao Comanda Pacote", 70);
+            Servico escova = BancoDeTeste.NovoServico("Escova Comanda Pacote", 45);
             var pacotes = new PacoteModel();
-            var pacote = new Pacote { codigo = Conta("SELECT COALESCE(MAX(codigo), 0) + 1 FROM tpacotes"), descricao = "Pacote Comanda Teste" };
+            var pacote = new Pacote { codigo = BancoDeTeste.Conta("SELECT COALESCE(MAX(codigo), 0) + 1 FROM tpacotes"), descricao = "Pacote Comanda Teste" };
             pacotes.MODEL_SalvaSemConfirmacao(pacote);
             pacotes.SalvaItensPacote(new List<ItemPacote>
             {
@@ -307,11 +281,11 @@ namespace Tests
         public void ConsultaFiltraPorNumerosClienteProfissionalServicoDataPendenciaEPacote()
         {
             CaixaAberto();
-            Cliente cliente = NovoCliente("Cliente Comanda Consulta");
-            Profissional ana = NovoProfissional("Ana Comanda Consulta");
-            Profissional bia = NovoProfissional("Bia Comanda Consulta");
-            Servico corte = NovoServico("Corte Comanda Consulta", 100);
-            Servico unha = NovoServico("Unha Comanda Consulta", 100);
+            Cliente cliente = BancoDeTeste.NovoCliente("Cliente Comanda Consulta");
+            Profissional ana = BancoDeTeste.NovoProfissional("Ana Comanda Consulta");
+            Profissional bia = BancoDeTeste.NovoProfissional("Bia Comanda Consulta");
+            Servico corte = BancoDeTeste.NovoServico("Corte Comanda Consulta", 100);
+            Servico unha = BancoDeTeste.NovoServico("Unha Comanda Consulta", 100);
             Comanda quitada = ComandaGravada(cliente, ana, corte, 100);
             Comanda devendo = ComandaGravada(cliente, bia, unha, 40);
             Comanda credito = ComandaGravada(cliente, ana, unha, 100, 20);
@@ -348,9 +322,9 @@ namespace Tests
         public void ListaDoCaixaMostraSoComandasAbertasDoCaixaEAComandaEditadaPelaListaContinuaNele()
         {
             Caixa caixa = CaixaAberto();
-            Cliente cliente = NovoCliente("Cliente Comanda Lista");
-            Profissional profissional = NovoProfissional("Profissional Comanda Lista");
-            Servico servico = NovoServico("Corte Comanda Lista", 50);
+            Cliente cliente = BancoDeTeste.NovoCliente("Cliente Comanda Lista");
+            Profissional profissional = BancoDeTeste.NovoProfissional("Profissional Comanda Lista");
+            Servico servico = BancoDeTeste.NovoServico("Corte Comanda Lista", 50);
             Comanda aberta = ComandaGravada(cliente, profissional, servico, 20);
             Comanda fechada = ComandaGravada(cliente, profissional, servico, 50);
             fechada.fechada = 1;
@@ -375,8 +349,8 @@ namespace Tests
         public void ComandaApagadaSaiDaConsultaEDaListaDoCaixa()
         {
             Caixa caixa = CaixaAberto();
-            Cliente cliente = NovoCliente("Cliente Comanda Apagada");
-            Comanda comanda = ComandaGravada(cliente, NovoProfissional("Profissional Comanda Apagada"), NovoServico("Corte Comanda Apagada", 30), 10);
+            Cliente cliente = BancoDeTeste.NovoCliente("Cliente Comanda Apagada");
+            Comanda comanda = ComandaGravada(cliente, BancoDeTeste.NovoProfissional("Profissional Comanda Apagada"), BancoDeTeste.NovoServico("Corte Comanda Apagada", 30), 10);
             var controller = new ComandaController();
             Cliente_Comanda linha = controller.GetListComandas(null, cliente, null, null, DateTime.MinValue, DateTime.MaxValue, "").Single();
 

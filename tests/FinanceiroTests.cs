@@ -17,8 +17,6 @@ namespace Tests
     {
         public FinanceiroTests() { BancoDeTeste.Garante(); }
 
-        private static long Conta(string pSql) => Convert.ToInt64(BancoDeTeste.Escalar(pSql));
-
         private static TipoMovimento Tipo(long pCodigo) => new TipoMvtoCaixaModel().GetTipoMvtoCaixaByCodigo(pCodigo);
 
         /// <summary>

@@ -13,28 +13,26 @@ namespace Tests
     {
         public InicioTests() { BancoDeTeste.Garante(); }
 
-        private static long Conta(string pSql) => Convert.ToInt64(BancoDeTeste.Escalar(pSql));
-
         [Fact]
         public void BancoVazioRecebeEstruturaEDadosDefaultESegundoInicioNaoAcrescentaNada()
         {
             string[] tabelasDefault = { "tparametros", "ttipos_mvto_caixa", "tcontas", "tusuarios", "tclientes" };
-            long tabelas = Conta("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = DATABASE()");
-            long colunas = Conta("SELECT COUNT(*) FROM information_schema.columns WHERE table_schema = DATABASE()");
+            long tabelas = BancoDeTeste.Conta("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = DATABASE()");
+            long colunas = BancoDeTeste.Conta("SELECT COUNT(*) FROM information_schema.columns WHERE table_schema = DATABASE()");
             Assert.True(tabelas >= 30);
-            Assert.Equal(14, Conta("SELECT COUNT(*) FROM tparametros WHERE codigo BETWEEN '0001' AND '0014'"));
-            Assert.Equal(10, Conta("SELECT COUNT(*) FROM ttipos_mvto_caixa WHERE codigo BETWEEN 1 AND 10"));
-            Assert.Equal(3, Conta("SELECT COUNT(*) FROM tcontas WHERE codigo BETWEEN 1 AND 3"));
-            Assert.Equal(3, Conta("SELECT COUNT(*) FROM tusuarios WHERE login IN ('admin', 'profissional', 'caixa')"));
+            Assert.Equal(14, BancoDeTeste.Conta("SELECT COUNT(*) FROM tparametros WHERE codigo BETWEEN '0001' AND '0014'"));
+            Assert.Equal(10, BancoDeTeste.Conta("SELECT COUNT(*) FROM ttipos_mvto_caixa WHERE codigo BETWEEN 1 AND 10"));
+            Assert.Equal(3, BancoDeTeste.Conta("SELECT COUNT(*) FROM tcontas WHERE codigo BETWEEN 1 AND 3"));
+            Assert.Equal(3, BancoDeTeste.Conta("SELECT COUNT(*) FROM tusuarios WHERE login IN ('admin', 'profissional', 'caixa')"));
             Assert.Equal("CLIENTE GENERICO", BancoDeTeste.Escalar("SELECT UPPER(nome) FROM tclientes WHERE codigo = 1"));
             Assert.Equal("3", BancoDeTeste.Escalar("SELECT resposta FROM tparametros WHERE codigo = '0010'"));
-            var antes = Array.ConvertAll(tabelasDefault, t => Conta("SELECT COUNT(*) FROM " + t));
+            var antes = Array.ConvertAll(tabelasDefault, t => BancoDeTeste.Conta("SELECT COUNT(*) FROM " + t));
 
             BancoDeTeste.IniciaComoInicio();
 
-            Assert.Equal(tabelas, Conta("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = DATABASE()"));
-            Assert.Equal(colunas, Conta("SELECT COUNT(*) FROM information_schema.columns WHERE table_schema = DATABASE()"));
-            Assert.Equal(antes, Array.ConvertAll(tabelasDefault, t => Conta("SELECT COUNT(*) FROM " + t)));
+            Assert.Equal(tabelas, BancoDeTeste.Conta("SELECT COUNT(*) FROM information_schema.tables WHERE table_schema = DATABASE()"));
+            Assert.Equal(colunas, BancoDeTeste.Conta("SELECT COUNT(*) FROM information_schema.columns WHERE table_schema = DATABASE()"));
+            Assert.Equal(antes, Array.ConvertAll(tabelasDefault, t => BancoDeTeste.Conta("SELECT COUNT(*) FROM " + t)));
         }
 
         [Fact]

@@ -19,8 +19,6 @@ namespace Tests
     {
         public ProfissionaisTests() { BancoDeTeste.Garante(); }
 
-        private static long Conta(string pSql) => Convert.ToInt64(BancoDeTeste.Escalar(pSql));
-
         /// <summary>
         /// Como a tela monta o profissional novo: código do GetProximoCodigo e os obrigatórios.
         /// </summary>
@@ -66,7 +64,7 @@ namespace Tests
             inativa.ativo = 1;
             Assert.True(controller.SalvarProfissional(inativa));
             Assert.Empty(controller.GetListProfissionaisInativos("prf5"));
-            Assert.Equal(1, Conta("SELECT COUNT(*) FROM tprofissionais WHERE nome = 'Prf5 Ana' AND ativo = 1"));
+            Assert.Equal(1, BancoDeTeste.Conta("SELECT COUNT(*) FROM tprofissionais WHERE nome = 'Prf5 Ana' AND ativo = 1"));
         }
 
         [Fact]
@@ -90,8 +88,8 @@ namespace Tests
 
             // Depois da confirmação: o profissional e os vínculos com serviços.
             Assert.True(model.db.ForeingKeyDeleteCascade(livre.id, "tprofissionais", "id", "tservicos_profissional", "profissional_id"));
-            Assert.Equal(0, Conta("SELECT COUNT(*) FROM tprofissionais WHERE id = " + livre.id));
-            Assert.Equal(0, Conta("SELECT COUNT(*) FROM tservicos_profissional WHERE profissional_id = " + livre.id));
+            Assert.Equal(0, BancoDeTeste.Conta("SELECT COUNT(*) FROM tprofissionais WHERE id = " + livre.id));
+            Assert.Equal(0, BancoDeTeste.Conta("SELECT COUNT(*) FROM tservicos_profissional WHERE profissional_id = " + livre.id));
         }
 
         [Fact]
@@ -150,7 +148,7 @@ namespace Tests
             foreach (var linha in grade)
                 Assert.True(model.SetServico(linha.GetParente()));
 
-            Assert.Equal(2, Conta("SELECT COUNT(*) FROM tservicos_profissional WHERE profissional_id = " + prof.id));
+            Assert.Equal(2, BancoDeTeste.Conta("SELECT COUNT(*) FROM tservicos_profissional WHERE profissional_id = " + prof.id));
             Assert.Equal(12.5, model.GetPercentualComissao(prof, servicos[0]));
             Assert.Equal(5.0, model.GetPercentualComissao(prof, new ServicoModel().GetServicoById(servicos[1].id)));
             Assert.Contains(prof.id, model.GetProfissionaisParaServico(servicos[0].id).Select(p => p.id));

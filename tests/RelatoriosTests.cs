@@ -229,7 +229,7 @@ namespace Tests
             DataTable dados = controller.GetItensEstoque();
 
             Assert.Equal(new[] { "I9A|7|14|35", "I9B|4|4|12" },
-                         dados.Rows.Cast<DataRow>().Select(r => r["codigo"] + "|" + r["saldo_estoque"] + "|" + r["tot_valor_compra"] + "|" + r["tot_valor_venda"]));
+                         dados.Rows.Cast<DataRow>().Select(r => r["codigo"] + "|" + r["saldo_estoque"] + "|" + r["tot_valor_compra"] + "|" + r["tot_valor_venda"]).OrderBy(x => x));
             ConfereLayout("Main.REPORTS.RSuprimentos.EstoqueReport.rdlc", "EstoqueReportDT", Colunas(dados));
         }
 

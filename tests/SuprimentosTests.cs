@@ -22,8 +22,6 @@ namespace Tests
 
         public SuprimentosTests() { BancoDeTeste.Garante(); }
 
-        private static long Conta(string pSql) => Convert.ToInt64(BancoDeTeste.Escalar(pSql));
-
         /// <summary>
         /// Categoria com duas subcategorias, gravada como a tela de categorias grava.
         /// </summary>
@@ -111,7 +109,7 @@ namespace Tests
             var categoria = NovaCategoria(TAG + " CABELO");
             Assert.NotEqual(0, categoria.id);
             Assert.Equal(categoria.codigo + 1, new CategoriaItensController().GetProximoCodigo());
-            Assert.Equal(2, Conta("SELECT COUNT(*) FROM tsub_categoria_itens WHERE categoria_itens_id = " + categoria.id));
+            Assert.Equal(2, BancoDeTeste.Conta("SELECT COUNT(*) FROM tsub_categoria_itens WHERE categoria_itens_id = " + categoria.id));
 
             var tela = new CategoriaItensController();
             tela.ListCategoriaItensRefresh(TAG + " CABELO");
@@ -124,8 +122,8 @@ namespace Tests
             tela.AdicionaSubcategoria();
             tela.listSubCategoriaItens[1].descricao = TAG + " CABELO SUB C";
             tela.Salva();
-            Assert.Equal(2, Conta("SELECT COUNT(*) FROM tsub_categoria_itens WHERE categoria_itens_id = " + categoria.id));
-            Assert.Equal(1, Conta("SELECT COUNT(*) FROM tsub_categoria_itens WHERE descricao = '" + TAG + " CABELO SUB C' AND categoria_itens_id = " + categoria.id));
+            Assert.Equal(2, BancoDeTeste.Conta("SELECT COUNT(*) FROM tsub_categoria_itens WHERE categoria_itens_id = " + categoria.id));
+            Assert.Equal(1, BancoDeTeste.Conta("SELECT COUNT(*) FROM tsub_categoria_itens WHERE descricao = '" + TAG + " CABELO SUB C' AND categoria_itens_id = " + categoria.id));
 
             // A tela não grava sem descrição.
             var vazia = new CategoriaItensController();
