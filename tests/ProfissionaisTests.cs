@@ -68,6 +68,28 @@ namespace Tests
         }
 
         [Fact]
+        public void ProfissoesDaGradeGravamPesquisamEExcluem()
+        {
+            // CadastroProfissaoView: cada linha da grade gravada, a busca e a exclusão da selecionada.
+            var model = new ProfissaoModel();
+            var manicure = new Profissao { descricao = "Manicure P5" };
+            foreach (var profissao in new[] { manicure, new Profissao { descricao = "Cabeleireira P5" } })
+            {
+                model.profissao = profissao;
+                model.Salva();
+            }
+            manicure.descricao = "Manicure e Pedicure P5";
+            model.profissao = manicure;
+            model.Salva();
+
+            Assert.Equal(new[] { "Manicure e Pedicure P5" }, model.GetListProfissionais("Pedicure P5").Select(p => p.descricao));
+            Assert.Equal(2, model.GetListProfissionais("P5").Count);
+
+            model.Deleta(manicure);
+            Assert.Equal(new[] { "Cabeleireira P5" }, model.GetListProfissionais("P5").Select(p => p.descricao));
+        }
+
+        [Fact]
         public void ExcluirProfissionalLevaSeusServicosERecusaComHorarioOuComanda()
         {
             var controller = new ProfissionalController();

@@ -18,6 +18,12 @@ namespace Main.MODELS._Servicos
         /// </summary>
         public Profissao profissao;
         private string TABELA = "tprofissoes";
+
+        public ProfissaoModel()
+        {
+            MODEL_SetTabela(TABELA);
+        }
+
         internal IEnumerable GetAllProfissionais()
         {
             return db.Select<Profissao>(TABELA, null, null);
