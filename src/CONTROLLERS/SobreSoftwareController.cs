@@ -33,7 +33,7 @@ namespace Main.CONTROLLERS
         public void ContextMenu_VisitarSite_Click(object sender, RoutedEventArgs e)
         {
             // Opens the vendor site through the shell's default handler for the URL.
-            System.Diagnostics.Process.Start("http://www.softhouse.example");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("http://www.softhouse.example") { UseShellExecute = true });
         }
 
 

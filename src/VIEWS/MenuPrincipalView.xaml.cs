@@ -604,7 +604,7 @@ namespace Main.VIEWS
         /// </summary>
         private void lblLogoBraletec_PreviewMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Process.Start("http://www.fabricante.example");
+            Process.Start(new ProcessStartInfo("http://www.fabricante.example") { UseShellExecute = true });
         }
 
         /// <summary>
@@ -613,7 +613,7 @@ namespace Main.VIEWS
         /// </summary>
         private void btnSugestoes_Click_1(object sender, RoutedEventArgs e)
         {
-            Process.Start("http://www.fabricante.example/contato");
+            Process.Start(new ProcessStartInfo("http://www.fabricante.example/contato") { UseShellExecute = true });
         }
         private void MenuPrincipal_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {

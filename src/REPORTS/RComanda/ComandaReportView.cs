@@ -42,6 +42,8 @@ namespace Main.REPORTS.RComanda
                 item.valor_pago = cliComanda.valor_pago;
                 item.valor_total = cliComanda.valor_total;
                 item.fechada = cliComanda.fechada;
+                item.caixa_id = cliComanda.caixa_id;
+                item.num_pacote = cliComanda.num_pacote;
 
                 // The client name is read without a null check, so a ticket whose client id has no
                 // match throws here.
