@@ -253,6 +253,16 @@ namespace Tests
         }
 
         [Fact]
+        public void GradeGravadaDepoisDeUmaBuscaNaoApagaOsTiposQueABuscaNaoMostra()
+        {
+            var controller = new TipoMvtoCaixaController();
+            int antes = controller.GetListTipoMvtoCaixa("").Count;
+            // CadastroTipoMvtoCaixaView: busca "Sangria", Salvar grava só as linhas da grade.
+            new TipoMvtoCaixaModel().MODEL_AtualizaListaSemConfirmacao("ttipos_mvto_caixa", controller.GetListTipoMvtoCaixa("Sangria"));
+            Assert.Equal(antes, controller.GetListTipoMvtoCaixa("").Count);
+        }
+
+        [Fact]
         public void TitulosGravadosSaoAchadosPorNumeroParcelaEPeriodos()
         {
             var model = new TitulosModel();

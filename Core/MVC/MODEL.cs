@@ -319,8 +319,8 @@ namespace Core.MVC
 
         /// <summary>
         /// Faz a tabela refletir a lista de uma grade: insere os itens novos (id 0), atualiza os
-        /// alterados e exclui as linhas que atendem a pWhere (sem where, todas) e não estão mais na
-        /// lista. Devolve a lista com os ids gravados (null para lista nula, sem alterar nada).
+        /// alterados e exclui as linhas que atendem a pWhere e não estão mais na lista (sem where,
+        /// não exclui nada: a lista pode ser só o resultado de uma busca). Devolve a lista com os ids gravados (null para lista nula, sem alterar nada).
         /// </summary>
         public List<T> MODEL_AtualizaListaSemConfirmacao_Return<T>(string pTabela, List<T> pLista, string pWhere = null)
         {
@@ -340,7 +340,7 @@ namespace Core.MVC
                 }
             }
             var apagar = existentes.Keys.Except(pLista.Where(x => x != null).Select(x => Id(x))).Cast<object>().ToArray();
-            if (apagar.Length > 0)
+            if (pWhere != null && apagar.Length > 0)
                 MysqlConnect.ExecutaComando("DELETE FROM " + pTabela.Trim() + " WHERE id IN (" + string.Join(", ", apagar.Select((x, i) => "@p" + i)) + ")", apagar);
             return pLista;
         }
