@@ -223,6 +223,18 @@ namespace Tests
         }
 
         [Fact]
+        public void CaixaNovoAindaNaoGravadoNaoSomaLancamentosFeitosForaDeCaixa()
+        {
+            Lanca(59.5, 6, new ContaModel().GetContaByCodigo(2).id);
+            // CaixaView.VIEW_SalvarDados calcula os saldos antes de gravar o caixa novo (id 0).
+            var controller = new CaixaController();
+            controller.Novo();
+            controller.caixa.sld_inicial = 100;
+            controller.CalcularSaldoCaixa();
+            Assert.Equal(0, controller.caixa.sld_caixa);
+        }
+
+        [Fact]
         public void TipoDeMovimentoNovoDaGradeEntraNaListaDoSeuCreditoOuDebito()
         {
             var controller = new TipoMvtoCaixaController();

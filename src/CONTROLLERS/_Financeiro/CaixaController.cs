@@ -163,13 +163,14 @@ namespace Main.CONTROLLERS._Financeiro
         }
 
         /// <summary>
-        /// Only an open register is recalculated; a closed one keeps the balance it was saved with.
+        /// Only a saved, open register is recalculated; a closed one keeps the balance it was saved
+        /// with, and one not saved yet (id 0) has no entries, so its balance stays 0.
         /// Both sld_caixa and sld_final get credits minus debits, e.g. 500.00 in and 120.00 out
         /// gives 380.00.
         /// </summary>
         internal void CalcularSaldoCaixa()
         {
-            if (caixa != null && !caixa.isFechado())
+            if (caixa != null && caixa.id != 0 && !caixa.isFechado())
             {
                 caixa.sld_caixa = caixa.sld_final = (this.CalculaCreditosCaixa() - this.CalculaDebitosCaixa());
                 base.CONTROLLER_PropriedadeAlterada();
