@@ -210,16 +210,16 @@ namespace Tests
         }
 
         [Fact]
-        public void FluxoDeCaixaSaldoAteADataSomaSoOQueVemAntesDela()
+        public void FluxoDeCaixaSaldoAteADataSaoCreditosMenosDebitosAntesDelaSemCancelados()
         {
             long conta = new ContaModel().GetContaByCodigo(2).id;
             var controller = new LancamentoCaixaController();
-            double antes = controller.GetSaldoAteData(new DateTime(1985, 3, 1));
-            Lanca(100, 6, conta, 0, new DateTime(1985, 3, 1));
-            Lanca(40, 6, conta, 0, new DateTime(1985, 3, 2));
-            Assert.Equal(antes, controller.GetSaldoAteData(new DateTime(1985, 3, 1)));
-            Assert.Equal(antes + 100, controller.GetSaldoAteData(new DateTime(1985, 3, 2)));
-            Assert.Equal(antes + 140, controller.GetSaldoAteData(new DateTime(1985, 3, 3)));
+            double antes = controller.GetSaldoAteData(new DateTime(1985, 1, 1));
+            Lanca(500, 6, conta, 0, new DateTime(1985, 1, 1));
+            Lanca(200, 7, conta, 0, new DateTime(1985, 1, 10));
+            controller.CancelaLancamentosCaixa(Lanca(70, 6, conta, 0, new DateTime(1985, 1, 20)).id);
+            Assert.Equal(antes, controller.GetSaldoAteData(new DateTime(1985, 1, 1)));
+            Assert.Equal(antes + 300, controller.GetSaldoAteData(new DateTime(1985, 2, 1)));
         }
 
         [Fact]

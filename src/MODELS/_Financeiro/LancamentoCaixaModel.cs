@@ -349,8 +349,8 @@ namespace Main.MODELS._Financeiro
 
         internal double GetSaldoAteData(DateTime dtInicio)
         {
-            // Sums all entries before the date regardless of status or credit/debit sign.
-            return double.Parse(db.Sum(TABELA, "vlr_lcto", "data_lcto < " + DataBaseAdapter.FormatDateToSql(dtInicio)).ToString());
+            // Credits minus debits of the entries before the date; cancelled ones ('CAN') are left out.
+            return double.Parse(db.Sum(TABELA, "CASE ind_cred_deb WHEN 'C' THEN vlr_lcto WHEN 'D' THEN -vlr_lcto ELSE 0 END", "status_lcto<>'CAN' and data_lcto < " + DataBaseAdapter.FormatDateToSql(dtInicio)).ToString());
         }
     }
 }
