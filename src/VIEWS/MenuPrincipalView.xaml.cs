@@ -657,6 +657,12 @@ namespace Main.VIEWS
             view.ShowDialog();
         }
 
+        private void Financeiro_ContasRecebePagar_Consulta_Click(object sender, RoutedEventArgs e)
+        {
+            ConsultaTituloViews view = new ConsultaTituloViews();
+            view.Show();
+        }
+
         /// <summary>
         /// Manual cash entries open modally, so the menu stays blocked until that window closes.
         /// Commission payment, package registration and the client, service-by-client and cash
