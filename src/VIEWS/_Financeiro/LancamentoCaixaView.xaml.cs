@@ -93,6 +93,7 @@ namespace Main.VIEWS._Financeiro
         public LancamentoCaixaView(Main.OBJETOS.LancamentosFluxoCaixa pLancamento)
         {
             InitializeComponent();
+            VIEW_SetMenuBar(MenuBarLancamentoCaixa, "S,N,C");
             lancamento = pLancamento;
             Boolean bloqueia = true;
             MostraLancamento();
