@@ -210,16 +210,28 @@ namespace Tests
         }
 
         [Fact]
-        public void FluxoDeCaixaSaldoAteADataSomaSoOQueVemAntesDela()
+        public void FluxoDeCaixaSaldoAteADataSaoCreditosMenosDebitosAntesDelaSemCancelados()
         {
             long conta = new ContaModel().GetContaByCodigo(2).id;
             var controller = new LancamentoCaixaController();
-            double antes = controller.GetSaldoAteData(new DateTime(1985, 3, 1));
-            Lanca(100, 6, conta, 0, new DateTime(1985, 3, 1));
-            Lanca(40, 6, conta, 0, new DateTime(1985, 3, 2));
-            Assert.Equal(antes, controller.GetSaldoAteData(new DateTime(1985, 3, 1)));
-            Assert.Equal(antes + 100, controller.GetSaldoAteData(new DateTime(1985, 3, 2)));
-            Assert.Equal(antes + 140, controller.GetSaldoAteData(new DateTime(1985, 3, 3)));
+            double antes = controller.GetSaldoAteData(new DateTime(1985, 1, 1));
+            Lanca(500, 6, conta, 0, new DateTime(1985, 1, 1));
+            Lanca(200, 7, conta, 0, new DateTime(1985, 1, 10));
+            controller.CancelaLancamentosCaixa(Lanca(70, 6, conta, 0, new DateTime(1985, 1, 20)).id);
+            Assert.Equal(antes, controller.GetSaldoAteData(new DateTime(1985, 1, 1)));
+            Assert.Equal(antes + 300, controller.GetSaldoAteData(new DateTime(1985, 2, 1)));
+        }
+
+        [Fact]
+        public void CaixaNovoAindaNaoGravadoNaoSomaLancamentosFeitosForaDeCaixa()
+        {
+            Lanca(59.5, 6, new ContaModel().GetContaByCodigo(2).id);
+            // CaixaView.VIEW_SalvarDados calcula os saldos antes de gravar o caixa novo (id 0).
+            var controller = new CaixaController();
+            controller.Novo();
+            controller.caixa.sld_inicial = 100;
+            controller.CalcularSaldoCaixa();
+            Assert.Equal(0, controller.caixa.sld_caixa);
         }
 
         [Fact]
@@ -250,6 +262,16 @@ namespace Tests
             {
                 Apaga("ttipos_mvto_caixa", "descricao = 'Receita I7'");
             }
+        }
+
+        [Fact]
+        public void GradeGravadaDepoisDeUmaBuscaNaoApagaOsTiposQueABuscaNaoMostra()
+        {
+            var controller = new TipoMvtoCaixaController();
+            int antes = controller.GetListTipoMvtoCaixa("").Count;
+            // CadastroTipoMvtoCaixaView: busca "Sangria", Salvar grava só as linhas da grade.
+            new TipoMvtoCaixaModel().MODEL_AtualizaListaSemConfirmacao("ttipos_mvto_caixa", controller.GetListTipoMvtoCaixa("Sangria"));
+            Assert.Equal(antes, controller.GetListTipoMvtoCaixa("").Count);
         }
 
         [Fact]
