@@ -217,6 +217,18 @@ namespace Tests
         }
 
         [Fact]
+        public void RecebimentoApagadoLevaSuasLinhasDoEstoque()
+        {
+            var secador = NovoItem(NovaCategoria(TAG + " APAGA"), TAG + " secador", 90f);
+            var recebimento = NovoRecebimento(NovoFornecedor(TAG + " apaga"), 4403, DateTime.Today, (secador, 30, 50)).recebimento;
+            recebimento.id = GravaRecebimento(recebimento);
+
+            // Recebimento de Itens → Apagar, depois da confirmação.
+            Assert.True(new EstoqueModel().DeletaRecebimento(recebimento));
+            Assert.Equal(0, new EstoqueModel().GetSaldoItem(secador));
+        }
+
+        [Fact]
         public void ConsumoEAjusteBaixamEAcertamOSaldoEOGerenciamentoMostraOsMovimentos()
         {
             var categoria = NovaCategoria(TAG + " CONSUMO");

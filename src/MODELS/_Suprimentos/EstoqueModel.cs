@@ -203,7 +203,7 @@ namespace Main.MODELS._Suprimentos
 
         internal bool DeletaRecebimento(Recebimento pRecebimento)
         {
-            return db.Delete(TB_RECEBIMENTO, " id=" + pRecebimento.id);
+            return db.ForeingKeyDeleteCascade(pRecebimento.id, TB_RECEBIMENTO, "id", TABELA, "recebimento_id");
         }
 
         internal DataTable GetItensEstoqueDataTable(string pWhere)
