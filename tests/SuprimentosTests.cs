@@ -79,6 +79,7 @@ namespace Tests
                 if (itemModel.GetItemById(movimento.item_id).atualizaPrecoCompra())
                     itemModel.SetPrecoCompra(itemModel.GetItemById(movimento.item_id), movimento.valor_unitario);
             }
+            model.MODEL_AtualizaListaSemConfirmacao(MOVIMENTOS, pRecebimento.obj_ListMovimentos, "recebimento_id = " + id);
             return id;
         }
 
@@ -226,6 +227,24 @@ namespace Tests
             // Recebimento de Itens → Apagar, depois da confirmação.
             Assert.True(new EstoqueModel().DeletaRecebimento(recebimento));
             Assert.Equal(0, new EstoqueModel().GetSaldoItem(secador));
+        }
+
+        [Fact]
+        public void LinhaTiradaDoRecebimentoGravadoSaiDoEstoque()
+        {
+            var pente = NovoItem(NovaCategoria(TAG + " LINHA"), TAG + " pente", 8f);
+            var recebimento = NovoRecebimento(NovoFornecedor(TAG + " linha"), 4404, DateTime.Today, (pente, 50, 3), (pente, 30, 3)).recebimento;
+            long id = GravaRecebimento(recebimento);
+
+            // Reaberto pela consulta, a linha de 30 é removida da grade e o recebimento gravado.
+            var aberto = new RecebimentoController { recebimento = new Recebimento { id = id } };
+            aberto.RecebimentoRefresh();
+            aberto.recebimento.obj_ListMovimentos.RemoveAll(m => m.quantidade == 30);
+            GravaRecebimento(aberto.recebimento);
+
+            Assert.Equal(50, new EstoqueModel().GetSaldoItem(pente));
+            aberto.RecebimentoRefresh();
+            Assert.Single(aberto.recebimento.obj_ListMovimentos);
         }
 
         [Fact]

@@ -58,6 +58,7 @@ namespace Main.MODELS._Suprimentos
                             }
                         }
                     }
+                    MODEL_AtualizaListaSemConfirmacao(TABELA, pMovimentosEstoque, "recebimento_id = " + ret);
                     Mensagem.SalvarSucesso();
                     return ret;
                 }
