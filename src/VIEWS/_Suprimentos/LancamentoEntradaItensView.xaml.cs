@@ -87,7 +87,8 @@ namespace Main.VIEWS._Suprimentos
 
         private void VIEW_Loaded(object sender, RoutedEventArgs e)
         {
-            this.datePicker1.SelectedDate = DateTime.Now;
+            if (this.controller.recebimento.id == 0)
+                this.datePicker1.SelectedDate = DateTime.Now;
         }
     }
 }
