@@ -248,6 +248,20 @@ namespace Tests
         }
 
         [Fact]
+        public void GerenciamentoMostraOSaldoNovoDepoisDoAjuste()
+        {
+            var gel = NovoItem(NovaCategoria(TAG + " SALDO"), TAG + " gel", 7f);
+            GravaRecebimento(NovoRecebimento(NovoFornecedor(TAG + " saldo"), 4405, DateTime.Today, (gel, 5, 2)).recebimento);
+            // O item escolhido na tela, com o saldo que SelecionaItem calcula.
+            var gerenciamento = new GerenciamentoEstoqueController { item = gel, estoqueAtual = 5 };
+
+            // Ajuste de 5 para 7 gravado pela janela aberta do gerenciamento, que depois recarrega.
+            new EstoqueModel().MODEL_SalvaSemConfirmacao(MOVIMENTOS, new MovimentoEstoque { item_id = gel.id, tipo = "E", quantidade = 2, data_movimento = DateTime.Now });
+            gerenciamento.ListMovimentosEstoqueRefresh();
+            Assert.Equal(7, gerenciamento.estoqueAtual);
+        }
+
+        [Fact]
         public void ConsumoEAjusteBaixamEAcertamOSaldoEOGerenciamentoMostraOsMovimentos()
         {
             var categoria = NovaCategoria(TAG + " CONSUMO");

@@ -23,16 +23,16 @@ namespace Main.CONTROLLERS._Suprimentos
         {
             ListaParaSelecaoView selecaoView = new ListaParaSelecaoView();
             this.item = selecaoView.ShowLista<Item>(itemModel, new string[] { "codigo", "descricao" }) as Item;
-            // Selection may return null, and that null item is passed straight to the balance
-            // query; the balance is taken as of the current moment.
-            estoqueAtual = estoqueModel.GetSaldoItemEstqDataReferencia(item, DateTime.Now);
-        
 
             this.ListMovimentosEstoqueRefresh();
         }
 
         internal void ListMovimentosEstoqueRefresh()
         {
+            // Selection may return null, and that null item is passed straight to the balance
+            // query; the balance is taken as of the current moment.
+            estoqueAtual = estoqueModel.GetSaldoItemEstqDataReferencia(item, DateTime.Now);
+
             // With no item selected, the previous movement list is kept, but listeners are still
             // told that properties changed.
             if (this.item != null)
