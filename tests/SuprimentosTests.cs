@@ -79,6 +79,7 @@ namespace Tests
                 if (itemModel.GetItemById(movimento.item_id).atualizaPrecoCompra())
                     itemModel.SetPrecoCompra(itemModel.GetItemById(movimento.item_id), movimento.valor_unitario);
             }
+            model.MODEL_AtualizaListaSemConfirmacao(MOVIMENTOS, pRecebimento.obj_ListMovimentos, "recebimento_id = " + id);
             return id;
         }
 
@@ -214,6 +215,50 @@ namespace Tests
             var errado = NovoRecebimento(null, 1, DateTime.Today, (creme, 0, 20));
             Assert.Equal("Fornecedor deve ser inserido", errado.recebimento.ValidaObjeto());
             Assert.Equal("Quantidade deve ser inserida.", errado.recebimento.obj_ListMovimentos[0].ValidaObjeto());
+        }
+
+        [Fact]
+        public void RecebimentoApagadoLevaSuasLinhasDoEstoque()
+        {
+            var secador = NovoItem(NovaCategoria(TAG + " APAGA"), TAG + " secador", 90f);
+            var recebimento = NovoRecebimento(NovoFornecedor(TAG + " apaga"), 4403, DateTime.Today, (secador, 30, 50)).recebimento;
+            recebimento.id = GravaRecebimento(recebimento);
+
+            // Recebimento de Itens → Apagar, depois da confirmação.
+            Assert.True(new EstoqueModel().DeletaRecebimento(recebimento));
+            Assert.Equal(0, new EstoqueModel().GetSaldoItem(secador));
+        }
+
+        [Fact]
+        public void LinhaTiradaDoRecebimentoGravadoSaiDoEstoque()
+        {
+            var pente = NovoItem(NovaCategoria(TAG + " LINHA"), TAG + " pente", 8f);
+            var recebimento = NovoRecebimento(NovoFornecedor(TAG + " linha"), 4404, DateTime.Today, (pente, 50, 3), (pente, 30, 3)).recebimento;
+            long id = GravaRecebimento(recebimento);
+
+            // Reaberto pela consulta, a linha de 30 é removida da grade e o recebimento gravado.
+            var aberto = new RecebimentoController { recebimento = new Recebimento { id = id } };
+            aberto.RecebimentoRefresh();
+            aberto.recebimento.obj_ListMovimentos.RemoveAll(m => m.quantidade == 30);
+            GravaRecebimento(aberto.recebimento);
+
+            Assert.Equal(50, new EstoqueModel().GetSaldoItem(pente));
+            aberto.RecebimentoRefresh();
+            Assert.Single(aberto.recebimento.obj_ListMovimentos);
+        }
+
+        [Fact]
+        public void GerenciamentoMostraOSaldoNovoDepoisDoAjuste()
+        {
+            var gel = NovoItem(NovaCategoria(TAG + " SALDO"), TAG + " gel", 7f);
+            GravaRecebimento(NovoRecebimento(NovoFornecedor(TAG + " saldo"), 4405, DateTime.Today, (gel, 5, 2)).recebimento);
+            // O item escolhido na tela, com o saldo que SelecionaItem calcula.
+            var gerenciamento = new GerenciamentoEstoqueController { item = gel, estoqueAtual = 5 };
+
+            // Ajuste de 5 para 7 gravado pela janela aberta do gerenciamento, que depois recarrega.
+            new EstoqueModel().MODEL_SalvaSemConfirmacao(MOVIMENTOS, new MovimentoEstoque { item_id = gel.id, tipo = "E", quantidade = 2, data_movimento = DateTime.Now });
+            gerenciamento.ListMovimentosEstoqueRefresh();
+            Assert.Equal(7, gerenciamento.estoqueAtual);
         }
 
         [Fact]

@@ -58,6 +58,7 @@ namespace Main.MODELS._Suprimentos
                             }
                         }
                     }
+                    MODEL_AtualizaListaSemConfirmacao(TABELA, pMovimentosEstoque, "recebimento_id = " + ret);
                     Mensagem.SalvarSucesso();
                     return ret;
                 }
@@ -203,7 +204,7 @@ namespace Main.MODELS._Suprimentos
 
         internal bool DeletaRecebimento(Recebimento pRecebimento)
         {
-            return db.Delete(TB_RECEBIMENTO, " id=" + pRecebimento.id);
+            return db.ForeingKeyDeleteCascade(pRecebimento.id, TB_RECEBIMENTO, "id", TABELA, "recebimento_id");
         }
 
         internal DataTable GetItensEstoqueDataTable(string pWhere)
