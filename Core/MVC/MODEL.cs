@@ -320,7 +320,8 @@ namespace Core.MVC
         /// <summary>
         /// Faz a tabela refletir a lista de uma grade: insere os itens novos (id 0), atualiza os
         /// alterados e exclui as linhas que atendem a pWhere e não estão mais na lista (sem where,
-        /// não exclui nada: a lista pode ser só o resultado de uma busca). Devolve a lista com os ids gravados (null para lista nula, sem alterar nada).
+        /// não exclui nada: a lista pode ser só o resultado de uma busca). Devolve a lista com os ids
+        /// gravados (null para lista nula, sem alterar nada).
         /// </summary>
         public List<T> MODEL_AtualizaListaSemConfirmacao_Return<T>(string pTabela, List<T> pLista, string pWhere = null)
         {
