@@ -28,6 +28,9 @@ namespace Main.VIEWS
         /// default id.
         /// </summary>
         private Cliente clienteResp = new Cliente();
+        // Set when the constructor is handed an unsaved client, so Window_Loaded keeps its typed
+        // data instead of opening a blank record.
+        private bool clienteNaoSalvo;
 
         // Controller
         public ClienteController controller = new ClienteController();
@@ -69,6 +72,7 @@ namespace Main.VIEWS
             if (pCliente == null || pCliente.id == 0)
             {
                 this.MostraCliente(pCliente);
+                this.clienteNaoSalvo = pCliente != null;
             }else{
                 // Seleciona o registro pesquisado
                 dgdClientes.SelectedItem = pCliente;
@@ -118,8 +122,8 @@ namespace Main.VIEWS
             try
             {
                 listEstados = controller.GetListEstados();
-                // Only opens a blank record when no constructor already selected a client.
-                if (dgdClientes.SelectedItem == null)
+                // Only opens a blank record when no constructor already selected or filled a client.
+                if (dgdClientes.SelectedItem == null && !this.clienteNaoSalvo)
                 {
                     this.VIEW_NovoDado();
                 }
