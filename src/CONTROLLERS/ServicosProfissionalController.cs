@@ -24,6 +24,9 @@ namespace Main.CONTROLLERS
         internal List<AuxServicosProfissional> GetListServicosProfissional(Main.OBJETOS.Profissional pProfissional)
         {
             List<AuxServicosProfissional> retorno = new List<AuxServicosProfissional>();
+            // With no professional selected (e.g. after a search) the services grid is empty.
+            if (pProfissional == null)
+                return retorno;
             
             List<Main.OBJETOS.ServicosProfissional> listParente = profissionais.GetServicos(pProfissional);
 
@@ -53,8 +56,9 @@ namespace Main.CONTROLLERS
             }
         }
         /// <summary>
-        /// Saves every link after one confirmation. A failure partway through leaves the earlier
-        /// links saved and passes the exception up.
+        /// Saves every link after one confirmation; each row gets its saved id back, so a second
+        /// save updates it. A failure partway through leaves the earlier links saved and passes
+        /// the exception up.
         /// </summary>
         internal void SalvaListaServicosProfissional(List<AuxServicosProfissional> pServicosProfissional)
         {
@@ -64,7 +68,9 @@ namespace Main.CONTROLLERS
                 {
                     foreach (AuxServicosProfissional item in pServicosProfissional)
                     {
-                        profissionais.SetServico(item.GetParente());
+                        ServicosProfissional pai = item.GetParente();
+                        profissionais.SetServico(pai);
+                        item.id = pai.id;
                     }
                     Mensagem.SalvarSucesso();
                 }
