@@ -218,6 +218,20 @@ namespace Tests
         }
 
         [Fact]
+        public void CarteiraSalvaDuasVezesAtualizaALinhaSemDuplicar()
+        {
+            var controller = new CarteiraClientesController();
+            var prof = NovoProfissional(new ProfissionalController(), "Ct12 Duas Vezes");
+            // A linha adicionada na grade, com o cliente genérico (id 1).
+            var grade = new List<CarteiraClientes> { new Cliente_CarteiraClientes { profissional_id = prof.id, cliente_id = 1, ativo = 1 } };
+
+            // Salvar duas vezes a mesma grade; a mensagem de sucesso aqui não abre.
+            Assert.ThrowsAny<Exception>(() => controller.Salva(grade));
+            Assert.ThrowsAny<Exception>(() => controller.Salva(grade));
+            Assert.Equal(1, BancoDeTeste.Conta("SELECT COUNT(*) FROM tcarteira_clientes WHERE profissional_id = " + prof.id));
+        }
+
+        [Fact]
         public void PacoteComItensValidaGravaReabreRemoveItemEExclui()
         {
             var controller = new PacoteController();

@@ -62,9 +62,9 @@ namespace Main.CONTROLLERS
 
         /// <summary>
         /// Every entry must be a Cliente_CarteiraClientes or the cast in the loop throws. Each is
-        /// copied to a CarteiraClientes keeping its id and active flag. Rows saved before a failure
-        /// stay saved, and the success message appears once, only after the whole list went
-        /// through.
+        /// copied to a CarteiraClientes keeping its id and active flag, and gets the saved id back,
+        /// so a second save updates it. Rows saved before a failure stay saved, and the success
+        /// message appears once, only after the whole list went through.
         /// </summary>
         internal void Salva(ICollection Lista)
         {
@@ -80,7 +80,7 @@ namespace Main.CONTROLLERS
                         ativo = item.ativo
                     };
 
-                    carteiras.MODEL_SalvaSemConfirmacao(lCarteira);    
+                    item.id = carteiras.MODEL_SalvaSemConfirmacao(lCarteira);    
                     
                 }
 

@@ -30,7 +30,8 @@ namespace Main.VIEWS._Profissional._Cliente
         CarteiraClientesController controller = new CarteiraClientesController();
         List<Cliente_CarteiraClientes> listClientes;
         /// <summary>
-        /// Set when a client is added, and cleared when another professional is selected.
+        /// Set when a client is added, and cleared after saving or when another professional is
+        /// selected.
         /// </summary>
         bool CarteiraClientesAlterada = false;
 
@@ -67,6 +68,7 @@ namespace Main.VIEWS._Profissional._Cliente
                 // Only rows the grid helper reports as changed are cast and saved.
                 List<CarteiraClientes> listClientes = DataGridHelper.GetListAtualizado(dgdClientes).Cast<CarteiraClientes>().ToList<CarteiraClientes>();
                 controller.Salva(listClientes);
+                CarteiraClientesAlterada = false;
             }
             dgdClientes.Tag = null;
         }
