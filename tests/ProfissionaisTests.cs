@@ -232,6 +232,21 @@ namespace Tests
         }
 
         [Fact]
+        public void PacoteTomaOValorDeCadaServicoEOTotalSomaQuantidadeVezesValor()
+        {
+            var controller = new PacoteController();
+            controller.ListPacotesRefresh();
+            controller.NovoPacote();
+            controller.AdicionaServico(BancoDeTeste.NovoServico("pv12 corte", 50));
+            controller.AdicionaServico(BancoDeTeste.NovoServico("pv12 escova", 30));
+            controller.itensPacote[0].quantidade = 2;
+            controller.itensPacote[1].quantidade = 1;
+
+            Assert.Equal(new[] { 50f, 30f }, controller.itensPacote.Select(i => i.valor));
+            Assert.Equal(130.0, controller.valorTotal);
+        }
+
+        [Fact]
         public void PacoteComItensValidaGravaReabreRemoveItemEExclui()
         {
             var controller = new PacoteController();

@@ -158,8 +158,8 @@ namespace Main.CONTROLLERS._Servicos
                 }
 
                 // pacote_id comes from the current package and is 0 while it is unsaved; Salvar
-                // repoints it later.
-                ItemPacote itemPacote = new ItemPacote(){ pacote_id=this.pacote.id, servico_id=pServico.id, obj_Servico=pServico };
+                // repoints it later. The item is priced from the service.
+                ItemPacote itemPacote = new ItemPacote(){ pacote_id=this.pacote.id, servico_id=pServico.id, obj_Servico=pServico, valor=pServico.valor };
                 itensPacote.Add(itemPacote);
 
                 CONTROLLER_PropriedadeAlterada();
