@@ -247,6 +247,31 @@ namespace Tests
         }
 
         [Fact]
+        public void NovoDepoisDeSelecionarPacoteSalvoMostraPacoteEmBrancoSemItens()
+        {
+            var controller = new PacoteController();
+            var model = new PacoteModel();
+            var salvo = new Pacote { codigo = 95601, descricao = "pn12 salvo" };
+            model.MODEL_SalvaSemConfirmacao(salvo);
+            model.SalvaItensPacote(new List<ItemPacote> { new ItemPacote { pacote_id = salvo.id, servico_id = BancoDeTeste.NovoServico("pn12 corte").id, quantidade = 1 } }, salvo);
+
+            // A tela abre com um pacote em branco na lista e o usuário seleciona o salvo.
+            controller.ListPacotesRefresh();
+            controller.NovoPacote();
+            controller.CONTROLLER_SetAlteracaoCommitada();
+            controller.SetPacoteSelecionado(salvo);
+            int linhas = controller.listaPacotes.Count;
+            int avisos = 0;
+            controller.PropertyChanged += (s, e) => avisos++;
+
+            controller.NovoPacote();
+            Assert.Equal(0, controller.pacote.id);
+            Assert.Empty(controller.itensPacote);
+            Assert.NotEqual(0, avisos);
+            Assert.Equal(linhas, controller.listaPacotes.Count);
+        }
+
+        [Fact]
         public void PacoteComItensValidaGravaReabreRemoveItemEExclui()
         {
             var controller = new PacoteController();

@@ -66,13 +66,13 @@ namespace Main.CONTROLLERS._Servicos
             pacote = new Pacote();
 
             // A package with id 0 is unsaved; only one may sit in the list at a time, so a second
-            // "new" leaves the list and items unchanged.
+            // "new" adds no row, but still shows a blank package with no items.
             if (listaPacotes.Where(x => x.id == 0).FirstOrDefault()==null)
             {
                 listaPacotes.Add(pacote);
-                itensPacote = new List<ItemPacote>();
-                CONTROLLER_PropriedadeAlterada();
             }
+            itensPacote = new List<ItemPacote>();
+            CONTROLLER_PropriedadeAlterada();
         }
 
         internal void Salvar()
