@@ -218,6 +218,60 @@ namespace Tests
         }
 
         [Fact]
+        public void CarteiraSalvaDuasVezesAtualizaALinhaSemDuplicar()
+        {
+            var controller = new CarteiraClientesController();
+            var prof = NovoProfissional(new ProfissionalController(), "Ct12 Duas Vezes");
+            // A linha adicionada na grade, com o cliente genérico (id 1).
+            var grade = new List<CarteiraClientes> { new Cliente_CarteiraClientes { profissional_id = prof.id, cliente_id = 1, ativo = 1 } };
+
+            // Salvar duas vezes a mesma grade; a mensagem de sucesso aqui não abre.
+            Assert.ThrowsAny<Exception>(() => controller.Salva(grade));
+            Assert.ThrowsAny<Exception>(() => controller.Salva(grade));
+            Assert.Equal(1, BancoDeTeste.Conta("SELECT COUNT(*) FROM tcarteira_clientes WHERE profissional_id = " + prof.id));
+        }
+
+        [Fact]
+        public void PacoteTomaOValorDeCadaServicoEOTotalSomaQuantidadeVezesValor()
+        {
+            var controller = new PacoteController();
+            controller.ListPacotesRefresh();
+            controller.NovoPacote();
+            controller.AdicionaServico(BancoDeTeste.NovoServico("pv12 corte", 50));
+            controller.AdicionaServico(BancoDeTeste.NovoServico("pv12 escova", 30));
+            controller.itensPacote[0].quantidade = 2;
+            controller.itensPacote[1].quantidade = 1;
+
+            Assert.Equal(new[] { 50f, 30f }, controller.itensPacote.Select(i => i.valor));
+            Assert.Equal(130.0, controller.valorTotal);
+        }
+
+        [Fact]
+        public void NovoDepoisDeSelecionarPacoteSalvoMostraPacoteEmBrancoSemItens()
+        {
+            var controller = new PacoteController();
+            var model = new PacoteModel();
+            var salvo = new Pacote { codigo = 95601, descricao = "pn12 salvo" };
+            model.MODEL_SalvaSemConfirmacao(salvo);
+            model.SalvaItensPacote(new List<ItemPacote> { new ItemPacote { pacote_id = salvo.id, servico_id = BancoDeTeste.NovoServico("pn12 corte").id, quantidade = 1 } }, salvo);
+
+            // A tela abre com um pacote em branco na lista e o usuário seleciona o salvo.
+            controller.ListPacotesRefresh();
+            controller.NovoPacote();
+            controller.CONTROLLER_SetAlteracaoCommitada();
+            controller.SetPacoteSelecionado(salvo);
+            int linhas = controller.listaPacotes.Count;
+            int avisos = 0;
+            controller.PropertyChanged += (s, e) => avisos++;
+
+            controller.NovoPacote();
+            Assert.Equal(0, controller.pacote.id);
+            Assert.Empty(controller.itensPacote);
+            Assert.NotEqual(0, avisos);
+            Assert.Equal(linhas, controller.listaPacotes.Count);
+        }
+
+        [Fact]
         public void PacoteComItensValidaGravaReabreRemoveItemEExclui()
         {
             var controller = new PacoteController();

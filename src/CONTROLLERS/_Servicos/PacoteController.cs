@@ -66,13 +66,13 @@ namespace Main.CONTROLLERS._Servicos
             pacote = new Pacote();
 
             // A package with id 0 is unsaved; only one may sit in the list at a time, so a second
-            // "new" leaves the list and items unchanged.
+            // "new" adds no row, but still shows a blank package with no items.
             if (listaPacotes.Where(x => x.id == 0).FirstOrDefault()==null)
             {
                 listaPacotes.Add(pacote);
-                itensPacote = new List<ItemPacote>();
-                CONTROLLER_PropriedadeAlterada();
             }
+            itensPacote = new List<ItemPacote>();
+            CONTROLLER_PropriedadeAlterada();
         }
 
         internal void Salvar()
@@ -158,8 +158,8 @@ namespace Main.CONTROLLERS._Servicos
                 }
 
                 // pacote_id comes from the current package and is 0 while it is unsaved; Salvar
-                // repoints it later.
-                ItemPacote itemPacote = new ItemPacote(){ pacote_id=this.pacote.id, servico_id=pServico.id, obj_Servico=pServico };
+                // repoints it later. The item is priced from the service.
+                ItemPacote itemPacote = new ItemPacote(){ pacote_id=this.pacote.id, servico_id=pServico.id, obj_Servico=pServico, valor=pServico.valor };
                 itensPacote.Add(itemPacote);
 
                 CONTROLLER_PropriedadeAlterada();
