@@ -58,9 +58,8 @@ namespace Main.VIEWS._Financeiro
         /// Construtor para Edicão
         /// </summary>
         public LancamentoCaixaView(Main.OBJETOS.LacamentosFluxoCaixaOBJ pLcto)
+            : this((Main.OBJETOS.LancamentosFluxoCaixa)pLcto)
         {
-            InitializeComponent();
-            VIEW_SetMenuBar(MenuBarLancamentoCaixa, "S,N,C");
         }
 
         /// <summary>
