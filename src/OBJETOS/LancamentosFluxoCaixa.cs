@@ -86,9 +86,6 @@ namespace Main.OBJETOS
     /// </summary>
     public class LacamentosFluxoCaixaOBJ : LancamentosFluxoCaixa
     {
-        /// <summary>
-        /// conta_id is not copied here and stays 0.
-        /// </summary>
         public LacamentosFluxoCaixaOBJ(LancamentosFluxoCaixa pHistMov)
         {
             this.id = pHistMov.id;
@@ -107,6 +104,7 @@ namespace Main.OBJETOS
             this.hist_mov_comanda_id = pHistMov.hist_mov_comanda_id;
             this.descricao = pHistMov.descricao;
             this.profissional_id = pHistMov.profissional_id;
+            this.conta_id = pHistMov.conta_id;
         }
 
         public Cliente cliente { get; set; }

@@ -84,7 +84,7 @@ namespace Main.VIEWS._Financeiro
             controller.Salvar();
             // The selection index is kept because refreshing the grid can reset it.
             int index = this.dgdCaixas.SelectedIndex;
-            this.caixa = controller.GetCaixaAberto();
+            this.caixa = controller.caixa;
             this.AtualizaDataGridCaixas();
             this.dgdCaixas.SelectedIndex = index;
             this.Close();
@@ -261,7 +261,8 @@ namespace Main.VIEWS._Financeiro
 
         public Caixa GetCaixa()
         {
-            return this.caixa;
+            // The register saved here, opened or closed; else the one chosen in the grid.
+            return this.caixa.id != 0 ? this.caixa : this.controller.caixa;
         }
 
 

@@ -285,6 +285,7 @@ namespace Main.VIEWS._Financeiro
             // refresh.
             caixa = view.GetCaixa();
             VIEW_PesquisarDados(sender, e);
+            BloqueiaAcoes();
         }
 
         private void btnLancarComanda_Click(object sender, RoutedEventArgs e)

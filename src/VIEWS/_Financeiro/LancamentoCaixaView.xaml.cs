@@ -95,12 +95,12 @@ namespace Main.VIEWS._Financeiro
             VIEW_SetMenuBar(MenuBarLancamentoCaixa, "S,N,C");
             lancamento = pLancamento;
             Boolean bloqueia = true;
+            caixa = caixaController.GetCaixaById(pLancamento.caixa_id);
+            cliente = controller.clienteModel.GetClienteById(pLancamento.cliente_id);
+            fornecedor = controller.fornecedorModel.GetFornecedorById(pLancamento.fornecedor_id);
             MostraLancamento();
             btnComanda.IsEnabled = true;
             txtComanda.IsEnabled = true;
-            // Read after MostraLancamento, so the caixa fields shown come from the default Caixa,
-            // not from the entry's own caixa.
-            caixa = caixaController.GetCaixaById(pLancamento.caixa_id);
             if (lancamento.ind_cred_deb == "C")
                 cbxIndCredDeb.SelectedIndex = 0;
             else

@@ -55,8 +55,10 @@ namespace Main.VIEWS._Financeiro
 
     public override void VIEW_NovoDado(object sender = null, RoutedEventArgs e = null)
     {
-      // The new title has no dates preset, unlike the one built in the constructor.
-      this.DataContext = new Titulo();
+      // Both dates start at the current time, as in the constructor.
+      titulo = new Titulo();
+      titulo.data_emissao = titulo.data_vencimento = System.DateTime.Now;
+      this.DataContext = titulo;
     }
     
     private void cbxLancarParcelas_Checked(object sender, RoutedEventArgs e)
