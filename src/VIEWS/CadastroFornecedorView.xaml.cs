@@ -73,9 +73,8 @@ namespace Main.VIEWS
 
         public override void VIEW_ApagarDados(object sender, RoutedEventArgs e)
         {
-            // The grid is refreshed but the list is not reloaded, unlike the save path.
             controller.Delete();
-            dgdFornecedores.Items.Refresh();
+            AtualizaDataGridFornecedores();
         }
 
         public override void VIEW_NovoDado(object sender = null, RoutedEventArgs e = null)

@@ -20,8 +20,8 @@ namespace Main.VIEWS
         public ClienteController controller = new ClienteController();
 
         /// <summary>
-        /// Responsible client of the one shown; starts as an empty Cliente so a new record saves
-        /// with its id.
+        /// Responsible client of the one shown; an empty Cliente for a new record, which then
+        /// saves with id 0.
         /// </summary>
         public Cliente clienteResp = new Cliente();
 
@@ -164,6 +164,7 @@ namespace Main.VIEWS
         {
             base.VIEW_NovoDado(sender, e);
             this.dgdClientes.SelectedItem = null;
+            this.clienteResp = new Cliente();
             // Each new record shows the next code before anything is typed.
             this.txtCodigo.Text = controller.GetProximoCodigo().ToString();
             Keyboard.Focus(this.txtNome);
