@@ -92,6 +92,7 @@ namespace Main.CONTROLLERS
                 // number must be unique.
                 SalvaItensComanda(itensComanda, comanda.num_comanda);
                 SalvaPagamentoComanda(pPagamentos, comanda.num_comanda);
+                clientes.AtualizaEstatisticas(comanda.cliente_id, comanda.id, comanda.valor_total);
 
                 Mensagem.SalvarSucesso();
                 return true;
@@ -127,8 +128,8 @@ namespace Main.CONTROLLERS
 
                 SalvaItensComanda(itensComanda, comanda.num_comanda);
                 SalvaPagamentoComanda(pPagamentos, comanda.num_comanda);
-                // Unlike a plain tab, saving a package also updates client statistics and posts
-                // the payments to the cash register, on every save.
+                // Like a plain tab, saving a package updates client statistics; it also posts the
+                // payments to the cash register here, on every save.
                 clientes.AtualizaEstatisticas(comanda.cliente_id, comanda.id, comanda.valor_total);
                 model.SalvaLancamentosCaixaDePagamentos(pPagamentos, comanda);
 

@@ -152,7 +152,9 @@ namespace Main.VIEWS._Servico._Comanda
 
             Profissional profissionalSelecionado = listaSelecao.ShowLista<Profissional> (new ProfissionalModel(), new[] { "codigo", "nome" }, pFiltro:txtProfissionalCodigo_ItemComanda.Text, pWhere:"ativo = 1", pOrderby:"codigo desc") as Profissional;
             itemSelecionado.profissional = profissionalSelecionado;
-            // Recalculates with the new professional, but taxaComissao keeps its previous value.
+            // Recalculates with the new professional's rate for the chosen service.
+            if (itemSelecionado.servico != null && itemSelecionado.profissional != null)
+                taxaComissao = (float)new ProfissionalModel().GetPercentualComissao(itemSelecionado.profissional, itemSelecionado.servico);
             btnCalcularValore_Click(sender, e);
             PropriedadeAlterada();
         }

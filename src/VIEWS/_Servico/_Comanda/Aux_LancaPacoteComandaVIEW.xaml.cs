@@ -118,12 +118,12 @@ namespace Main.VIEWS._Servico._Comanda
         }
         private void btnCalcularValore_Click(object sender, RoutedEventArgs e)
         {
-            // Uses the service of the first pending line when there is one; otherwise an empty
-            // Servico is passed to the rate lookup.
+            // Uses the service of the chosen package's first item when there is one; otherwise an
+            // empty Servico is passed to the rate lookup.
             Servico serivco = new Servico();
             try
             {
-                serivco = listItensComanda[0].obj_Servico;
+                serivco = listItensPacote[0].obj_Servico;
             }
             catch(Exception ex) { }
 

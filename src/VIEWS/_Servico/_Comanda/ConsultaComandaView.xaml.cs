@@ -200,6 +200,7 @@ namespace Main.VIEWS._Servico._Comanda
             OBJETOS.Cliente_Comanda comanda = this.dgdComandas.SelectedItem as OBJETOS.Cliente_Comanda;
             CadastroComandaView frmComanda = new CadastroComandaView(comanda.GetParente());
             frmComanda.ShowDialog();
+            VIEW_PesquisarDados(sender, e);
         }
     }
 
