@@ -23,11 +23,8 @@ namespace Main.VIEWS._Financeiro
     {
       this.InitializeComponent();
       this.VIEW_SetMenuBar(this.MenuBar, "S,N,C");
-      // Both dates start at the current time, so the date check passes for an untouched form.
-      titulo = new Titulo();
       this.cbxTipo.ItemsSource = TiposTitulo.GetTipos();
-      titulo.data_emissao = titulo.data_vencimento = System.DateTime.Now;
-      this.DataContext = titulo;
+      VIEW_NovoDado();
       Valida.IsObrigatorio(this.cbxTipo);
     }
 
@@ -55,7 +52,7 @@ namespace Main.VIEWS._Financeiro
 
     public override void VIEW_NovoDado(object sender = null, RoutedEventArgs e = null)
     {
-      // Both dates start at the current time, as in the constructor.
+      // Both dates start at the current time, so the date check passes for an untouched form.
       titulo = new Titulo();
       titulo.data_emissao = titulo.data_vencimento = System.DateTime.Now;
       this.DataContext = titulo;
