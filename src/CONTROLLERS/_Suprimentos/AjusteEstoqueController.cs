@@ -54,8 +54,9 @@ namespace Main.CONTROLLERS._Suprimentos
                     movimento.tipo = "S";
                 }
                 long id =     model.SalvaMovimento(movimento);
-                // A returned id of zero leaves the movement id unchanged.
+                // A returned id of zero means nothing was saved, so the entered adjustment stays.
                 if (id != 0) movimento.id = id;
+                else return false;
                 // Novo replaces the movement, so the id set above is not kept after the save.
                 Novo();
                 return true;

@@ -44,7 +44,7 @@ namespace Main.CONTROLLERS._Suprimentos
                 {
                     movimento.id = ret;
                 }
-                return true;
+                return ret != 0;
             }
             else
             {

@@ -93,8 +93,10 @@ namespace Main.MODELS._Suprimentos
         {
             if (Mensagem.ConfirmaSalvar())
             {           
-                Mensagem.SalvarSucesso();
-                return MODEL_SalvaSemConfirmacao(TABELA, pMovimentosEstoque);
+                Int64 ret = MODEL_SalvaSemConfirmacao(TABELA, pMovimentosEstoque);
+                if (ret != 0)
+                    Mensagem.SalvarSucesso();
+                return ret;
             }
             else
             {

@@ -56,9 +56,9 @@ namespace Main.VIEWS._Suprimentos
         txtItemCodigo.IsEnabled = false;
         btnSelecionaItem.IsEnabled = false;
         txtItemDescricao.IsEnabled = false;
+        // A new movement is started only after a save; a failed one keeps the entered data.
+        controller.Novo();
       }
-      // A new movement is started whether or not the save succeeded.
-      controller.Novo();
     }
 
     public override void VIEW_NovoDado(object sender = null, RoutedEventArgs e = null)
