@@ -72,8 +72,7 @@ namespace Main.CONTROLLERS._Suprimentos
            set
            {
                _item = value;
-               // The change notice is raised with the name "pItem", not "item".
-               CONTROLLER_PropriedadeAlterada(this, "pItem");
+               CONTROLLER_PropriedadeAlterada(this, "item");
            }
        
         }
@@ -100,8 +99,9 @@ namespace Main.CONTROLLERS._Suprimentos
             }
             set
             {
-                // The item keeps the path part of the image's BaseUri; value must not be null.
-                _item.url_imagem = value.BaseUri.AbsolutePath;
+                // The item keeps the file path the image was loaded from (its UriSource, else its
+                // BaseUri); value must not be null.
+                _item.url_imagem = (value.UriSource ?? value.BaseUri).LocalPath;
                 _imagemItem = value;
             }
         }
