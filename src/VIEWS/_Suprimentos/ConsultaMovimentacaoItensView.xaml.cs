@@ -44,6 +44,8 @@ namespace Main.VIEWS._Suprimentos
         private void dgdMovimentosEstoque_LoadingRow(object sender, DataGridRowEventArgs e)
         {
             var movimentoEstoque = e.Row.Item as MovimentoEstoque;
+            // A recycled row drops the colour of the movement it showed before.
+            e.Row.ClearValue(DataGridRow.ForegroundProperty);
             if (movimentoEstoque != null && movimentoEstoque.tipo == "C")
             {
                 e.Row.Foreground = Brushes.Blue;

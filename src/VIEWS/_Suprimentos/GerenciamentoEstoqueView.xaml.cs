@@ -46,7 +46,9 @@ namespace Main.VIEWS._Suprimentos
         private void dgdMovimentosEstoque_LoadingRow(object sender, DataGridRowEventArgs e)
         {
             MovimentoEstoque atual = e.Row.Item as MovimentoEstoque;
-            // Movement type "C" shows in blue, "E" in green; other types keep the default colour.
+            // Movement type "C" shows in blue, "E" in green; other types keep the default colour,
+            // also in a recycled row that showed another movement.
+            e.Row.ClearValue(DataGridRow.ForegroundProperty);
             if ((atual != null) && (atual.tipo == "C"))
                 e.Row.Foreground = Brushes.Blue;
             if ((atual != null) && (atual.tipo == "E"))
