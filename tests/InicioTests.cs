@@ -2,6 +2,7 @@ using System;
 using Core.MVC;
 using Main.CONTROLLERS;
 using Main.MODELS;
+using Main.OBJETOS;
 using Xunit;
 
 namespace Tests
@@ -66,6 +67,14 @@ namespace Tests
                 cfg.server = servidor;
                 cfg.Save();
             }
+        }
+
+        // Pasta que começa pela barra (Linux) ou por \\ (pasta de rede) também é pasta.
+        [Fact]
+        public void ParametroDePastaQueComecaPelaBarraEValido()
+        {
+            Assert.True(new Parametro { tipo_resposta = "U", resposta = "/srv/imagens" }.IsValido());
+            Assert.True(new Parametro { tipo_resposta = "U", resposta = @"\\servidor\imagens" }.IsValido());
         }
     }
 }

@@ -45,7 +45,7 @@ namespace Main.OBJETOS
             if (tipo_resposta == "N")
                 return ObjetoHelper.IsNumero(resposta);
             if (tipo_resposta == "U")
-                return (resposta.IndexOf("/") > 0 || resposta.IndexOf(@"\") > 0);
+                return (resposta.IndexOf("/") >= 0 || resposta.IndexOf(@"\") >= 0);
             if (tipo_resposta == "S")
                 return true;
             if (tipo_resposta == "T")
