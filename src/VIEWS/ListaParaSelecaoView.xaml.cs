@@ -87,9 +87,9 @@ namespace Main.VIEWS
             if (resultado > 1)
             {
                 txtBuscaGeral.Focus();
-                ShowDialog();
+                bool? confirmado = ShowDialog();
 
-                objetoSelecionado = dgdLista.SelectedItem;
+                objetoSelecionado = confirmado == true ? dgdLista.SelectedItem : null;
             }
             else if(resultado == 1)
             {
@@ -103,7 +103,7 @@ namespace Main.VIEWS
                 catch (ArgumentOutOfRangeException ex) { }
                 catch (InvalidOperationException ex) { }
             }
-            else
+            else if (resultado == 0)
             {
                 Mensagem.Show("Não foi encontrado registro.");
             }
@@ -118,7 +118,7 @@ namespace Main.VIEWS
 
         /// <summary>
         /// Searches every column with LIKE on the search box text, joined with OR, plus the fixed
-        /// where and order; any error is counted as zero rows.
+        /// where and order; an error is shown and counted as -1, not as zero rows.
         /// </summary>
         public int AtualizaDataGrid(string pWhere, string pOrderby)
         {
@@ -147,7 +147,8 @@ namespace Main.VIEWS
             }
             catch (Exception ex)
             {
-                cont = 0;
+                Mensagem.Falha("Não foi possível buscar os registros.", ex);
+                cont = -1;
             }
             return cont;
         }
@@ -170,7 +171,7 @@ namespace Main.VIEWS
         public override void VIEW_OkSelecionar(object sender, RoutedEventArgs e)
         {
             objetoSelecionado = dgdLista.SelectedItem;
-            this.Close();
+            this.DialogResult = true;
         }
         #endregion
 
@@ -250,7 +251,8 @@ namespace Main.VIEWS
 
         /// <summary>
         /// Runs on every close, and before ShowDialog returns, so objetoSelecionado is overwritten
-        /// here and the caller then reads dgdLista.SelectedItem instead.
+        /// here and ShowLista then reads dgdLista.SelectedItem when the dialog was confirmed
+        /// (DialogResult true), or returns null when it was closed otherwise.
         /// </summary>
         private void VIEW_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
