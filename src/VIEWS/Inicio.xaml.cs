@@ -135,6 +135,7 @@ namespace Main.VIEWS
             catch (Exception ex)
             {
                 new DebugHelper("Erro-Inicializacao-log").Log("Erro inicialização:" + ex.Message + " - " + ex.StackTrace);
+                Mensagem.Falha("Não foi possível conectar ao banco de dados ou atualizar sua estrutura. Verifique as configurações da aplicação.", ex);
             }
 
         }

@@ -95,9 +95,9 @@ namespace Main.VIEWS.V_Configuracoes
                 log.Diretorio = txtDiretorioLog.Text.Replace("\\", "/");
                 log.Save();
 
-                // Throws if no database is selected; the catch below turns that into the generic
-                // error, and by then the log section is already saved.
-                geral.SelectedDatabase = cbxDataBase.SelectedItem.ToString();
+                // With no database selected in the list, the stored choice is kept.
+                if (cbxDataBase.SelectedItem != null)
+                    geral.SelectedDatabase = cbxDataBase.SelectedItem.ToString();
                 geral.Save();
 
                 mysql.server = viewHelper.GetStringValue(txtServer);
