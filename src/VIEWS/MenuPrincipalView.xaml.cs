@@ -68,9 +68,10 @@ namespace Main.VIEWS
             timer.Tick += delegate (object s, EventArgs a)
             {
                 TimeSpan HoraAtual;
+                DateTime agora = DateTime.Now;
                 // The date part of DateTime.Now is dropped. For example, 14:05:09 becomes a
                 // TimeSpan that "{0:c}" formats as "14:05:09".
-                HoraAtual = new TimeSpan(DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second); //Pegando valores do NOW
+                HoraAtual = new TimeSpan(agora.Hour, agora.Minute, agora.Second); //Pegando valores do NOW
                 lblHora.Content = string.Format("{0:c}", HoraAtual);
             };
             // The cast in this foreach assumes every top-level entry is a MenuItem. A Separator or

@@ -35,10 +35,10 @@ namespace Main.VIEWS
                 // is 4 days later.
                 if (DateTime.Now > sistema.proximaVerificacao)
                 {
-                    WebClient client = new WebClient();
+                    using WebClient client = new WebClient();
                     client.Headers.Add("user-agent", "Mozilla/4.0 (compatible; MSIE 6.0; Windows NT 5.2; .NET CLR 1.0.3705;)");
-                    System.IO.Stream stream = client.OpenRead("http://atualizador.updates.example/estetisys/versao.html");
-                    System.IO.StreamReader reader = new System.IO.StreamReader(stream);
+                    using System.IO.Stream stream = client.OpenRead("http://atualizador.updates.example/estetisys/versao.html");
+                    using System.IO.StreamReader reader = new System.IO.StreamReader(stream);
                     String content = reader.ReadToEnd();
                     lblVersao.Content = versao.versao;
                     // The whole page content is compared with the stored version, so any extra
