@@ -210,6 +210,22 @@ namespace Tests
         }
 
         [Fact]
+        public void TransferenciaComUmLadoBloqueadoNaoTemSoOOutroLadoCancelado()
+        {
+            // Origem no caixa que fechou (bloqueada), destino sem caixa (ainda incluído).
+            long conta = new ContaModel().GetContaByCodigo(2).id;
+            var origem = Lanca(40, 10, conta, 99029);
+            var destino = Lanca(40, 10, conta);
+            var controller = new LancamentoCaixaController();
+            controller.model.MODEL_SalvaSemConfirmacao("thist_transferencias_contas",
+                new HistTranfereciaConta { lcto_fluxo_caixa_orig = origem.id, lcto_fluxo_caixa_dest = destino.id }, "id");
+            controller.BloqueiaLancamentosCaixa(99029);
+
+            controller.CancelaLancamentosCaixa(destino.id);
+            Assert.Equal("INC", Status(destino.id));
+        }
+
+        [Fact]
         public void FluxoDeCaixaSaldoAteADataSaoCreditosMenosDebitosAntesDelaSemCancelados()
         {
             long conta = new ContaModel().GetContaByCodigo(2).id;

@@ -113,10 +113,16 @@ namespace Main.MODELS._Financeiro
                 where += string.Format(" AND conta_id = {0} ", pContaId);
             }
 
-            System.Collections.IEnumerable list = this.MODEL_GetListWhere<LancamentosFluxoCaixa>(where.ToString().Substring(4));
-            // The wait window is closed only on success; an exception from the query leaves it
-            // open.
-            view.Close();
+            System.Collections.IEnumerable list;
+            try
+            {
+                list = this.MODEL_GetListWhere<LancamentosFluxoCaixa>(where.ToString().Substring(4));
+            }
+            finally
+            {
+                // The wait window is closed also when the query throws.
+                view.Close();
+            }
             return list;
         }
 
@@ -146,30 +152,37 @@ namespace Main.MODELS._Financeiro
             }
         }
 
-        public void CancelaLancamentoCaixaSemConfirmacao(long pLancamentoCaixaId)
+        public bool CancelaLancamentoCaixaSemConfirmacao(long pLancamentoCaixaId)
         {
             // Cancels the entry together with its transfer pair in either direction, so both sides
             // of a transfer change together.
             List<LancamentosFluxoCaixa> list = GetLancamentosDerivados(pLancamentoCaixaId);
-            // Locked entries are skipped silently, which can leave one side of a transfer active.
+            // A locked entry keeps the whole group as it is (false), so a transfer is never left
+            // with one side active.
+            if (list.Any(x => x.status_lcto == "BLQ"))
+                return false;
             foreach (var item in list.Where(x => x.status_lcto != "BLQ"))
             {
                 item.status_lcto = "CAN";
                 this.MODEL_SalvaSemConfirmacao(item);
             }
-
+            return true;
         }
 
         internal void CancelaListaLancamentos(List<LancamentosFluxoCaixa> list)
         {
             if(Mensagem.PerguntaSimNao("Deseja cancelar os lançamentos selecionados?", "Pergunta"))
             {
+                bool cancelados = true;
                 foreach (LancamentosFluxoCaixa item in list)
                 {
-                    this.CancelaLancamentoCaixaSemConfirmacao(item.id);
+                    cancelados &= this.CancelaLancamentoCaixaSemConfirmacao(item.id);
                 }
 
-                Mensagem.SalvarSucesso("", eGenero.Masculino);
+                if (cancelados)
+                    Mensagem.SalvarSucesso("", eGenero.Masculino);
+                else
+                    Mensagem.Alert("Não é permitido cancelar lançamentos bloqueados.", "Atenção");
             }
         }
 
@@ -328,6 +341,8 @@ namespace Main.MODELS._Financeiro
                 // Both entries must be saved first so their ids exist for the history row that
                 // links them.
                 lctoOrigem.id = this.MODEL_SalvaSemConfirmacao(lctoOrigem);
+                // Numbered again once the origin is saved, so the two entries get different numbers.
+                lctoDestino.num_lcto = this.GetProximoNumLcto();
                 lctoDestino.id = this.MODEL_SalvaSemConfirmacao(lctoDestino);
 
                 HistTranfereciaConta hist = new HistTranfereciaConta
