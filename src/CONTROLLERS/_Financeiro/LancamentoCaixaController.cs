@@ -112,9 +112,9 @@ namespace Main.CONTROLLERS._Financeiro
 
                 newItem.fornecedor = fornecedorModel.GetFornecedorById(item.fornecedor_id);
 
-                // The till is looked up per entry only when a till filter was given; otherwise it
-                // stays null.
-                if (caixa != null)
+                // With no till filter each entry's till is looked up; with one, every entry listed
+                // belongs to that till.
+                if (caixa == null || caixa.id == 0)
                     newItem.caixa = caixaModel.GetCaixaById(item.caixa_id);
                 else
                     newItem.caixa = caixa;

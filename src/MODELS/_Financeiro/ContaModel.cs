@@ -68,11 +68,11 @@ namespace Main.MODELS._Financeiro
         }
 
         /// <summary>
-        /// Writes TipoMovimento items to this model's table.
+        /// Writes TipoMovimento items to the movement-type table, through its own model.
         /// </summary>
         internal void SalvaLista(List<TipoMovimento> pListTipoMvtoCaixa)
         {
-            this.MODEL_AtualizaLista<TipoMovimento>(TABELA, pListTipoMvtoCaixa);
+            new TipoMvtoCaixaModel().SalvaLista(pListTipoMvtoCaixa);
         }
 
         internal long GetProximoCodigo()

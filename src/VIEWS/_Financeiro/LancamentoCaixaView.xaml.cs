@@ -98,6 +98,7 @@ namespace Main.VIEWS._Financeiro
             caixa = caixaController.GetCaixaById(pLancamento.caixa_id);
             cliente = controller.clienteModel.GetClienteById(pLancamento.cliente_id);
             fornecedor = controller.fornecedorModel.GetFornecedorById(pLancamento.fornecedor_id);
+            comanda = controller.comandaModel.GetComandaById(pLancamento.comanda_id);
             MostraLancamento();
             btnComanda.IsEnabled = true;
             txtComanda.IsEnabled = true;
@@ -145,8 +146,8 @@ namespace Main.VIEWS._Financeiro
         public override void VIEW_NovoDado(Object sender = null, RoutedEventArgs e = null)
         {
             lancamento = new Main.OBJETOS.LancamentosFluxoCaixa();
-            // The number is taken when the form opens, so two screens open together may get the
-            // same number.
+            // The number shown when the form opens; VIEW_SalvarDados takes it again for a new
+            // entry, since another screen may have saved this one meanwhile.
             lancamento.num_lcto = controller.GetProximoNumLcto();
             lancamento.data_lcto = DateTime.Now;
             lancamento.hora_lcto = DateTime.Now.TimeOfDay;
@@ -165,6 +166,8 @@ namespace Main.VIEWS._Financeiro
             if (Core.UTIL.Valida.AllByTag(this))
             {
                 MontaLancamento();
+                if (lancamento.id == 0)
+                    lancamento.num_lcto = controller.GetProximoNumLcto();
                 controller.SalvarLancamentoCaixa(lancamento, 1L);
                 Main.OBJETOS.LancamentosFluxoCaixa auxLcto = new Main.OBJETOS.LancamentosFluxoCaixa();
                 // The id is looked up again by num_lcto after saving, so num_lcto must be unique.
@@ -178,8 +181,13 @@ namespace Main.VIEWS._Financeiro
         {
             Core.UTIL.Valida.SetObrigatorio(cbxCaixaTipoMvto, "Tipo de Movimento");
             Core.UTIL.Valida.SetObrigatorio(txtValorLcto, "valor_unitario");
-            txtComanda.IsEnabled = false;
-            btnComanda.IsEnabled = false;
+            // Only a new entry has its order-slip controls locked; the consulta constructor has
+            // already set them for an opened one.
+            if (lancamento.id == 0)
+            {
+                txtComanda.IsEnabled = false;
+                btnComanda.IsEnabled = false;
+            }
         }
 
         private void MostraLancamento()

@@ -164,6 +164,11 @@ namespace Main.VIEWS._Financeiro
             // The launch is read back from DataContext so the values typed into bound fields are
             // kept.
             lancamento = this.DataContext as LancamentosFluxoCaixa;
+            // A new advance takes the next number now, not the one shown when the form opened,
+            // which another screen may have saved meanwhile (the lookup below would then take
+            // that entry's id and overwrite it).
+            if (lancamento.id == 0)
+                lancamento.num_lcto = controller.GetProximoNumLcto();
             //no caso de alteracao vou tentar recuperar o ID
             lcto = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
             if (lcto != null)
