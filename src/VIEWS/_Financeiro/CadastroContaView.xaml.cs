@@ -61,8 +61,9 @@ namespace Main.VIEWS._Financeiro
             {
                 Core.HELPERS.Mensagem.DeleteFalho("Serviço", "Atenção", ex);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Core.HELPERS.Mensagem.DeleteFalho("a conta", "Atenção", ex);
             }
         }
 

@@ -29,19 +29,19 @@ namespace Main.VIEWS._Financeiro
         /// </summary>
         public override void VIEW_PesquisarDados(object sender, System.Windows.RoutedEventArgs e)
         {
-            // An empty number or instalment box is sent as 0. Text that is not a number makes
-            // long.Parse throw.
+            // An empty number or instalment box, or text that is not a number, is sent as 0 (no
+            // filter on it).
             long NumeroDoTitulo = 0;
             long parcelaDoTitulo = 0;
 
             if (!String.IsNullOrWhiteSpace(txtNumero.Text))
             {
-                 NumeroDoTitulo = long.Parse(txtNumero.Text);
+                 long.TryParse(txtNumero.Text, out NumeroDoTitulo);
             }
 
             if (!String.IsNullOrWhiteSpace(txtParcela.Text))
             {
-                parcelaDoTitulo = long.Parse(txtParcela.Text);
+                long.TryParse(txtParcela.Text, out parcelaDoTitulo);
             }           
 
             // Every date picker must hold a date, or the nullable cast throws.

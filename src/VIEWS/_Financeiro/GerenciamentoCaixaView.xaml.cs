@@ -60,9 +60,10 @@ namespace Main.VIEWS._Financeiro
         private void BloqueiaAcoes()
         {
             var list = new List<object> { btnCancelar, btnLancarComanda, btnLancarDespesa, btnLancarReceita, btnMovimento, btnSangria, btnValeAoProfissional };
-            // No register or a closed ("F") one locks every action that changes entries. The
-            // report, open/close and open-tickets buttons stay available.
-            if (caixa == null || caixa.situacao == "F")
+            // No register (null, or the unsaved placeholder with id 0) or a closed ("F") one locks
+            // every action that changes entries. The report, open/close and open-tickets buttons
+            // stay available.
+            if (caixa == null || caixa.id == 0 || caixa.situacao == "F")
             {
                 viewHelper.Bloqueia(list);
             }

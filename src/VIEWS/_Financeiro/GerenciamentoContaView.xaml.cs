@@ -129,9 +129,9 @@ namespace Main.VIEWS._Financeiro
 
             // Cleared before summing, because the same Totais instance is reused across searches.
             totais.Zera();
-            // conta.id is read without a null check, so a search with no account selected throws
-            // here.
-            lfcl = controller.GetListLancamentosCaixa(null, clienteFiltro, fornecedor, caixa, dataReferenciaIni, dataReferenciaFim, strTipoMvto, idTipoMvto, conta.id);
+            // A cancelled account selection leaves conta null; it is then searched as no account
+            // filter (0).
+            lfcl = controller.GetListLancamentosCaixa(null, clienteFiltro, fornecedor, caixa, dataReferenciaIni, dataReferenciaFim, strTipoMvto, idTipoMvto, conta == null ? 0 : conta.id);
             // Only "C" and "D" entries count; any other value is ignored. Example: credits 100.00
             // and 30.00 with a debit of 50.00 give a balance of 80.00.
             foreach (LacamentosFluxoCaixaOBJ obj in lfcl.Where(x => x.status_lcto != "CAN"))
@@ -377,11 +377,11 @@ namespace Main.VIEWS._Financeiro
         }
 
         /// <summary>
-        /// Only checks for null, so an account object with no record selected still passes.
+        /// The blank account the screen starts with (id 0) counts as no account selected.
         /// </summary>
         private bool ValidaSelecaoConta()
         {
-            if (conta != null) {
+            if (conta != null && conta.id != 0) {
                 return true;
             }
             Mensagem.Show("Selecione uma conta.");

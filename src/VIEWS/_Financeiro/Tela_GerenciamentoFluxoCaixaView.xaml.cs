@@ -48,8 +48,8 @@ namespace Main.VIEWS._Financeiro
         List<TipoMovimento> tiposMvtoCaixa = new List<TipoMovimento>();
 
         /// <summary>
-        /// Unset pickers leave these open bounds, so an empty filter covers every date; a date once
-        /// chosen stays until replaced.
+        /// Unset pickers leave these open bounds, so an empty filter covers every date; each search
+        /// takes them again from the pickers.
         /// </summary>
         DateTime dtInicio = DateTime.MinValue;
         DateTime dtFim = DateTime.MaxValue;
@@ -66,9 +66,13 @@ namespace Main.VIEWS._Financeiro
         {
             if (dpkDataEmissaoIni.SelectedDate != null)
                 dtInicio = dpkDataEmissaoIni.SelectedDate.Value;
+            else
+                dtInicio = DateTime.MinValue;
 
             if (dpkDataEmissaoFim.SelectedDate != null)
                 dtFim = dpkDataEmissaoFim.SelectedDate.Value;
+            else
+                dtFim = DateTime.MaxValue;
 
             // Balance of everything before the start date, shown apart from the period totals.
             double saldoAteData = controller.GetSaldoAteData(dtInicio);
