@@ -346,6 +346,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ServicoTrocadoNoItemJaComPrecoPassaOIdDoNovoServicoAoItemCopiado()
+        {
+            // Aux_ItemCadastroComandaVIEW: o item já tem o preço do corte quando outro serviço é escolhido.
+            var item = ItemServico(new Profissional { id = 1 }, new Servico { id = 11, valor = 80, taxa_comissao = 10 });
+            item.servico = new Servico { id = 12, valor = 30, taxa_comissao = 10 };
+
+            Assert.Equal(12, item.servico_id);
+            Assert.Equal(12, item.GetItemComanda().servico_id);
+        }
+
+        [Fact]
+        public void PacoteComDescricaoNulaPedeADescricao()
+        {
+            Assert.Equal("Descrição deve ser inserida", new Pacote { codigo = 7, descricao = null }.ValidaObjeto());
+        }
+
+        [Fact]
         public void ComandaApagadaSaiDaConsultaEDaListaDoCaixa()
         {
             Caixa caixa = CaixaAberto();

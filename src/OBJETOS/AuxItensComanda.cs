@@ -65,6 +65,8 @@ namespace Main.OBJETOS
             set
             {
                 _servico = value;
+                if (_servico != null)
+                    servico_id = _servico.id;
                 // Price and commission are filled from the service only while no unit price has
                 // been set, so a price typed earlier is not overwritten. Commission is value times
                 // taxa_comissao / 100: a rate of 10 on 80 gives 8.
@@ -72,7 +74,6 @@ namespace Main.OBJETOS
                 {
                     _valor = _servico.valor;
                     _valor_comissao = _servico.valor * (_servico.taxa_comissao / 100);
-                    servico_id = _servico.id;
                 }
                 // Raises "pagamento" rather than "servico"; ItensComanda_PropertyChanged listens
                 // for that name to recompute the commission.

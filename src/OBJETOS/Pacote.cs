@@ -10,12 +10,11 @@ namespace Main.OBJETOS
         public long codigo { get; set; }
   
         /// <summary>
-        /// Always returned upper-cased; a null assignment makes the getter throw, since ToUpper is
-        /// called on the stored value.
+        /// Always returned upper-cased; a null assignment reads back as null.
         /// </summary>
         public string descricao
         {
-            get { return _descricao.ToUpper(); }
+            get { return _descricao?.ToUpper(); }
             set { _descricao = value; }
         }
 
