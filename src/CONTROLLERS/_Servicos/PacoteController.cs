@@ -100,12 +100,12 @@ namespace Main.CONTROLLERS._Servicos
                 this.itensPacote = lItensPacote;
 
                 ListPacotesRefresh();
-            }
 
-            // Runs even when SalvaPacote returns false, so a failed save still clears the altered
-            // flag.
-            CONTROLLER_PropriedadeAlterada();
-            CONTROLLER_SetAlteracaoCommitada();
+                // Only a stored package clears the altered flag; a failed save keeps the edits
+                // marked as unsaved.
+                CONTROLLER_PropriedadeAlterada();
+                CONTROLLER_SetAlteracaoCommitada();
+            }
         }
 
         internal void Deleta()
