@@ -196,9 +196,9 @@ namespace Main.CONTROLLERS
             return profissionais.GetServicosDoProfissional(profissional);
         }
 
-        internal void DeleteComanda(Comanda comanda)
+        internal bool DeleteComanda(Comanda comanda)
         {
-            model.MODEL_Deleta<Comanda>(comanda);
+            return model.MODEL_Deleta<Comanda>(comanda);
         }
 
         internal List<AuxItensComanda> GetItensComanda(Comanda pComanda)

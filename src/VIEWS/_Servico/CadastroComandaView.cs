@@ -35,6 +35,7 @@ namespace Main.VIEWS._Servico
         TipoTelaComanda tipoTelaComanda;
 
         private bool alterado;
+        private bool retornoDialogoItem;
 
         public CadastroComandaView()
         {
@@ -77,7 +78,7 @@ namespace Main.VIEWS._Servico
         }
         private bool TrySalvar()
         {
-            DateTime data = (DateTime)dpkDataEmissao.SelectedDate;
+            DateTime data = dpkDataEmissao.SelectedDate.GetValueOrDefault();
             Comanda comanda = (base.DataContext as Comanda);
             // The DataContext can hold a copy whose id is still 0 while this.comanda carries the
             // saved id; reusing that id keeps a second save from inserting a duplicate ticket.
@@ -137,7 +138,9 @@ namespace Main.VIEWS._Servico
             Comanda item = (base.DataContext as Comanda);
             if (item == null)
                 return;
-            controller.DeleteComanda(item);
+            // A deleted ticket has nothing left to save, so the new ticket does not ask about it.
+            if (controller.DeleteComanda(item))
+                alterado = false;
             VIEW_NovoDado(sender, e);
         }
 
@@ -403,8 +406,8 @@ namespace Main.VIEWS._Servico
         {
             AuxItensComanda item = new AuxItensComanda();
             Aux_ItemCadastroComandaVIEW view = new Aux_ItemCadastroComandaVIEW(item);
-            view.ShowDialog();
-            if(view.itemSelecionado != null)
+            // Only Ok adds the item; Cancelar, Esc or closing the window leave DialogResult unset.
+            if(view.ShowDialog() == true)
             {
                 itensComanda.Add(view.itemSelecionado);
                 dgdItensComanda.Items.Refresh();
@@ -422,10 +425,9 @@ namespace Main.VIEWS._Servico
             if (Mensagem.ConfirmaDelete("Item", "Confirmação") && dgdItensComanda.SelectedItem != null)
             {
                 AuxItensComanda item = dgdItensComanda.SelectedItem as AuxItensComanda;
-                // Removing an item does not set alterado, so this change alone does not trigger
-                // the save prompt.
                 itensComanda.Remove(item);
                 dgdItensComanda.Items.Refresh();
+                alterado = true;
             }    
         }
 
@@ -468,9 +470,16 @@ namespace Main.VIEWS._Servico
 
         private void dgdItensComanda_GotFocus(object sender, RoutedEventArgs e)
         {
-            // An empty item grid opens the add dialog as soon as it takes focus.
-            if (dgdItensComanda.Items.Count == 0)
+            // An empty item grid opens the add dialog as soon as it takes focus. The focus that
+            // comes back to the grid when that dialog closes is skipped, so a cancelled dialog
+            // does not reopen.
+            if (dgdItensComanda.Items.Count == 0 && !retornoDialogoItem)
+            {
+                retornoDialogoItem = true;
                 btnAdcionarItensComanda_Click(sender, e);
+            }
+            else
+                retornoDialogoItem = false;
         }
 
         private void dgdItensComanda_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
@@ -543,10 +552,13 @@ namespace Main.VIEWS._Servico
             item.comanda_id = comanda.id;
             double totalRestante = comanda.valor_total - comanda.valor_pago;
             Aux_PagamentoCadastroComandaView view = new Aux_PagamentoCadastroComandaView(totalRestante,item);
-            view.ShowDialog();
-            // A cancelled dialog returns itemSelecionado as null and adds nothing.
-            if (view.itemSelecionado != null)
+            // Only Ok adds the payment; Cancelar, Esc or closing the window leave DialogResult
+            // unset and add nothing.
+            if (view.ShowDialog() == true)
+            {
                 pagamentos.Add(item);
+                alterado = true;
+            }
             AtualizaDataGrids();
         }
 
@@ -557,6 +569,7 @@ namespace Main.VIEWS._Servico
             {
                 pagamentos.Remove(item);
                 AtualizaDataGrids(); 
+                alterado = true;
             }
         }
 
@@ -573,6 +586,8 @@ namespace Main.VIEWS._Servico
                 itensAux.ForEach(x => listItensAtuais.Add(x));
                 if (itensAux.Count > 0 && comanda.num_pacote == 0)
                     comanda.num_pacote = controller.GetProximoNumeroPacote();
+                if (itensAux.Count > 0)
+                    alterado = true;
                 dgdItensComanda.Items.Refresh();
             }
             catch(NullReferenceException ex)

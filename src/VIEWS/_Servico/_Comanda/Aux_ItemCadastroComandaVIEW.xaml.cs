@@ -50,8 +50,8 @@ namespace Main.VIEWS._Servico._Comanda
         #region Construtor
 
         /// <summary>
-        /// Edits the given order line in place; the caller reads itemSelecionado afterwards, which
-        /// Cancelar sets to null.
+        /// Edits the given order line in place; Ok sets DialogResult to true, and Cancelar sets
+        /// itemSelecionado to null.
         /// </summary>
         public Aux_ItemCadastroComandaVIEW(AuxItensComanda item)
         {
@@ -162,7 +162,8 @@ namespace Main.VIEWS._Servico._Comanda
 
         public override void VIEW_OkSelecionar(object sender, RoutedEventArgs e)
         {
-            this.Close();
+            // DialogResult true tells the caller the line was confirmed; it also closes the window.
+            this.DialogResult = true;
         }
 
         public override void VIEW_Cancelar(object sender, RoutedEventArgs e)

@@ -58,13 +58,14 @@ namespace Main.VIEWS._Servico._Comanda
 
         public override void VIEW_OkSelecionar(object sender, RoutedEventArgs e)
         {
-            Close();
+            // DialogResult true tells the caller to keep the item with the edited values; it also
+            // closes the window.
+            DialogResult = true;
         }
 
         public override void VIEW_Cancelar(object sender, RoutedEventArgs e)
         {
-            // Null tells the caller the payment was cancelled; Ok keeps the item with the edited
-            // values.
+            // Cancelar, like closing the window, leaves DialogResult unset; the item is cleared.
             this.itemSelecionado = null;
             Close();
         }
