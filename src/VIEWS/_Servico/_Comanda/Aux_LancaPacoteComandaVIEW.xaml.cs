@@ -15,16 +15,16 @@ namespace Main.VIEWS._Servico._Comanda
 
         /// <summary>
         /// Filled by VIEW_OkSelecionar and read by the caller through GetItensComanda after the
-        /// window closes; it is created anew each time a package is picked.
+        /// window closes; it starts empty and is created anew each time a package is picked.
         /// </summary>
-        public List<AuxItensComanda> listItensComanda;
+        public List<AuxItensComanda> listItensComanda = new List<AuxItensComanda>();
         public event PropertyChangedEventHandler PropertyChanged;
         public Comanda comanda;
         public Cliente cliente;
         public DateTime dataEmissao { get; set; }
         public Profissional profissional { get; set; }
         public Pacote pacote { get; set; }
-        public List<ItemPacote> listItensPacote { get; set; }
+        public List<ItemPacote> listItensPacote { get; set; } = new List<ItemPacote>();
         public float valorTotal { get; set; }
         public float taxaComissao { get; set; }
         public float valorComissao { get; set; }

@@ -132,8 +132,9 @@ namespace Main.VIEWS._Servico._Pacote
             txtIntervaloNumComanda.Focus();
         }
         /// <summary>
-        /// Only rows typed as Cliente_Comanda open the details; other row types are ignored. The
-        /// grid is re-queried after the dialog closes, whether it succeeded or failed.
+        /// Only rows typed as Cliente_Comanda open the details, for the row's client; other row
+        /// types are ignored. The grid is re-queried after the dialog closes, whether it succeeded
+        /// or failed.
         /// </summary>
         private void dgdComandas_PreviewMouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
@@ -143,7 +144,7 @@ namespace Main.VIEWS._Servico._Pacote
             {
                 try
                 {
-                    GerenciamentoPacoteClienteView view = new GerenciamentoPacoteClienteView();
+                    GerenciamentoPacoteClienteView view = new GerenciamentoPacoteClienteView(comanda.cliente);
                     view.ShowDialog();
                 }
                 catch (Exception ex)

@@ -26,6 +26,15 @@ namespace Main.VIEWS._Servico._Pacote
 
         }
 
+        /// <summary>
+        /// Opens with pCliente chosen and that client's pending package items already listed.
+        /// </summary>
+        public GerenciamentoPacoteClienteView(Cliente pCliente) : this()
+        {
+            controller.clienteSelecionado = pCliente;
+            VIEW_PesquisarDados(this, null);
+        }
+
         #region VIEW Funcoes
         public override void VIEW_PesquisarDados(object sender, RoutedEventArgs e)
         {

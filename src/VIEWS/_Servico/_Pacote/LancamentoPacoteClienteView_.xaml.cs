@@ -18,7 +18,7 @@ namespace Main.VIEWS._Servico._Pacote
     private PacoteClienteController controller = new PacoteClienteController();
     
     /// <summary>
-    /// Both constructors build the same empty form with the same menu.
+    /// Both constructors build the form with the same menu; this one starts with no client.
     /// </summary>
     public LancamentoPacoteClienteView()
     {
@@ -28,26 +28,26 @@ namespace Main.VIEWS._Servico._Pacote
     }
 
     /// <summary>
-    /// pCliente is not used, so the client must still be chosen on the form.
+    /// Starts the form with pCliente as the chosen client.
     /// </summary>
     public LancamentoPacoteClienteView(Main.OBJETOS.Cliente pCliente)
     {
       this.InitializeComponent();
       this.VIEW_SetMenuBar(this.MenuBar, "S,N,A,C");
       this.DataContext = this.controller;
+      this.controller.clienteSelecionado = pCliente;
     }
 
     private void btnSelecaoCliente_Click(object sender, RoutedEventArgs e)
     {
       Main.VIEWS.ListaParaSelecaoView lista = new Main.VIEWS.ListaParaSelecaoView();
-      // The returned client is not kept, so the choice does not reach the controller.
-      lista.ShowLista<Main.OBJETOS.Cliente>(new ClienteModel(), new string[] { "codigo", "nome" },  this.txtClienteCodigo.Text); 
+      this.controller.clienteSelecionado = lista.ShowLista<Main.OBJETOS.Cliente>(new ClienteModel(), new string[] { "codigo", "nome" },  this.txtClienteCodigo.Text) as Main.OBJETOS.Cliente; 
     }
 
     private void btnSelecionaPacote_Click(object sender, RoutedEventArgs e)
     {
       Main.VIEWS.ListaParaSelecaoView lista = new Main.VIEWS.ListaParaSelecaoView();
-      lista.ShowLista<Main.OBJETOS.Pacote>(new PacoteModel(), new string[] { "codigo", "descricao" }, this.txtPacoteCodigo.Text);
+      this.controller.pacoteSelecionado = lista.ShowLista<Main.OBJETOS.Pacote>(new PacoteModel(), new string[] { "codigo", "descricao" }, this.txtPacoteCodigo.Text) as Main.OBJETOS.Pacote;
       // Refresh makes the grid redraw its current items after the package list closes.
       this.dgdItensPacoteCliente.Items.Refresh();
     }
