@@ -36,13 +36,15 @@ namespace Main.VIEWS._Relatorio
 
         /// <summary>
         /// Rebinds the code/name boxes after each selection because the selection replaces the
-        /// cliente and profissional objects instead of changing them.
+        /// cliente and profissional objects instead of changing them. The services list is loaded
+        /// only once, so a chosen service stays selected.
         /// </summary>
         private void AtualizaDataContext()
         {
             this.txtClienteNome.DataContext = this.txtClienteCodigo.DataContext = cliente;
             this.txtProfissionalCodigo.DataContext = this.txtProfissionalNome.DataContext = profissional;
-            this.cbxServicos.ItemsSource = this.controller.GetServicos();
+            if (this.cbxServicos.ItemsSource == null)
+                this.cbxServicos.ItemsSource = this.controller.GetServicos();
         }
 
         private void btnSelecaoCliente_Click(object sender, RoutedEventArgs e)

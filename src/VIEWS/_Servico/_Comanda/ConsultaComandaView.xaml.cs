@@ -53,7 +53,10 @@ namespace Main.VIEWS._Servico._Comanda
         {
             this.txtClienteNome.DataContext = this.txtClienteCodigo.DataContext = this.cliente;
             this.txtProfissionalNome.DataContext = this.txtProfissionalCodigo.DataContext = this.profissional;
-            this.cbxServicos.ItemsSource = this.controller.GetServicos();
+            // Loaded only once, so a chosen service stays selected after picking a client or
+            // professional.
+            if (this.cbxServicos.ItemsSource == null)
+                this.cbxServicos.ItemsSource = this.controller.GetServicos();
         }
 
         private void btnSelecaoCliente_Click(object sender, RoutedEventArgs e)

@@ -31,12 +31,14 @@ namespace Main.VIEWS._Servico._Pacote
         /// <summary>
         /// Rebinds the code and name boxes after each selection, because the picker replaces the
         /// cliente/profissional objects and the old DataContext would still hold the previous ones.
+        /// The services list is loaded only once, so a chosen service stays selected.
         /// </summary>
         private void AtualizaDataContext()
         {
             txtClienteCodigo.DataContext = txtClienteNome.DataContext = cliente;
             txtProfissionalCodigo.DataContext = txtProfissionalNome.DataContext = profissional;
-            cbxServicos.ItemsSource = controller.GetServicos();
+            if (cbxServicos.ItemsSource == null)
+                cbxServicos.ItemsSource = controller.GetServicos();
         }
         #endregion
         #region pesquisa e seleção de cliente e profissional
