@@ -283,10 +283,16 @@ namespace Main.CONTROLLERS
         {
             EsperaProcessoView esperaView = new EsperaProcessoView("Buscando Comissões...");
             esperaView.Show();
-            // The wait window is closed only if the query returns; an exception here leaves it
-            // open.
-            List<AuxItensComanda> lista = this.model.GetListItensComanda(pProfissional, pServico, pInicio, pFim, null);
-            esperaView.Close();
+            List<AuxItensComanda> lista;
+            // The wait window is closed whether the query returns or throws.
+            try
+            {
+                lista = this.model.GetListItensComanda(pProfissional, pServico, pInicio, pFim, null);
+            }
+            finally
+            {
+                esperaView.Close();
+            }
             // Only items with a positive commission are shown; zero or negative values are left
             // out.
             return lista.Where(x=> x.valor_comissao > 0).ToList();
