@@ -31,12 +31,14 @@ namespace Main.VIEWS._Servico._Pacote
         /// <summary>
         /// Rebinds the code and name boxes after each selection, because the picker replaces the
         /// cliente/profissional objects and the old DataContext would still hold the previous ones.
+        /// The services list is loaded only once, so a chosen service stays selected.
         /// </summary>
         private void AtualizaDataContext()
         {
             txtClienteCodigo.DataContext = txtClienteNome.DataContext = cliente;
             txtProfissionalCodigo.DataContext = txtProfissionalNome.DataContext = profissional;
-            cbxServicos.ItemsSource = controller.GetServicos();
+            if (cbxServicos.ItemsSource == null)
+                cbxServicos.ItemsSource = controller.GetServicos();
         }
         #endregion
         #region pesquisa e seleção de cliente e profissional
@@ -132,8 +134,9 @@ namespace Main.VIEWS._Servico._Pacote
             txtIntervaloNumComanda.Focus();
         }
         /// <summary>
-        /// Only rows typed as Cliente_Comanda open the details; other row types are ignored. The
-        /// grid is re-queried after the dialog closes, whether it succeeded or failed.
+        /// Only rows typed as Cliente_Comanda open the details, for the row's client; other row
+        /// types are ignored. The grid is re-queried after the dialog closes, whether it succeeded
+        /// or failed.
         /// </summary>
         private void dgdComandas_PreviewMouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
@@ -143,7 +146,7 @@ namespace Main.VIEWS._Servico._Pacote
             {
                 try
                 {
-                    GerenciamentoPacoteClienteView view = new GerenciamentoPacoteClienteView();
+                    GerenciamentoPacoteClienteView view = new GerenciamentoPacoteClienteView(comanda.cliente);
                     view.ShowDialog();
                 }
                 catch (Exception ex)
