@@ -150,13 +150,58 @@ namespace Tests
         public void RelacaoDeClientesTemUltimaVisitaDeCadaClienteNoLayoutDoCliente()
         {
             var literais = Literais(typeof(RelatorioClienteController), "ExecutaRelatorio");
-            DataTable dados = Consulta(String.Format(Com(literais, "SELECT"), Com(literais, "cli.codigo IN") + "9901,9902,9903" + ")") + Com(literais, "ORDER BY cli.codigo"));
+            DataTable dados = RelacaoDeClientes("9901,9902,9903");
 
             Assert.Equal(new[] { "Carla I9", "Dora I9" }, dados.Rows.Cast<DataRow>().Select(r => (string)r["nome"]));
             Assert.Equal(new DateTime(2031, 4, 1), dados.Rows[0]["ultima_data"]);
             Assert.Equal("1111", dados.Rows[0]["telefone_pri"]);
             string layout = Com(literais, ".rdlc");
             ConfereLayout(layout, literais[literais.IndexOf(layout) + 1], Colunas(dados));
+        }
+
+        /// <summary>
+        /// O SQL de RelatorioClienteController.ExecutaRelatorio com os filtros que ele monta dos
+        /// intervalos de clientes e de serviços, em ordem de código.
+        /// </summary>
+        private static DataTable RelacaoDeClientes(string pClientes, string pServicos = null)
+        {
+            var literais = Literais(typeof(RelatorioClienteController), "ExecutaRelatorio");
+            return Consulta(String.Format(Com(literais, "SELECT"), IntervaloHelper.FormataSQL(Com(literais, "AND cli.codigo"), pClientes)
+                                          + IntervaloHelper.FormataSQL(Com(literais, "AND serv.codigo"), pServicos)) + Com(literais, "ORDER BY cli.codigo"));
+        }
+
+        /// <summary>
+        /// Relação de Clientes com uma faixa de clientes digitada com vírgula no fim e uma de
+        /// serviços: os clientes da faixa, pelos serviços da faixa.
+        /// </summary>
+        [Fact]
+        public void RelacaoDeClientesFiltraFaixasDeCodigos()
+        {
+            DataTable dados = RelacaoDeClientes("9901-9902,", "9902-9902");
+
+            Assert.Equal(new[] { "Carla I9|2031-03-01", "Dora I9|2031-03-10" },
+                         dados.Rows.Cast<DataRow>().Select(r => r["nome"] + "|" + ((DateTime)r["ultima_data"]).ToString("yyyy-MM-dd")));
+        }
+
+        /// <summary>
+        /// Relação de Clientes: Carla volta em maio para uma escova, depois dos cortes de março e
+        /// abril; o último serviço dela é a escova.
+        /// </summary>
+        [Fact]
+        public void RelacaoDeClientesMostraOServicoDaUltimaVisita()
+        {
+            long comanda = Convert.ToInt64(BancoDeTeste.Escalar("INSERT INTO tcomandas (num_comanda, cliente_id, dt_emis) SELECT 99009, id, '2031-05-01' FROM tclientes WHERE codigo = 9901; SELECT LAST_INSERT_ID()"));
+            try
+            {
+                BancoDeTeste.Escalar("INSERT INTO titens_comanda (comanda_id, servico_id, profissional_id, valor_unitario) SELECT " + comanda
+                                     + ", serv.id, prof.id, 50 FROM tservicos serv, tprofissionais prof WHERE serv.codigo = 9902 AND prof.codigo = 9902");
+
+                Assert.Equal(new[] { "Escova I9", "Escova I9" }, RelacaoDeClientes("9901,9902").Rows.Cast<DataRow>().Select(r => (string)r["ultimo_servico"]));
+            }
+            finally
+            {
+                BancoDeTeste.Escalar("DELETE FROM titens_comanda WHERE comanda_id = " + comanda + "; DELETE FROM tcomandas WHERE id = " + comanda);
+            }
         }
 
         /// <summary>

@@ -60,32 +60,19 @@ namespace Main.CONTROLLERS._Cadastros.Relatorio
         public void ExecutaRelatorio()
         {
             StringBuilder SQL = new StringBuilder();
-            String subSqlCliente = "";
+            // Each interval ("1,4,10-20") becomes IN/BETWEEN filters on its numbers only; an
+            // interval with no code drops that filter entirely.
+            String subSqlCliente = IntervaloHelper.FormataSQL(" AND cli.codigo", this.intervaloCodigosClientes)
+                                 + IntervaloHelper.FormataSQL(" AND serv.codigo", this.intervaloCodigosServicos);
 
-            // Interval text is reduced to digits and commas before it is spliced into the SQL IN
-            // clauses; an empty result drops that filter entirely.
-            String codigosClientes = SomenteCodigos(this.intervaloCodigosClientes);
-            String codigosServicos = SomenteCodigos(this.intervaloCodigosServicos);
-
-            if (!String.IsNullOrEmpty(codigosClientes))
-            {
-                subSqlCliente = " AND cli.codigo IN (" + codigosClientes + ")";
-            }
-
-            if (!String.IsNullOrEmpty(codigosServicos))
-            {
-                subSqlCliente += " AND serv.codigo IN (" + codigosServicos + ")";
-            }
-
-            // Grouping is by client only, so MAX(com.dt_emis) is the latest visit; serv.descricao
-            // is selected outside the GROUP BY, so which service appears depends on the database's
-            // handling of non-aggregated columns.
+            // Grouping is by client only, so MAX(com.dt_emis) is the latest visit, and the first
+            // service of the list ordered newest first is the one from that visit.
             SQL.Append(String.Format(
                 " SELECT cli.codigo             codigo " +
                 "      , cli.nome               nome " +
                 "      , cli.dt_nascimento " +
                 "      , cli.telefone_pri " +
-                "      , serv.descricao         ultimo_servico " +
+                "      , SUBSTRING_INDEX(GROUP_CONCAT(serv.descricao ORDER BY com.dt_emis DESC, com.id DESC SEPARATOR '\\n'), '\\n', 1) ultimo_servico " +
                 "      , MAX(com.dt_emis)       ultima_data " +
                 "   FROM tclientes cli " +
                 "      , tcomandas com " +
@@ -115,20 +102,6 @@ namespace Main.CONTROLLERS._Cadastros.Relatorio
             // report renders empty.
             TelaReport T = new TelaReport("Main.REPORTS.RCliente.ClienteRelatorio.rdlc", "ClienteDataSet", dtCliente);
             T.ShowDialog();
-        }
-
-        /// <summary>
-        /// Mantém apenas dígitos e vírgulas do intervalo de códigos informado
-        /// </summary>
-        private static String SomenteCodigos(String pIntervalo)
-        {
-            if (String.IsNullOrEmpty(pIntervalo))
-            {
-                return "";
-            }
-            // Keeps only 0-9 and commas, e.g. "1-5, 8" becomes "15,8", so ranges collapse and are
-            // not expanded; a trailing comma such as "3," would still reach the SQL.
-            return new String(pIntervalo.Where(c => (c >= '0' && c <= '9') || c == ',').ToArray());
         }
     }
 }
