@@ -55,9 +55,10 @@ namespace Main.VIEWS
         private void btnPesquisar_Click(object sender, RoutedEventArgs e)
         {
             AtualizaDataGridClientes();
-            // Clears the edit fields after a search so old values do not stay next to the new
-            // list.
+            // Clears the edit fields and the responsible client after a search so old values do
+            // not stay next to the new list.
             VIEW_LimparDados();
+            this.clienteResp = new Cliente();
         }
 
         /// <summary>
