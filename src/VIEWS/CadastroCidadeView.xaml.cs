@@ -64,7 +64,7 @@ namespace Main.VIEWS
             }
             else
             {
-                dgCidades.Items.Add(cidade);
+                dgCidades.ItemsSource = new List<Cidade> { cidade };
             }
         }
 
