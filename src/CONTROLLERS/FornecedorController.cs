@@ -74,10 +74,10 @@ namespace Main.CONTROLLERS
                     return new BitmapImage();
             }
 
-            // Assumes a supplier exists and the image has a BaseUri; the path stored is the URI's
-            // absolute path.
+            // Assumes a supplier exists and the image was loaded from a file; the path stored is
+            // that file's local path.
             set {
-                this._fornecedor.url_foto = value.BaseUri.AbsolutePath;
+                this._fornecedor.url_foto = value.UriSource.LocalPath;
                 this._imagemFornecedor = value;
 
             }

@@ -100,8 +100,9 @@ namespace Main.CONTROLLERS._Suprimentos
             }
             set
             {
-                // The item keeps the path part of the image's BaseUri; value must not be null.
-                _item.url_imagem = value.BaseUri.AbsolutePath;
+                // The item keeps the local path of the file the image was loaded from; value must
+                // not be null.
+                _item.url_imagem = value.UriSource.LocalPath;
                 _imagemItem = value;
             }
         }
