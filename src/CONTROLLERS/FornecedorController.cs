@@ -74,10 +74,10 @@ namespace Main.CONTROLLERS
                     return new BitmapImage();
             }
 
-            // Assumes a supplier exists and the image has a BaseUri; the path stored is the URI's
-            // absolute path.
+            // Assumes a supplier exists; the path stored is the file path the image was loaded
+            // from (its UriSource, else its BaseUri).
             set {
-                this._fornecedor.url_foto = value.BaseUri.AbsolutePath;
+                this._fornecedor.url_foto = (value.UriSource ?? value.BaseUri).LocalPath;
                 this._imagemFornecedor = value;
 
             }
