@@ -100,6 +100,11 @@ namespace Tests
             Assert.NotNull(local);
             Assert.Equal(cli.id, local.cliente_id);
             Assert.Null(model.GetHorario(serv.id, prof.id, 0, dia, new TimeSpan(11, 30, 0)));
+
+            // Pelos códigos, de início a fim: o primeiro horário do intervalo, nenhum depois do fim.
+            new AgendaServicoController().SalvaHorario(Marcacao(prof, cli, serv, dia, new TimeSpan(9, 0, 0)));
+            Assert.Null(model.GetHorario(serv.codigo, prof.codigo, cli.codigo, dia, new TimeSpan(10, 0, 0), new TimeSpan(10, 30, 0)));
+            Assert.Equal(new TimeSpan(9, 0, 0), model.GetHorario(serv.codigo, prof.codigo, cli.codigo, dia, new TimeSpan(9, 0, 0), new TimeSpan(12, 0, 0)).hora_inicio);
         }
 
         [Fact]
@@ -116,6 +121,25 @@ namespace Tests
             Assert.Equal("cliente", semCliente.GetCampoInvalido());
             Assert.Equal("serviço", semServico.GetCampoInvalido());
             Assert.Equal("profissional", semProfissional.GetCampoInvalido());
+        }
+
+        [Fact]
+        public void AgendaComIntervaloZeroNaoTemHorariosEmVezDeTravar()
+        {
+            // Parâmetro AGE 0003 (intervalo) gravado como 00:00; volta ao valor de antes no fim.
+            const string intervalo = " WHERE prefixo = 'AGE' AND codigo = '0003'";
+            object antes = BancoDeTeste.Escalar("SELECT resposta FROM tparametros" + intervalo);
+            BancoDeTeste.Escalar("UPDATE tparametros SET resposta = '00:00'" + intervalo);
+            try
+            {
+                var horarios = System.Threading.Tasks.Task.Run(() => new AgendaProfissionalModel().GetHorariosTimeSpan());
+                Assert.True(horarios.Wait(10000));
+                Assert.Empty(horarios.Result);
+            }
+            finally
+            {
+                BancoDeTeste.Escalar("UPDATE tparametros SET resposta = '" + antes + "'" + intervalo);
+            }
         }
 
         #endregion

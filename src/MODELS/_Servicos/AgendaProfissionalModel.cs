@@ -132,7 +132,7 @@ namespace Main.MODELS._Servicos
 
             parametroModel.GetListParametrosByPrefixo("AGE");
 
-            for (var i = inicio; i < Fim; i += intervalo)
+            for (var i = inicio; i < Fim && intervalo > TimeSpan.Zero; i += intervalo)
             {
                 _listHorarios.Add(i);
             }
@@ -213,7 +213,8 @@ namespace Main.MODELS._Servicos
                               AND prof.codigo            =  {2}
                               AND cli.codigo             =  {3}
                               AND thorarios.data         =  {4}
-                              AND thorarios.hora_inicio >=  {5}",
+                              AND thorarios.hora_inicio >=  {5}
+                              AND thorarios.hora_inicio <   {6}",
                                                new object[] {
                                     campos
                                     ,pServicoCodigo
@@ -221,6 +222,7 @@ namespace Main.MODELS._Servicos
                                     ,pClienteCodigo
                                     , DataBaseAdapter.FormatDateToSql(pData)
                                     , DataBaseAdapter.FormatTimeToSql(pHoraIni)
+                                    , DataBaseAdapter.FormatTimeToSql(pHoraFim)
                                 });
 
             if (pServicoCodigo != 0)
@@ -228,7 +230,7 @@ namespace Main.MODELS._Servicos
                 sqlBusca += string.Format(" AND serv.codigo=  {0}", pServicoCodigo);
             }
 
-            return (MODEL_GetListFromSQL<Horario>(sqlBusca) as List<Horario>).FirstOrDefault();
+            return (MODEL_GetListFromSQL<Horario>(sqlBusca + " ORDER BY thorarios.hora_inicio") as List<Horario>).FirstOrDefault();
         }
         #endregion
         
