@@ -173,6 +173,9 @@ namespace Tests
             Assert.Equal(2, BancoDeTeste.Conta("SELECT COUNT(*) FROM tservicos_profissional WHERE profissional_id = " + prof.id));
             Assert.Equal(12.5, model.GetPercentualComissao(prof, servicos[0]));
             Assert.Equal(5.0, model.GetPercentualComissao(prof, new ServicoModel().GetServicoById(servicos[1].id)));
+            // Sem SetProfissional, FazEsteServico e TaxaServico consultam o profissional passado.
+            Assert.True(model.FazEsteServico(prof, servicos[0].id));
+            Assert.Equal(12.5, model.TaxaServico(prof, servicos[0].id));
             Assert.Contains(prof.id, model.GetProfissionaisParaServico(servicos[0].id).Select(p => p.id));
             Assert.DoesNotContain(prof.id, model.GetProfissionaisParaServico(servicos[1].id).Select(p => p.id));
             Assert.Null(model.GetServico(prof.id, servicos[1].id));

@@ -172,20 +172,20 @@ namespace Main.MODELS._Servicos
 
         internal bool FazEsteServico(Profissional pProfissional, long pServico_id)
         {
-            return 1 == db.Count("tservicos_profissional", "profissional_id = " + this.profissional.id + " AND servico_id = " + pServico_id);
+            return 1 == db.Count("tservicos_profissional", "profissional_id = " + pProfissional.id + " AND servico_id = " + pServico_id);
         }
 
         internal double TaxaServico(Profissional pProfissional, long pServico_id)
         {
             try
             {
-                double taxa = db.SelectOneRow<double>("tservicos_profissional", "taxa_comissao", "profissional_id = " + this.profissional.id + " AND servico_id = " + pServico_id);
+                double taxa = db.SelectOneRow<double>("tservicos_profissional", "taxa_comissao", "profissional_id = " + pProfissional.id + " AND servico_id = " + pServico_id);
 
                 return taxa;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return 0;
+                throw new ServicosProfissionalException(ex.Message);
             }
         }
 
