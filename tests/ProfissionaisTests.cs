@@ -203,6 +203,8 @@ namespace Tests
 
                 var carteira = controller.GetListClientes(prof.id);
                 Assert.Equal(new[] { "CT5 CARLA", "CT5 DORA" }, carteira.Select(c => c.nome).OrderBy(n => n));
+                // O texto da busca de clientes filtra pelo nome.
+                Assert.Equal(new[] { dora }, controller.GetListClientes(prof.id, "dora").Select(c => c.cliente_id));
 
                 // Atualizar uma linha já gravada: o id a mantém, sem nova linha.
                 var linha = carteira.Single(c => c.cliente_id == carla);

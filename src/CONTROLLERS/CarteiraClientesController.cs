@@ -28,11 +28,14 @@ namespace Main.CONTROLLERS
         }
 
         /// <summary>
-        /// Only the professional id filters the list; the search text is not passed on.
+        /// The professional's clients whose name contains the search text, in any case; with no
+        /// text, all of them.
         /// </summary>
-        public List<Cliente_CarteiraClientes> GetListClientes(long pProfissional_id, string pBuscaProfissional = null)
+        public List<Cliente_CarteiraClientes> GetListClientes(long pProfissional_id, string pBuscaCliente = null)
         {
             var lista = (List<Cliente_CarteiraClientes>)carteiras.GetList<Cliente_CarteiraClientes>(pProfissional_id);
+            if (!String.IsNullOrEmpty(pBuscaCliente))
+                lista = lista.FindAll(x => x.nome != null && x.nome.IndexOf(pBuscaCliente, StringComparison.OrdinalIgnoreCase) >= 0);
 
             return lista;
         }

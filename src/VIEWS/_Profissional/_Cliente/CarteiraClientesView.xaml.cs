@@ -53,9 +53,8 @@ namespace Main.VIEWS._Profissional._Cliente
             if((dgdProfissionais.SelectedItem as Profissional)==null)
             { return; }
 
-            // The client filter passes the text from the professional search box, not from the
-            // client search box.
-            listClientes = controller.GetListClientes((dgdProfissionais.SelectedItem as Profissional).id, txtBuscar_dgdProfissoes.Text);
+            // The client search box filters the selected professional's clients.
+            listClientes = controller.GetListClientes((dgdProfissionais.SelectedItem as Profissional).id, textBox1.Text);
             dgdClientes.ItemsSource = listClientes;
         }
 
