@@ -198,6 +198,30 @@ namespace Tests
         }
 
         /// <summary>
+        /// Serviços por Profissional: o mesmo serviço feito a preços diferentes no período soma os
+        /// preços (50 + 40). Linhas próprias, apagadas no fim.
+        /// </summary>
+        [Fact]
+        public void ServicosPorProfissionalSomaPrecosDiferentesDoMesmoServico()
+        {
+            long corte = Convert.ToInt64(BancoDeTeste.Escalar("SELECT id FROM tservicos WHERE codigo = 9901"));
+            long caio = Convert.ToInt64(BancoDeTeste.Escalar("INSERT INTO tprofissionais (codigo, nome, ativo) VALUES (9931, 'Caio I31', 1); SELECT LAST_INSERT_ID()"));
+            try
+            {
+                BancoDeTeste.Escalar("INSERT INTO titens_comanda (servico_id, profissional_id, valor_unitario, data_movimento) VALUES ("
+                                     + corte + ", " + caio + ", 50, '2031-03-01'), (" + corte + ", " + caio + ", 40, '2031-03-02')");
+                var literais = Literais(typeof(RelatorioServicosProfissionalController), "ExecutaRelatorio");
+                DataTable dados = Consulta(Com(literais, "SELECT") + Com(literais, "prof.codigo IN") + "9931)" + Com(literais, "GROUP BY"));
+
+                Assert.Equal(90.0, Convert.ToDouble(dados.Rows.Cast<DataRow>().Single()["valor_total"]));
+            }
+            finally
+            {
+                BancoDeTeste.Escalar("DELETE FROM titens_comanda WHERE profissional_id = " + caio + "; DELETE FROM tprofissionais WHERE id = " + caio);
+            }
+        }
+
+        /// <summary>
         /// Relatórios → Serviços por Cliente: agrupado por cliente e serviço (agruparServico = 1,
         /// também o parâmetro do layout) e só por cliente.
         /// </summary>

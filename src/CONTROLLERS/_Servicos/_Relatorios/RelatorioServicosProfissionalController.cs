@@ -60,7 +60,7 @@ namespace Main.CONTROLLERS._Servicos._Relatorios
                  , CONCAT(serv.CODIGO,' - ',serv.descricao) servico
                  , itcomanda.valor_unitario
                  , COUNT(1) qtde_total
-                 , (itcomanda.valor_unitario*COUNT(1)) valor_total
+                 , SUM(itcomanda.valor_unitario) valor_total
               FROM titens_comanda itcomanda
                  , tservicos serv
                  , tprofissionais prof
