@@ -52,8 +52,9 @@ namespace Main.VIEWS._Servico
             catch(Exception ex) 
             {
                 // These exceptions come from a click outside a slot cell or on an empty cell and
-                // are ignored silently; any other exception is swallowed too.
+                // are ignored silently; any other failure is shown.
                 if(ex is NullReferenceException || ex is InvalidOperationException || ex is IndexOutOfRangeException) return;
+                Core.HELPERS.Mensagem.Falha("Não foi possível marcar o horário.", ex);
             }
         }
 
@@ -90,10 +91,12 @@ namespace Main.VIEWS._Servico
         {
 
             Core.HELPERS.DataGridMatriz item = dgdHoraDoDia.CurrentItem as Core.HELPERS.DataGridMatriz;
+            // No current cell, or the hour column (no slot): nothing to delete.
+            if (item == null || dgdHoraDoDia.CurrentColumn == null || dgdHoraDoDia.CurrentColumn.DisplayIndex < 1) return;
             OBJETOS.Horario h = ((object[])item.objeto_valor)[(dgdHoraDoDia.CurrentColumn.DisplayIndex - 1)] as OBJETOS.Horario;
 
             // An id of zero marks an empty slot, so nothing is deleted.
-            if(h.id != 0) controller.DeleteHorario(h);
+            if(h != null && h.id != 0) controller.DeleteHorario(h);
 
             AtualizaDataGridHorarios();
         }

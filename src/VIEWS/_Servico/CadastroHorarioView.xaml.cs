@@ -125,7 +125,7 @@ namespace Main.VIEWS._Servico
         private void btnSelecaoProfissional_Click(object sender, RoutedEventArgs e)
         {
             // Shows a warning but does not stop; the professional list still opens.
-            if (servicoSelecionado.id == 0) Mensagem.Show("Selecione um serviço antes.");
+            if (servicoSelecionado == null || servicoSelecionado.id == 0) Mensagem.Show("Selecione um serviço antes.");
 
             ListaParaSelecaoView lps = new ListaParaSelecaoView();
             // The filter limits the list to professionals with ativo = 1.
