@@ -74,8 +74,8 @@ namespace Main.VIEWS._Servico
             
         }
         /// <summary>
-        /// Rows without a code receive the next code. The counter advances for every row loaded,
-        /// including rows that already have a code, and again whenever a row is re-realized.
+        /// Rows without a code receive the next code, and only then does the counter advance; rows
+        /// that already have a code, or are re-realized, leave it as it is.
         /// </summary>
         private void DataGrid_LoadingRow(object sender, DataGridRowEventArgs e)
         {
@@ -84,8 +84,8 @@ namespace Main.VIEWS._Servico
                 if ((e.Row.Item as Servico).codigo == 0)
                 {
                     (e.Row.Item as Servico).codigo = proximoCodigo;
+                    proximoCodigo++;
                 }
-                proximoCodigo++;
             }
             catch (NullReferenceException)
             {   
@@ -116,8 +116,8 @@ namespace Main.VIEWS._Servico
                 try
                 {
                     // Matches the description case-insensitively or any part of the code. A null
-                    // description throws here.
-                    List<Servico> servico = servicos.Where(x => (x.descricao.ToLower().Contains(pesquisa.ToLower()))
+                    // description matches by code only.
+                    List<Servico> servico = servicos.Where(x => (x.descricao != null && x.descricao.ToLower().Contains(pesquisa.ToLower()))
                         || (x.codigo.ToString().Contains(pesquisa))).ToList();
                     dgdServicos.ItemsSource = servico;
                     
