@@ -42,18 +42,20 @@ namespace Main.VIEWS._Servico._Comissoes
         }
 
         /// <summary>
-        /// Each date is overwritten only when its picker has a value. A cleared picker keeps the
-        /// previous run's date, and a date never picked stays DateTime.MinValue.
+        /// Each date is taken from its picker; an empty picker gives DateTime.MinValue (no limit on
+        /// that side), also after a previous run.
         /// </summary>
         public override void VIEW_GenericoExecuteProcesso(object sender, RoutedEventArgs e)
         {
             if (dpkMovimentoInicio.SelectedDate != null) {
                 inicio = (DateTime)dpkMovimentoInicio.SelectedDate;
             }
+            else inicio = DateTime.MinValue;
             if (dpkMovimentoFim.SelectedDate != null)
             {
                 fim = (DateTime)dpkMovimentoFim.SelectedDate;
             }
+            else fim = DateTime.MinValue;
 
             itensComanda = controller.GetListaComissoesApagar(profissional, servico, inicio, fim);
 

@@ -33,11 +33,9 @@ namespace Main.VIEWS._Servico._Comissoes
             this.VIEW_SetMenuBar(this.MenuBar, "SR", "Executar");
 
             // Defaults to the current half-month: days 1 to 15 before the 15th, otherwise the 15th
-            // to the 30th.
+            // to the last day of the month.
             filtro.inicio = DateTime.Now.Day < 15 ? new DateTime(DateTime.Now.Year, DateTime.Now.Month, day: 1) : new DateTime(DateTime.Now.Year, DateTime.Now.Month, day: 15);
-            // The second half always ends 15 days after the 15th, which can fall past month end or
-            // short of it.
-            filtro.fim = DateTime.Now.Day < 15 ? new DateTime(DateTime.Now.Year, DateTime.Now.Month, day: 15) : new DateTime(DateTime.Now.Year, DateTime.Now.Month, day: 15).AddDays(15);
+            filtro.fim = DateTime.Now.Day < 15 ? new DateTime(DateTime.Now.Year, DateTime.Now.Month, day: 15) : new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.DaysInMonth(DateTime.Now.Year, DateTime.Now.Month));
 
 
             AtualizaDataContext();
@@ -48,12 +46,14 @@ namespace Main.VIEWS._Servico._Comissoes
             // A search needs a professional; without one no query runs.
             if (Valida.isObjetoInserido(filtro.profissional, "profissional"))
             {
-                // Picker dates override the defaults only when set, so clearing a picker keeps the
-                // last value.
+                // The pickers start on the defaults; a cleared picker means no limit on that side
+                // (DateTime.MinValue), not the last value.
                 if (dpkMovimentoInicio.SelectedDate != null)
                     filtro.inicio = (DateTime)dpkMovimentoInicio.SelectedDate;
+                else filtro.inicio = DateTime.MinValue;
                 if (dpkMovimentoFim.SelectedDate != null)
                     filtro.fim = (DateTime)dpkMovimentoFim.SelectedDate;
+                else filtro.fim = DateTime.MinValue;
 
                 itensComanda = controller.GetComissoesAPagar(filtro.profissional, null, filtro.inicio, filtro.fim);
                 AtualizaDataContext();
