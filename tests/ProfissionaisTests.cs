@@ -173,6 +173,9 @@ namespace Tests
             Assert.Equal(2, BancoDeTeste.Conta("SELECT COUNT(*) FROM tservicos_profissional WHERE profissional_id = " + prof.id));
             Assert.Equal(12.5, model.GetPercentualComissao(prof, servicos[0]));
             Assert.Equal(5.0, model.GetPercentualComissao(prof, new ServicoModel().GetServicoById(servicos[1].id)));
+            // Sem SetProfissional, FazEsteServico e TaxaServico consultam o profissional passado.
+            Assert.True(model.FazEsteServico(prof, servicos[0].id));
+            Assert.Equal(12.5, model.TaxaServico(prof, servicos[0].id));
             Assert.Contains(prof.id, model.GetProfissionaisParaServico(servicos[0].id).Select(p => p.id));
             Assert.DoesNotContain(prof.id, model.GetProfissionaisParaServico(servicos[1].id).Select(p => p.id));
             Assert.Null(model.GetServico(prof.id, servicos[1].id));
@@ -200,6 +203,8 @@ namespace Tests
 
                 var carteira = controller.GetListClientes(prof.id);
                 Assert.Equal(new[] { "CT5 CARLA", "CT5 DORA" }, carteira.Select(c => c.nome).OrderBy(n => n));
+                // O texto da busca de clientes filtra pelo nome.
+                Assert.Equal(new[] { dora }, controller.GetListClientes(prof.id, "dora").Select(c => c.cliente_id));
 
                 // Atualizar uma linha já gravada: o id a mantém, sem nova linha.
                 var linha = carteira.Single(c => c.cliente_id == carla);
