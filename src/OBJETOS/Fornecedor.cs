@@ -3,8 +3,7 @@ using System;
 namespace Main.OBJETOS
 {
     /// <summary>
-    /// Supplier record. nome always reads in upper case and never returns null while the backing
-    /// field stays non-null.
+    /// Supplier record. nome always reads in upper case; a null assignment reads back as null.
     /// </summary>
     public class Fornecedor
     {
@@ -14,8 +13,7 @@ namespace Main.OBJETOS
         {
             get
             {
-                // Assigning null to nome makes this getter throw.
-                return _nome.ToUpper();
+                return _nome?.ToUpper();
             }
             set
             {

@@ -8,9 +8,9 @@ namespace Main.OBJETOS
         public string codigo { get; set; }
         /// <summary>
         /// Reads return upper case, so ValidaObjeto checks the upper-cased text; a null assignment
-        /// makes this getter throw.
+        /// reads back as null.
         /// </summary>
-        public string descricao { get { return this._descricao.ToUpper(); } set { this._descricao = value; } }
+        public string descricao { get { return this._descricao?.ToUpper(); } set { this._descricao = value; } }
         public string unidade_medida { get { return this._unidade_medida.ToUpper(); } set { this._unidade_medida = value; } }
         public float preco_unitario { get; set; }
         public DateTime data_cadastro { get; set; }

@@ -8,7 +8,7 @@ namespace Main.OBJETOS
 
         public long id { get; set; }
         public long codigo { get; set; }
-        public string descricao { get { return this._descricao.ToUpper(); } set { this._descricao = value; } }
+        public string descricao { get { return this._descricao?.ToUpper(); } set { this._descricao = value; } }
         public float valor { get; set; }
         public float taxa_comissao { get; set; }
     }
