@@ -161,7 +161,7 @@ namespace Main.MODELS._Financeiro
             // with one side active.
             if (list.Any(x => x.status_lcto == "BLQ"))
                 return false;
-            foreach (var item in list.Where(x => x.status_lcto != "BLQ"))
+            foreach (var item in list)
             {
                 item.status_lcto = "CAN";
                 this.MODEL_SalvaSemConfirmacao(item);
