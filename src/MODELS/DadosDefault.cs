@@ -44,8 +44,8 @@ namespace Main.MODELS
       MODEL_SetTabela(TABELA);
       foreach (var parametro in lista)
       {
-        var tmp = MODEL_Get<Parametro>("codigo = '" + parametro.codigo + "'");
-        if (tmp.id == 0)
+        var existente = MODEL_Get<Parametro>("codigo = '" + parametro.codigo + "'");
+        if (existente.id == 0)
         {
           MODEL_SalvaSemConfirmacao<Parametro>(parametro);
         }
@@ -69,13 +69,13 @@ namespace Main.MODELS
       };
 
       MODEL_SetTabela("ttipos_mvto_caixa");
-      foreach (var parametro in lista)
+      foreach (var tipo in lista)
       {
         // Types are matched by numeric codigo, so 008 and 8 are the same code.
-        var tmp = MODEL_Get<TipoMovimento>("codigo = " + parametro.codigo);
-        if (tmp.id == 0)
+        var existente = MODEL_Get<TipoMovimento>("codigo = " + tipo.codigo);
+        if (existente.id == 0)
         {
-          MODEL_SalvaSemConfirmacao<TipoMovimento>(parametro);
+          MODEL_SalvaSemConfirmacao<TipoMovimento>(tipo);
         }
       }
     }
@@ -90,12 +90,12 @@ namespace Main.MODELS
       };
 
       MODEL_SetTabela("tcontas");
-      foreach (var parametro in lista)
+      foreach (var conta in lista)
       {
-        var tmp = MODEL_Get<Conta>("codigo = " + parametro.codigo);
-        if (tmp.id == 0)
+        var existente = MODEL_Get<Conta>("codigo = " + conta.codigo);
+        if (existente.id == 0)
         {
-          MODEL_SalvaSemConfirmacao<Conta>(parametro);
+          MODEL_SalvaSemConfirmacao<Conta>(conta);
         }
       }
     }
@@ -132,8 +132,8 @@ namespace Main.MODELS
         // Clientes and usuarios are looked up by the item itself, and the item is inserted only
         // when the lookup returns null. The other seeders instead test for id 0 on the returned
         // object.
-        var tmp = MODEL_Get<T>(item);
-        if (tmp == null)
+        var existente = MODEL_Get<T>(item);
+        if (existente == null)
         {
           MODEL_SalvaSemConfirmacao<T>(item);
         }
