@@ -25,20 +25,20 @@ namespace Main.MODELS._Auxiliares
             return list;
         }
 
-        public List<Empresa> BuscaEmpresas(Empresa pFiltroCliente)
+        public List<Empresa> BuscaEmpresas(Empresa pFiltroEmpresa)
         {
-            if (pFiltroCliente == null)
+            if (pFiltroEmpresa == null)
             {
                 return BuscaAllEmpresas();
             }
             else
             {
-                var list = MODEL_GetList<Empresa>(pFiltroCliente) as List<Empresa>;
+                var list = MODEL_GetList<Empresa>(pFiltroEmpresa) as List<Empresa>;
                 return list;
             }
         }
 
-        public void SetCliente(Empresa pEmpresa)
+        public void SetEmpresa(Empresa pEmpresa)
         {
             empresa = pEmpresa;
         }
