@@ -10,15 +10,15 @@ namespace Main.CONTROLLERS
     {
         public string login = "";
         public string senha = "";
-        UsuarioModel usuario = new UsuarioModel();
+        UsuarioModel model = new UsuarioModel();
 
         public bool Logar()
         {
-            return usuario.Logar(login, senha);
+            return model.Logar(login, senha);
         }
         public Usuario GetUsuario()
         {
-            return usuario.GetUsuario(login, senha);
+            return model.GetUsuario(login, senha);
         }
 
         internal bool UtilizaLogin()
@@ -28,7 +28,7 @@ namespace Main.CONTROLLERS
             if (!seguranca.UtilizaLogin)
                 return false;
 
-            int usuariosNoSistema = usuario.GetNumeroDeUsuarios();
+            int usuariosNoSistema = model.GetNumeroDeUsuarios();
             if (usuariosNoSistema == 0)
             {
                 if (Mensagem.PerguntaSimNao("Não existem usuários cadastrados. Deseja cadastrar?"))
