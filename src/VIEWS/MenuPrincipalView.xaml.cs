@@ -231,7 +231,7 @@ namespace Main.VIEWS
             formCadastroProfissional.Show();
         }
 
-        private void Servicos_Profissional_Prfissao_Click(object sender, RoutedEventArgs e)
+        private void Servicos_Profissional_Profissao_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -323,7 +323,7 @@ namespace Main.VIEWS
             view.Show();
         }
 
-        private void Servicos_Cobranca_RalatorioComanda_Click(object sender, RoutedEventArgs e)
+        private void Servicos_Cobranca_RelatorioComanda_Click(object sender, RoutedEventArgs e)
         {
             RelatorioComandaView view = new RelatorioComandaView();
             view.Show();
@@ -549,7 +549,7 @@ namespace Main.VIEWS
         }
 
         #region Suprimentos
-        private void Suprimentos_Movimentos_Recebimeto_Itens_Click(object sender, RoutedEventArgs e)
+        private void Suprimentos_Movimentos_Recebimento_Itens_Click(object sender, RoutedEventArgs e)
         {
             LancamentoEntradaItensView view = new LancamentoEntradaItensView();
             view.Show();
@@ -704,7 +704,7 @@ namespace Main.VIEWS
             view.Show();
         }
 
-        private void Suprimentos_Consultas_Recebimeto_Itens_Click(object sender, RoutedEventArgs e)
+        private void Suprimentos_Consultas_Recebimento_Itens_Click(object sender, RoutedEventArgs e)
         {
             ConsultaEntradaItensView view = new ConsultaEntradaItensView();
             view.Show();
