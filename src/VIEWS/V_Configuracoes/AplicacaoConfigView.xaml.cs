@@ -61,7 +61,7 @@ namespace Main.VIEWS.V_Configuracoes
             txtUsuario.Text = mysql.uid;
             pswSenha.Password = mysql.password;
             txtServer.Text = mysql.server;
-            cbxAplicacaoCliente.IsChecked = mysql.isCliente;
+            chkAplicacaoCliente.IsChecked = mysql.isCliente;
         }
         private void AtualizaSeguranca()
         {
@@ -101,7 +101,7 @@ namespace Main.VIEWS.V_Configuracoes
                 geral.Save();
 
                 mysql.server = viewHelper.GetStringValue(txtServer);
-                mysql.isCliente = viewHelper.GetBoolValue(cbxAplicacaoCliente);
+                mysql.isCliente = viewHelper.GetBoolValue(chkAplicacaoCliente);
                 mysql.database = viewHelper.GetStringValue(txtDataBase);
                 mysql.uid = viewHelper.GetStringValue(txtUsuario);
                 mysql.password = pswSenha.Password;
@@ -125,7 +125,7 @@ namespace Main.VIEWS.V_Configuracoes
             }
         }
 
-        private void btnSelcionaDiretorioImagens_Click(object sender, RoutedEventArgs e)
+        private void btnSelecionaDiretorioImagens_Click(object sender, RoutedEventArgs e)
         {
             txtDiretorioImagens.Text = FileHelper.SelecionarPasta();
         }
