@@ -156,14 +156,14 @@ namespace Main.VIEWS
             }
 
 
-            var mostraNovidades = new NovidadesView();
-            if (mostraNovidades.HasNovidades())
+            var novidades = new NovidadesView();
+            if (novidades.HasNovidades())
             {
-                mostraNovidades.ShowDialog();
+                novidades.ShowDialog();
 
-                if (mostraNovidades.chkNaoMostrar.IsChecked == true)
+                if (novidades.chkNaoMostrar.IsChecked == true)
                 {
-                    mostraNovidades.sistema.Save();
+                    novidades.sistema.Save();
                 }
 
             }
@@ -175,7 +175,7 @@ namespace Main.VIEWS
         /// <summary>
         /// Atualiza status do processo para ser apresentado na tela
         /// </summary>
-        private void StatusChanced(object sender, ProgressChangedEventArgs e)
+        private void StatusChanged(object sender, ProgressChangedEventArgs e)
         {
             this.status = e.UserState.ToString();
             progressBar1.Value = e.ProgressPercentage;
@@ -186,7 +186,7 @@ namespace Main.VIEWS
             background.WorkerReportsProgress = true;
             background.DoWork += IniciaExecucao;
             background.RunWorkerCompleted += ExecucaoCompleta;
-            background.ProgressChanged += StatusChanced;
+            background.ProgressChanged += StatusChanged;
 
             background.RunWorkerAsync();
         }
