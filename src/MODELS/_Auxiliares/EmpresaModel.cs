@@ -21,8 +21,7 @@ namespace Main.MODELS._Auxiliares
 
         public List<Empresa> BuscaAllEmpresas()
         {
-            var list = MODEL_GetAll<Empresa>() as List<Empresa>;
-            return list;
+            return MODEL_GetAll<Empresa>();
         }
 
         public List<Empresa> BuscaEmpresas(Empresa pFiltroEmpresa)
@@ -33,8 +32,7 @@ namespace Main.MODELS._Auxiliares
             }
             else
             {
-                var list = MODEL_GetList<Empresa>(pFiltroEmpresa) as List<Empresa>;
-                return list;
+                return MODEL_GetList<Empresa>(pFiltroEmpresa);
             }
         }
 

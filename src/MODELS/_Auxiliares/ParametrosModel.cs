@@ -53,7 +53,7 @@ namespace Main.MODELS._Auxiliares
         public List<Parametro> GetListParametrosObrigatorio(String pCodigo)
         {
             // With more than one row for the code, a single empty answer fails the whole list.
-            List<Parametro> listaParametros = (List<Parametro>)MODEL_GetListWhere<Parametro>("codigo = " + pCodigo);
+            List<Parametro> listaParametros = MODEL_GetListWhere<Parametro>("codigo = " + pCodigo);
             foreach (Parametro parametro in listaParametros)
             {
                 if (string.IsNullOrEmpty(parametro.resposta))
@@ -68,7 +68,7 @@ namespace Main.MODELS._Auxiliares
         public List<Parametro> GetListParametrosByPrefixo(String pPrefixo)
         {
             // Doubling single quotes keeps the prefix inside the SQL string literal.
-            return MODEL_GetListWhere<Parametro>(String.Format("prefixo = '{0}'", pPrefixo == null ? null : pPrefixo.Replace("'", "''"))) as List<Parametro>;
+            return MODEL_GetListWhere<Parametro>(String.Format("prefixo = '{0}'", pPrefixo == null ? null : pPrefixo.Replace("'", "''")));
         }
 
         internal long GetParametroToLong(string p)

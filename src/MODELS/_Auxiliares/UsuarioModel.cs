@@ -44,8 +44,7 @@ namespace Main.MODELS._Auxiliares
 
         public List<Usuario> BuscaAllUsuarios()
         {
-            var list = MODEL_GetAll<Usuario>() as List<Usuario>;
-            return list;
+            return MODEL_GetAll<Usuario>();
         }
 
         public List<Usuario> BuscaUsuarios(Usuario pFiltroUsuario)
@@ -56,8 +55,7 @@ namespace Main.MODELS._Auxiliares
             }
             else
             {
-                var list = MODEL_GetList<Usuario>(pFiltroUsuario) as List<Usuario>;
-                return list;
+                return MODEL_GetList<Usuario>(pFiltroUsuario);
             }
         }
 
@@ -85,8 +83,7 @@ namespace Main.MODELS._Auxiliares
             }
             else
             {
-                var list = MODEL_GetList<Usuario>(pFiltroUsuario) as List<Usuario>;
-                return list;
+                return MODEL_GetList<Usuario>(pFiltroUsuario);
             }
         }
 
