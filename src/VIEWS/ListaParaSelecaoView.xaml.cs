@@ -59,22 +59,22 @@ namespace Main.VIEWS
             {
                 // Splits the grid's fixed width evenly across the columns, with 2 left as a
                 // margin; with 574 and two columns each gets 285.
-                double columWidth = dgdLista.Width / arrColunasClasse.Length;
+                double columnWidth = dgdLista.Width / arrColunasClasse.Length;
 
                 DataGridTextColumn coluna = new DataGridTextColumn();
-                coluna.Width = (double)(columWidth - 2);
+                coluna.Width = columnWidth - 2;
 
-                var headbind = arrColunasClasse[i].ToString().Split('|');
+                var headbind = arrColunasClasse[i].Split('|');
                 if (headbind.Length > 1)
                 {
                     coluna.Header = headbind[0].Replace("_", " ").ToUpper();
-                    coluna.Binding = new Binding(string.Format("{0}", headbind[0]));
-                    coluna.Binding.StringFormat = string.Format("{0}", headbind[1]);
+                    coluna.Binding = new Binding(headbind[0]);
+                    coluna.Binding.StringFormat = headbind[1];
                 }
                 else
                 {
                     coluna.Header = arrColunasClasse[i].Replace("_", " ").ToUpper();
-                    coluna.Binding = new Binding(string.Format("{0}", arrColunasClasse[i]));
+                    coluna.Binding = new Binding(arrColunasClasse[i]);
                 }
 
                 dgdLista.Columns.Add(coluna);
@@ -126,7 +126,7 @@ namespace Main.VIEWS
             string where = null;
             for (int i = 0; i < colunas.Length; i++)
             {
-                var headbind = colunas[i].ToString().Split('|');
+                var headbind = colunas[i].Split('|');
                 if (headbind.Length > 1)
                 {
                     where += string.Format("OR {0} like '%{1}%' ", headbind[0], EscapaTexto(txtBuscaGeral.Text));
@@ -256,7 +256,7 @@ namespace Main.VIEWS
         /// </summary>
         private void VIEW_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            objetoSelecionado = Activator.CreateInstance(typeof(object));
+            objetoSelecionado = new object();
         }
 
     }
