@@ -15,7 +15,7 @@ namespace Main.VIEWS
   public partial class LoginView : Window
   {
     LoginController controller = new LoginController();
-    Core.HELPERS.ViewHelper ViewHelper = new ViewHelper();
+    Core.HELPERS.ViewHelper viewHelper = new ViewHelper();
     public LoginView()
     {
       InitializeComponent();   
@@ -30,8 +30,8 @@ namespace Main.VIEWS
 
     private void btnLogin_Click(object sender, RoutedEventArgs e)
     {
-      controller.login = this.ViewHelper.GetStringValue(this.txtLogin);
-      controller.senha = this.ViewHelper.GetStringValue(this.txtSenha);
+      controller.login = this.viewHelper.GetStringValue(this.txtLogin);
+      controller.senha = this.viewHelper.GetStringValue(this.txtSenha);
 
       if (controller.Logar())
       {

@@ -33,7 +33,7 @@ namespace Main.VIEWS
         #region Attributes
 
         MenuController controller = new MenuController();
-        ViewHelper ViewHelper = new ViewHelper();
+        ViewHelper viewHelper = new ViewHelper();
         DispatcherTimer timer;
         OBJETOS.Usuario usuario;
 
@@ -589,8 +589,8 @@ namespace Main.VIEWS
 
             if (objEmpresa != null)
             {
-                ViewHelper.SetImagem(imgLogoEmpresa, objEmpresa.url_logo);
-                ViewHelper.SetValue(lblNomeEmpresa, objEmpresa.nome_fantasia);
+                viewHelper.SetImagem(imgLogoEmpresa, objEmpresa.url_logo);
+                viewHelper.SetValue(lblNomeEmpresa, objEmpresa.nome_fantasia);
             }
         }
 

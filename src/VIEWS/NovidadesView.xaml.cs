@@ -16,7 +16,7 @@ namespace Main.VIEWS
     public partial class NovidadesView : Window
     {
         private LoginController controller = new LoginController();
-        private ViewHelper ViewHelper = new ViewHelper();
+        private ViewHelper viewHelper = new ViewHelper();
         private VersaoSoftware versao = new VersaoSoftware();
         public VersaoSoftware sistema = new VersaoSoftware();
 
