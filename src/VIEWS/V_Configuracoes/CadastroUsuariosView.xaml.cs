@@ -150,7 +150,7 @@ namespace Main.VIEWS.V_Configuracoes
 				{
 					this.AtualizaDataGridUsuarios();
 					// Reselects the saved user after the refresh by matching codes.
-					this.dgdUsuarios.SelectedIndex = this.GetIndexDdgUsuarios(usuario);
+					this.dgdUsuarios.SelectedIndex = this.GetIndexDgdUsuarios(usuario);
 				}
 			}
 			else
@@ -220,7 +220,7 @@ namespace Main.VIEWS.V_Configuracoes
 		/// <summary>
 		/// Returns the row position of the user with the same code, or 0 when no row has it.
 		/// </summary>
-		private int GetIndexDdgUsuarios(Usuario pUsuario)
+		private int GetIndexDgdUsuarios(Usuario pUsuario)
 		{
 			int index = 0;
 			foreach (Usuario item in dgdUsuarios.Items)
