@@ -71,9 +71,9 @@ namespace Main.MODELS._Auxiliares
             return MODEL_GetListWhere<Parametro>(String.Format("prefixo = '{0}'", pPrefixo == null ? null : pPrefixo.Replace("'", "''")));
         }
 
-        internal long GetParametroToLong(string p)
+        internal long GetParametroToLong(string pCodigo)
         {
-            string valor = GetParametro(p);
+            string valor = GetParametro(pCodigo);
             // long.Parse throws when GetParametro returns null or text that is not a number, even
             // after the warning has been shown.
             return long.Parse(valor);
