@@ -119,25 +119,24 @@ namespace Core.MVC
             if (e == null || e.Handled)
                 return;
             bool ctrl = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
-            RoutedEventArgs args = e;
             e.Handled = true;
 
             if (e.Key == Key.F2 && letrasMenu.Contains("N"))
-                VIEW_NovoDado(sender, args);
+                VIEW_NovoDado(sender, e);
             else if (e.Key == Key.F3 && letrasMenu.Contains("P"))
-                VIEW_PesquisarDados(sender, args);
+                VIEW_PesquisarDados(sender, e);
             else if ((e.Key == Key.F5 || (ctrl && e.Key == Key.S)) && letrasMenu.Contains("S"))
-                VIEW_SalvarDados(sender, args);
+                VIEW_SalvarDados(sender, e);
             else if (e.Key == Key.Delete && letrasMenu.Contains("A") && !IsDentroDeEdicao(e.OriginalSource as DependencyObject))
-                VIEW_ApagarDados(sender, args);
+                VIEW_ApagarDados(sender, e);
             else if (ctrl && e.Key == Key.Enter && (letrasMenu.Contains("O") || letrasMenu.Contains("SL")))
-                VIEW_OkSelecionar(sender, args);
+                VIEW_OkSelecionar(sender, e);
             else if (e.Key == Key.F9 && temProcesso)
-                VIEW_GenericoExecuteProcesso(sender, args);
+                VIEW_GenericoExecuteProcesso(sender, e);
             else if (e.Key == Key.Escape && letrasMenu.Contains("C"))
-                VIEW_Cancelar(sender, args);
+                VIEW_Cancelar(sender, e);
             else if (e.Key == Key.Escape && letrasMenu.Contains("SR"))
-                VIEW_Sair(sender, args);
+                VIEW_Sair(sender, e);
             else
                 e.Handled = false;
         }
