@@ -30,9 +30,9 @@ namespace Core.HELPERS
         {
             if (pObjeto == null)
                 return null;
-            object pBase = Activator.CreateInstance(pTipoBase);
-            CopiaPropriedades(pObjeto, pBase, pTipoBase);
-            return pBase;
+            object copia = Activator.CreateInstance(pTipoBase);
+            CopiaPropriedades(pObjeto, copia, pTipoBase);
+            return copia;
         }
 
         /// <summary>
