@@ -104,7 +104,7 @@ namespace Core.HELPERS
         /// </summary>
         public void SetImagem(Image pImagem, string pCaminho, ImageSource pPadrao = null)
         {
-            pImagem.Source = (ImageSource)FileHelper.GetImagem(pCaminho) ?? pPadrao;
+            pImagem.Source = FileHelper.GetImagem(pCaminho) ?? pPadrao;
         }
 
         #endregion
