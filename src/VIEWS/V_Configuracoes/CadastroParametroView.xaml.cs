@@ -52,7 +52,7 @@ namespace Main.VIEWS.V_Configuracoes
 
         public override void VIEW_SalvarDados(Object sender, RoutedEventArgs e)
         {
-            // Sends only the rows the helper reports as changed in the grid.
+            // Sends every row of the grid, with the pending edit committed first.
             controller.Salva(DataGridHelper.GetListAtualizado(dgdConfiguracoes));
         }
 
