@@ -66,7 +66,7 @@ namespace Tests
             Apaga(controller, ana, bia);
         }
 
-        // Exclusão: Deletar recusa o cliente com comanda ou horário (ForeingKey nas colunas que
+        // Exclusão: Deletar recusa o cliente com comanda ou horário (ForeignKey nas colunas que
         // usa) e exclui o livre; a pergunta e a recusa do genérico (codigo 1) abrem mensagens.
         [Fact]
         public void ClienteComComandaOuHorarioFicaPresoEOLivreEExcluido()
@@ -83,10 +83,10 @@ namespace Tests
             db.Insert("thorarios", "cliente_id", comHorario.id.ToString());
 
             Assert.Equal(1, controller.model.GetClienteByCodigo(1).codigo);
-            Assert.True(db.ForeingKey(comComanda.id, "tcomandas", "cliente_id"));
-            Assert.True(db.ForeingKey(comHorario.id, "thorarios", "cliente_id"));
-            Assert.False(db.ForeingKey(livre.id, "tcomandas", "cliente_id"));
-            Assert.False(db.ForeingKey(livre.id, "thorarios", "cliente_id"));
+            Assert.True(db.ForeignKey(comComanda.id, "tcomandas", "cliente_id"));
+            Assert.True(db.ForeignKey(comHorario.id, "thorarios", "cliente_id"));
+            Assert.False(db.ForeignKey(livre.id, "tcomandas", "cliente_id"));
+            Assert.False(db.ForeignKey(livre.id, "thorarios", "cliente_id"));
 
             Assert.True(controller.model.MODEL_DeletaSemConfirmacao(livre));
             Assert.Equal(0, controller.GetClientebyId(livre.id).id);

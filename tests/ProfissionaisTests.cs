@@ -103,13 +103,13 @@ namespace Tests
             BancoDeTeste.Escalar("INSERT INTO titens_comanda (profissional_id, servico_id) VALUES (" + comComanda.id + ", " + servico.id + ")");
 
             // As recusas de ProfissionalModel.Deleta.
-            Assert.False(model.db.ForeingKey(livre.id, "titens_comanda", "profissional_id"));
-            Assert.False(model.db.ForeingKey(livre.id, "thorarios", "profissional_id"));
-            Assert.True(model.db.ForeingKey(comHorario.id, "thorarios", "profissional_id"));
-            Assert.True(model.db.ForeingKey(comComanda.id, "titens_comanda", "profissional_id"));
+            Assert.False(model.db.ForeignKey(livre.id, "titens_comanda", "profissional_id"));
+            Assert.False(model.db.ForeignKey(livre.id, "thorarios", "profissional_id"));
+            Assert.True(model.db.ForeignKey(comHorario.id, "thorarios", "profissional_id"));
+            Assert.True(model.db.ForeignKey(comComanda.id, "titens_comanda", "profissional_id"));
 
             // Depois da confirmação: o profissional e os vínculos com serviços.
-            Assert.True(model.db.ForeingKeyDeleteCascade(livre.id, "tprofissionais", "id", "tservicos_profissional", "profissional_id"));
+            Assert.True(model.db.ForeignKeyDeleteCascade(livre.id, "tprofissionais", "id", "tservicos_profissional", "profissional_id"));
             Assert.Equal(0, BancoDeTeste.Conta("SELECT COUNT(*) FROM tprofissionais WHERE id = " + livre.id));
             Assert.Equal(0, BancoDeTeste.Conta("SELECT COUNT(*) FROM tservicos_profissional WHERE profissional_id = " + livre.id));
         }
@@ -133,10 +133,10 @@ namespace Tests
             var prof = NovoProfissional(new ProfissionalController(), "Srv5 Usa Servico");
             new ProfissionalModel().SetServico(new ServicosProfissional { profissional_id = prof.id, servico_id = novos[0].id, ativo = 1 });
             BancoDeTeste.Escalar("INSERT INTO titens_comanda (servico_id) VALUES (" + novos[1].id + ")");
-            Assert.True(model.db.ForeingKey(novos[0].id, "tservicos_profissional", "servico_id"));
-            Assert.True(model.db.ForeingKey(novos[1].id, "titens_comanda", "servico_id"));
-            Assert.False(model.db.ForeingKey(novos[2].id, "titens_comanda", "servico_id"));
-            Assert.False(model.db.ForeingKey(novos[2].id, "tservicos_profissional", "servico_id"));
+            Assert.True(model.db.ForeignKey(novos[0].id, "tservicos_profissional", "servico_id"));
+            Assert.True(model.db.ForeignKey(novos[1].id, "titens_comanda", "servico_id"));
+            Assert.False(model.db.ForeignKey(novos[2].id, "titens_comanda", "servico_id"));
+            Assert.False(model.db.ForeignKey(novos[2].id, "tservicos_profissional", "servico_id"));
             Assert.True(model.db.Delete("tservicos", "id = " + novos[2].id));
             Assert.Equal(new[] { "SRV5 ESCOVA LONGA", "SRV5 HIDRATACAO" }, controller.GetListServicos("srv5").Select(s => s.descricao).OrderBy(d => d));
         }

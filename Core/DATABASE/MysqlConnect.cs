@@ -333,7 +333,7 @@ namespace Core.DATABASE
         /// <summary>
         /// Indica se alguma linha da tabela tem pCampo = pId (registro ainda referenciado).
         /// </summary>
-        public bool ForeingKey(long pId, string pTabela, string pCampo)
+        public bool ForeignKey(long pId, string pTabela, string pCampo)
         {
             return ExecutaEscalar("SELECT 1 FROM " + pTabela.Trim() + " WHERE " + pCampo.Trim() + " = @p0 LIMIT 1", new object[] { pId }) != null;
         }
@@ -384,7 +384,7 @@ namespace Core.DATABASE
         /// Apaga as linhas filhas (pCampoFilho = pId) e depois a linha pai (pCampo = pId); true se
         /// alguma linha foi apagada.
         /// </summary>
-        public bool ForeingKeyDeleteCascade(long pId, string pTabela, string pCampo, string pTabelaFilha, string pCampoFilho)
+        public bool ForeignKeyDeleteCascade(long pId, string pTabela, string pCampo, string pTabelaFilha, string pCampoFilho)
         {
             var filhas = ExecutaComando("DELETE FROM " + pTabelaFilha.Trim() + " WHERE " + pCampoFilho.Trim() + " = @p0", new object[] { pId });
             var pai = ExecutaComando("DELETE FROM " + pTabela.Trim() + " WHERE " + pCampo.Trim() + " = @p0", new object[] { pId });

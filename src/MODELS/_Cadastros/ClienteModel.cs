@@ -113,11 +113,11 @@ namespace Main.MODELS._Cadastros
             {
                 Mensagem.Show("Cliente Genérico não pode ser excluído.");
             }
-            else if (db.ForeingKey(pCliente.id, "tcomandas", "cliente_id"))
+            else if (db.ForeignKey(pCliente.id, "tcomandas", "cliente_id"))
             {
                 Mensagem.Show("Cliente não pode ser excluído, pois existem registros em uma ou mais comandas.");
             }
-            else if (db.ForeingKey(pCliente.id, "thorarios", "cliente_id"))
+            else if (db.ForeignKey(pCliente.id, "thorarios", "cliente_id"))
             {
                 Mensagem.Show("Cliente não pode ser excluído, pois existem horarios registrados.");
             }

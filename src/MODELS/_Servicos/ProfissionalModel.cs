@@ -69,12 +69,12 @@ namespace Main.MODELS._Servicos
         {
             string msg;
 
-            if (db.ForeingKey(pProfissional.id, "titens_comanda", "profissional_id"))
+            if (db.ForeignKey(pProfissional.id, "titens_comanda", "profissional_id"))
             {
                 msg = "Profissional não pode ser excluído, pois existem registros em uma ou mais comandas.";
                 Mensagem.Show(msg);
             }
-            else if (db.ForeingKey(pProfissional.id, "thorarios", "profissional_id"))
+            else if (db.ForeignKey(pProfissional.id, "thorarios", "profissional_id"))
             {
                 msg = "Profissional não pode ser excluído, pois existem horarios registrados.";
                 Mensagem.Show(msg);
@@ -84,7 +84,7 @@ namespace Main.MODELS._Servicos
                 if (this.MODEL_Deleta<Profissional>(pProfissional))
                 {
                     // Deletando vinculos com serviços
-                    db.ForeingKeyDeleteCascade(pProfissional.id, this.TABELA, "id", "tservicos_profissional", "profissional_id");
+                    db.ForeignKeyDeleteCascade(pProfissional.id, this.TABELA, "id", "tservicos_profissional", "profissional_id");
                 }
             }
         }

@@ -67,13 +67,13 @@ namespace Main.MODELS._Servicos
             if (!Mensagem.ConfirmaDelete("Serviço"))
                 return;
 
-            if (db.ForeingKey(pObjeto.id, "titens_comanda", "servico_id"))
+            if (db.ForeignKey(pObjeto.id, "titens_comanda", "servico_id"))
             {
                 Mensagem.Show("O Serviço não pode ser excluído, pois existem registros em uma ou mais comandas.");
                 return;
             }
 
-            if (db.ForeingKey(pObjeto.id, "tservicos_profissional", "servico_id"))
+            if (db.ForeignKey(pObjeto.id, "tservicos_profissional", "servico_id"))
             {
                 Mensagem.Show("O Serviço não pode ser excluído, pois está registrado para um ou mais profissionais.");
                 return;

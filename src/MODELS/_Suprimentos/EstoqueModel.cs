@@ -206,7 +206,7 @@ namespace Main.MODELS._Suprimentos
 
         internal bool DeletaRecebimento(Recebimento pRecebimento)
         {
-            return db.ForeingKeyDeleteCascade(pRecebimento.id, TB_RECEBIMENTO, "id", TABELA, "recebimento_id");
+            return db.ForeignKeyDeleteCascade(pRecebimento.id, TB_RECEBIMENTO, "id", TABELA, "recebimento_id");
         }
 
         internal DataTable GetItensEstoqueDataTable(string pWhere)
