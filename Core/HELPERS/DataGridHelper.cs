@@ -51,7 +51,7 @@ namespace Core.HELPERS
         /// Libera (true) ou impede (false) que a própria grade inclua e exclua linhas; as células
         /// continuam editáveis (a tela inclui e exclui pelos seus botões).
         /// </summary>
-        public static void SetHabiltaAlteracao(DataGrid pGrade, bool pHabilita)
+        public static void SetHabilitaAlteracao(DataGrid pGrade, bool pHabilita)
         {
             pGrade.CanUserAddRows = pHabilita;
             pGrade.CanUserDeleteRows = pHabilita;

@@ -30,8 +30,8 @@ namespace Main.VIEWS._Profissional
         {
             InitializeComponent();
             VIEW_SetMenuBar(MenuBar, "S,C", null);
-            DataGridHelper.SetHabiltaAlteracao(dgdProfissionais, false);
-            DataGridHelper.SetHabiltaAlteracao(dgdServicosProfissional, false);
+            DataGridHelper.SetHabilitaAlteracao(dgdProfissionais, false);
+            DataGridHelper.SetHabilitaAlteracao(dgdServicosProfissional, false);
             AtualizaGridProfissionais();
 	    }
 
