@@ -55,7 +55,7 @@ namespace Main.OBJETOS
         }
     }
 
-    //Exceçãoo específica para parametros (para tratar casos de continue ou não no processo)
+    //Exceção específica para parametros (para tratar casos de continue ou não no processo)
     class ParametroException : Exception
     {
         internal ParametroException()

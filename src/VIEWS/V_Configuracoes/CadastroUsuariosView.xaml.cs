@@ -160,7 +160,7 @@ namespace Main.VIEWS.V_Configuracoes
 		}
 
 		/// <summary>
-		/// Apaga o usuário selecionado do bancode dados.
+		/// Apaga o usuário selecionado do banco de dados.
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
