@@ -18,8 +18,8 @@ namespace Main.CONTROLLERS
     public class ProfissionalController : CONTROLLER
     {
         public ProfissionalModel model = new ProfissionalModel();
-        public List<Profissional> listFornecedor;
-        public Profissional fornecedor = new Profissional();
+        public List<Profissional> listProfissionais;
+        public Profissional profissional = new Profissional();
         public EstadoModel estadoModel = new EstadoModel();
         public CidadeModel cidadeModel = new CidadeModel();
         public int indexList;
@@ -49,35 +49,35 @@ namespace Main.CONTROLLERS
 
             if (pFiltro != null)
             {
-                listFornecedor = model.GetListProfissionais(pFiltro);
+                listProfissionais = model.GetListProfissionais(pFiltro);
                 return;
             }
-            listFornecedor = model.GetListProfissionais(pFiltro);
+            listProfissionais = model.GetListProfissionais(pFiltro);
 
         }
 
         /// <summary>
         /// Null and empty search text both go to the model as given; the result is also kept in
-        /// listFornecedor.
+        /// listProfissionais.
         /// </summary>
-        internal List<Profissional> GetListProfissionais(string pFiltroClient = null)
+        internal List<Profissional> GetListProfissionais(string pFiltro = null)
         {
-            if (!String.IsNullOrEmpty(pFiltroClient))
+            if (!String.IsNullOrEmpty(pFiltro))
             {
-                listFornecedor = model.GetListProfissionais(pFiltroClient);
+                listProfissionais = model.GetListProfissionais(pFiltro);
             }
-            else { listFornecedor = model.GetListProfissionais(pFiltroClient); }
-            return listFornecedor;
+            else { listProfissionais = model.GetListProfissionais(pFiltro); }
+            return listProfissionais;
         }
 
         /// <summary>
-        /// Replaces listFornecedor with the inactive professionals, so any later use of that field
+        /// Replaces listProfissionais with the inactive professionals, so any later use of that field
         /// sees this list.
         /// </summary>
-        internal List<Profissional> GetListProfissionaisInativos(string pFiltroClient = null)
+        internal List<Profissional> GetListProfissionaisInativos(string pFiltro = null)
         {
-                listFornecedor = model.GetListProfissionaisInativos(pFiltroClient);
-            return listFornecedor;
+                listProfissionais = model.GetListProfissionaisInativos(pFiltro);
+            return listProfissionais;
         }
 
         internal List<Estado> GetListEstados()
