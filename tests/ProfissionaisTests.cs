@@ -82,11 +82,11 @@ namespace Tests
             model.profissao = manicure;
             model.Salva();
 
-            Assert.Equal(new[] { "Manicure e Pedicure P5" }, model.GetListProfissionais("Pedicure P5").Select(p => p.descricao));
-            Assert.Equal(2, model.GetListProfissionais("P5").Count);
+            Assert.Equal(new[] { "Manicure e Pedicure P5" }, model.GetListProfissoes("Pedicure P5").Select(p => p.descricao));
+            Assert.Equal(2, model.GetListProfissoes("P5").Count);
 
             model.Deleta(manicure);
-            Assert.Equal(new[] { "Cabeleireira P5" }, model.GetListProfissionais("P5").Select(p => p.descricao));
+            Assert.Equal(new[] { "Cabeleireira P5" }, model.GetListProfissoes("P5").Select(p => p.descricao));
         }
 
         [Fact]

@@ -24,19 +24,19 @@ namespace Main.MODELS._Servicos
             MODEL_SetTabela(TABELA);
         }
 
-        internal IEnumerable GetAllProfissionais()
+        internal IEnumerable GetAllProfissoes()
         {
             return db.Select<Profissao>(TABELA, null, null);
         }
 
-        internal List<Profissao> GetListProfissionais(string pBuscaGeral)
+        internal List<Profissao> GetListProfissoes(string pBuscaGeral)
         {
             return  MODEL_GetList<Profissao>(pBuscaGeral) as List<Profissao>;
         }
 
-        internal List<Profissao> GetListProfissionais(Profissao pProfissinal)
+        internal List<Profissao> GetListProfissoes(Profissao pProfissao)
         {
-            return MODEL_GetList<Profissao>(pProfissinal) as List<Profissao>;
+            return MODEL_GetList<Profissao>(pProfissao) as List<Profissao>;
         }
 
 

@@ -20,8 +20,8 @@ namespace Main.VIEWS._Profissional
 
             // Unlike the consumption view, this menu string also includes A.
             this.VIEW_SetMenuBar(this.MenuBar, "S,A,C");
-            dgdProfissoes.ItemsSource = model.GetAllProfissionais();
-            txtBuscar_dgdProfissoes.TextChanged += (s, e) => dgdProfissoes.ItemsSource = model.GetListProfissionais(txtBuscar_dgdProfissoes.Text);
+            dgdProfissoes.ItemsSource = model.GetAllProfissoes();
+            txtBuscar_dgdProfissoes.TextChanged += (s, e) => dgdProfissoes.ItemsSource = model.GetListProfissoes(txtBuscar_dgdProfissoes.Text);
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace Main.VIEWS._Profissional
             if (profissao == null || !Mensagem.ConfirmaDelete("a profissão " + profissao.descricao))
                 return;
             model.Deleta(profissao);
-            dgdProfissoes.ItemsSource = model.GetAllProfissionais();
+            dgdProfissoes.ItemsSource = model.GetAllProfissoes();
         }
     }
 }
