@@ -47,7 +47,7 @@ namespace Main.MODELS._Auxiliares
             return string.Format(" {0},'{1}' ", cidade.estado_id, EscapaSql(cidade.nome));
         }
 
-        public void SetEstado(Cidade pCidade)
+        public void SetCidade(Cidade pCidade)
         {
             // Only an empty name is rejected; a null or whitespace name passes.
             if (pCidade.nome == string.Empty)
