@@ -130,11 +130,11 @@ namespace Main.CONTROLLERS
         /// <summary>
         /// Null or empty filter loads all suppliers; otherwise a general text search is used.
         /// </summary>
-        internal List<Fornecedor> GetListFornecedores(string pFiltroClient = null)
+        internal List<Fornecedor> GetListFornecedores(string pFiltro = null)
         {
-            if (!String.IsNullOrEmpty(pFiltroClient))
+            if (!String.IsNullOrEmpty(pFiltro))
             {
-                this.listFornecedores = this.model.BuscaGeralFornecedores(pFiltroClient);
+                this.listFornecedores = this.model.BuscaGeralFornecedores(pFiltro);
             }
             else
             {
