@@ -38,9 +38,9 @@ namespace Main.MODELS._Servicos
             return this.MODEL_GetList<Profissional>(pBuscaGeral, "ativo = 1") as List<Profissional>;
         }
 
-        internal List<Profissional> GetListProfissionais(Profissional pProfissinal)
+        internal List<Profissional> GetListProfissionais(Profissional pProfissional)
         {
-            return this.MODEL_GetList<Profissional>(pProfissinal) as List<Profissional>;
+            return this.MODEL_GetList<Profissional>(pProfissional) as List<Profissional>;
         }
 
         internal List<Profissional> GetListProfissionaisInativos(string pBuscaGeral)
@@ -138,9 +138,9 @@ namespace Main.MODELS._Servicos
             return servico.taxa_comissao;
         }
 
-        internal ServicosProfissional GetServico(long pProfissional, long pServico_id, int pAtivo = 1)
+        internal ServicosProfissional GetServico(long pProfissionalId, long pServico_id, int pAtivo = 1)
         {
-            return db.SelectOneRow<ServicosProfissional>("tservicos_profissional", filtro: "profissional_id = " + pProfissional + " AND servico_id = " + pServico_id + " AND ativo = " + pAtivo);
+            return db.SelectOneRow<ServicosProfissional>("tservicos_profissional", filtro: "profissional_id = " + pProfissionalId + " AND servico_id = " + pServico_id + " AND ativo = " + pAtivo);
         }
 
         internal void DeletaVinculoServico(ServicosProfissional pSP)
@@ -237,9 +237,9 @@ namespace Main.MODELS._Servicos
             return listaRetorno;
         }
 
-        internal Profissional GetProfissionalByCodigo(long pProfissionalId)
+        internal Profissional GetProfissionalByCodigo(long pProfissionalCodigo)
         {
-            Profissional profissiona  = base.MODEL_Get<Profissional>("codigo =  " + pProfissionalId);
+            Profissional profissiona  = base.MODEL_Get<Profissional>("codigo =  " + pProfissionalCodigo);
             return profissiona;
         }
 
