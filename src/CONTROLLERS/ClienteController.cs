@@ -114,9 +114,9 @@ namespace Main.CONTROLLERS
 			return this.model.GetProximoCodigo();
 		}
 
-		internal EstatisticaCliente GetEstatistica(long pCliente)
+		internal EstatisticaCliente GetEstatistica(long pClienteId)
 		{
-			return this.model.GetEstatistica(pCliente);
+			return this.model.GetEstatistica(pClienteId);
 		}
 
 		internal Cliente GetClientebyId(long pClienteId)
