@@ -44,7 +44,7 @@ namespace Main.VIEWS._Profissional._Cliente
 
         private void AtualizaGridProfissionais()
         {
-            dgdProfissionais.ItemsSource = controller.GetListProfissionais(txtBuscar_dgdProfissoes.Text);
+            dgdProfissionais.ItemsSource = controller.GetListProfissionais(txtBuscar_dgdProfissionais.Text);
         }
 
         private void AtualizaGridClientes()
@@ -54,7 +54,7 @@ namespace Main.VIEWS._Profissional._Cliente
             { return; }
 
             // The client search box filters the selected professional's clients.
-            listClientes = controller.GetListClientes((dgdProfissionais.SelectedItem as Profissional).id, textBox1.Text);
+            listClientes = controller.GetListClientes((dgdProfissionais.SelectedItem as Profissional).id, txtBuscar_dgdClientes.Text);
             dgdClientes.ItemsSource = listClientes;
         }
 
@@ -65,8 +65,8 @@ namespace Main.VIEWS._Profissional._Cliente
             if (CarteiraClientesAlterada && Mensagem.ConfirmaUpdate("Carteira de clientes", "Confirmação", eGenero.Feminino))
             {
                 // Only rows the grid helper reports as changed are cast and saved.
-                List<CarteiraClientes> listClientes = DataGridHelper.GetListAtualizado(dgdClientes).Cast<CarteiraClientes>().ToList<CarteiraClientes>();
-                controller.Salva(listClientes);
+                List<CarteiraClientes> listAlterados = DataGridHelper.GetListAtualizado(dgdClientes).Cast<CarteiraClientes>().ToList<CarteiraClientes>();
+                controller.Salva(listAlterados);
                 CarteiraClientesAlterada = false;
             }
             dgdClientes.Tag = null;
@@ -139,12 +139,12 @@ namespace Main.VIEWS._Profissional._Cliente
 
         }
 
-        private void txtBuscar_dgdProfissoes_TextChanged(object sender, TextChangedEventArgs e)
+        private void txtBuscar_dgdProfissionais_TextChanged(object sender, TextChangedEventArgs e)
         {
             AtualizaGridProfissionais();
         }
 
-        private void textBox1_TextChanged(object sender, TextChangedEventArgs e)
+        private void txtBuscar_dgdClientes_TextChanged(object sender, TextChangedEventArgs e)
         {
             AtualizaGridClientes();
         }
@@ -155,7 +155,7 @@ namespace Main.VIEWS._Profissional._Cliente
             {
                 // Delete in the client grid removes the selected link in the same way as the
                 // Remove button.
-                VIEW_ApagarDados(sender, e as RoutedEventArgs);
+                VIEW_ApagarDados(sender, e);
             }
         }
     }
