@@ -109,40 +109,40 @@ namespace Main.VIEWS
         /// </summary>
         public Cliente GetClienteFromView(bool pValidar = true)
         {
-            Cliente r = null;
+            Cliente cli = null;
 
             try
             {
-                r = (Cliente)dgdClientes.SelectedItem;
+                cli = (Cliente)dgdClientes.SelectedItem;
             }
             catch (System.InvalidCastException)
             {
             }
 
-            if (r == null)
+            if (cli == null)
             {
-                r = new Cliente();
+                cli = new Cliente();
             }
 
             // A blank code box becomes 0.
-            r.codigo = viewHelper.GetLongValue(txtCodigo, "0");
-            r.nome = viewHelper.GetStringValue(txtNome);
-            r.email = viewHelper.GetStringValue(txtEmail);
-            r.telefone_pri = viewHelper.GetStringValue(txtTelefone1);
-            r.sexo = viewHelper.GetStringValue(cbxSexo);
-            r.dt_nascimento = viewHelper.GetDateValue(dpkDataNasci);
+            cli.codigo = viewHelper.GetLongValue(txtCodigo, "0");
+            cli.nome = viewHelper.GetStringValue(txtNome);
+            cli.email = viewHelper.GetStringValue(txtEmail);
+            cli.telefone_pri = viewHelper.GetStringValue(txtTelefone1);
+            cli.sexo = viewHelper.GetStringValue(cbxSexo);
+            cli.dt_nascimento = viewHelper.GetDateValue(dpkDataNasci);
 
             // A null clienteResp is saved as id 0.
             if (this.clienteResp != null)
             {
-                r.cliente_resp_id = this.clienteResp.id;
+                cli.cliente_resp_id = this.clienteResp.id;
             }
             else
             {
-                r.cliente_resp_id = 0;
+                cli.cliente_resp_id = 0;
             }
             
-            return r;
+            return cli;
         }
 
         public override void VIEW_SalvarDados(object sender, RoutedEventArgs e)
@@ -173,10 +173,10 @@ namespace Main.VIEWS
 
         public override void VIEW_ApagarDados(object sender, RoutedEventArgs e)
         {
-            Cliente pro = (Cliente)this.dgdClientes.SelectedItem;
-            if (pro != null)
+            Cliente cli = (Cliente)this.dgdClientes.SelectedItem;
+            if (cli != null)
             {
-                this.controller.DeleteCliente(pro);
+                this.controller.DeleteCliente(cli);
             }
             
             // Clears and reloads even when nothing was selected, then starts a new record.
@@ -231,9 +231,9 @@ namespace Main.VIEWS
         int GetIndexDdgClientes(Cliente pCliente)
         {
             int i = 0;
-            foreach (Cliente pro in this.dgdClientes.Items)
+            foreach (Cliente item in this.dgdClientes.Items)
             {
-                if (pro.codigo == pCliente.codigo)
+                if (item.codigo == pCliente.codigo)
                 {
                     return i;
                 }
