@@ -39,7 +39,7 @@ namespace Main.VIEWS
         #region Eventos
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            this.VIEW_SetMenuBar(MenuBarForndecedor, "S,N,A,C");
+            this.VIEW_SetMenuBar(MenuBarFornecedor, "S,N,A,C");
             AtualizaDataGridFornecedores();
         }
 
