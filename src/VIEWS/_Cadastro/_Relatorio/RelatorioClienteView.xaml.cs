@@ -37,7 +37,7 @@ namespace Main.VIEWS._Cadastro._Relatorio
         /// <summary>
         /// This button adds services to the controller's selection.
         /// </summary>
-        private void button1_Click(object sender, RoutedEventArgs e)
+        private void btnSelecaoServico_Click(object sender, RoutedEventArgs e)
         {
             controller.SelecionaServico();
         }
