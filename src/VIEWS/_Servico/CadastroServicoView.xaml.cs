@@ -103,7 +103,7 @@ namespace Main.VIEWS._Servico
         /// <summary>
         /// Fires on every key release, so the filter updates as the user types.
         /// </summary>
-        private void txtBuscaGeral_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void txtBuscaGeral_PreviewKeyUp(object sender, System.Windows.Input.KeyEventArgs e)
         {
             btnPesquisar_Click(sender, null);
         }
