@@ -129,13 +129,13 @@ namespace Main.VIEWS._Profissional
                     }
 
 
-                    AuxServicosProfissional profSelecionado = new AuxServicosProfissional();
+                    AuxServicosProfissional servicoProfissional = new AuxServicosProfissional();
                     // The new row is tied to the professional that was selected when the services
                     // grid was last loaded.
-                    profSelecionado.SetServicoProfissional(profissionalSelecionado, ser);
+                    servicoProfissional.SetServicoProfissional(profissionalSelecionado, ser);
 
-                    profSelecionado.ativo = 1;
-                    dataGridSource.Add(profSelecionado);
+                    servicoProfissional.ativo = 1;
+                    dataGridSource.Add(servicoProfissional);
 
                     ListaAlterada = true;
                     dgdServicosProfissional.Items.Refresh();
