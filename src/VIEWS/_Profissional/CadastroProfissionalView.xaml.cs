@@ -209,10 +209,10 @@ namespace Main.VIEWS._Profissional {
         {
             Profissional profReturn = null;
 
-            Profissional profle = this.DataContext as Profissional;
-            if (profle == null)
+            Profissional profExibido = this.DataContext as Profissional;
+            if (profExibido == null)
             {
-                profle = new Profissional();
+                profExibido = new Profissional();
             }
 
 
@@ -228,9 +228,9 @@ namespace Main.VIEWS._Profissional {
                 profReturn = new Profissional();
             }
 
-            if (profle == null)
+            if (profExibido == null)
             {
-                profle = profReturn;
+                profExibido = profReturn;
             }
             // "0" is passed as the fallback value for the code box.
             profReturn.codigo = viewHelper.GetLongValue(txtCodigo, "0");
@@ -268,7 +268,7 @@ namespace Main.VIEWS._Profissional {
 
             // The commission rate is not on the form. It is copied from the displayed record so
             // that saving does not drop it.
-            profReturn.taxa_comissao = profle.taxa_comissao;
+            profReturn.taxa_comissao = profExibido.taxa_comissao;
 
             // A reference comparison with the picture captured at start-up: if the default picture
             // is still shown, an empty photo path is saved.
