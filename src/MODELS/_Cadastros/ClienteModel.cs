@@ -21,8 +21,7 @@ namespace Main.MODELS._Cadastros
 
         public List<Cliente> BuscaAllClientes()
         {
-            var list = MODEL_GetAll<Cliente>() as List<Cliente>;
-            return list;
+            return MODEL_GetAll<Cliente>();
         }
 
         public List<Cliente> BuscaClientes(Cliente pFiltroCliente)
@@ -32,8 +31,7 @@ namespace Main.MODELS._Cadastros
                 return BuscaAllClientes();
             }
             else {
-                var list = MODEL_GetList<Cliente>(pFiltroCliente) as List<Cliente>;
-                return list;
+                return MODEL_GetList<Cliente>(pFiltroCliente);
             }         
         }
 
@@ -45,8 +43,7 @@ namespace Main.MODELS._Cadastros
             }
             else
             {
-                var list = MODEL_GetList<Cliente>(pFiltroCliente) as List<Cliente>;
-                return list;
+                return MODEL_GetList<Cliente>(pFiltroCliente);
             }
         }
 
@@ -131,8 +128,7 @@ namespace Main.MODELS._Cadastros
         {
             String[] colunas = pColunas.Split(',');
             VIEWS.ListaParaSelecaoView listaSelecao = new VIEWS.ListaParaSelecaoView();
-            Cliente cli = listaSelecao.ShowLista<Cliente>(new ClienteModel(), colunas, pFiltro, pWhere, pOrderBy) as Cliente;
-            return cli;
+            return listaSelecao.ShowLista<Cliente>(new ClienteModel(), colunas, pFiltro, pWhere, pOrderBy) as Cliente;
         }
     }
 }
