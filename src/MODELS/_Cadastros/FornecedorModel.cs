@@ -21,11 +21,11 @@ namespace Main.MODELS._Cadastros
         }
         public List<Fornecedor> BuscaFornecedores(string pFiltro)
         {
-            return MODEL_GetList<Fornecedor>(pFiltro) as List<Fornecedor>;
+            return MODEL_GetList<Fornecedor>(pFiltro);
         }
         public List<Fornecedor> BuscaGeralFornecedores(string pFiltro)
         {
-            return MODEL_GetList<Fornecedor>(pFiltro) as List<Fornecedor>;
+            return MODEL_GetList<Fornecedor>(pFiltro);
         }
         public void SetFornecedor(Fornecedor pFornecedor)
         {
