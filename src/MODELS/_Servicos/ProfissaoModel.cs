@@ -31,12 +31,12 @@ namespace Main.MODELS._Servicos
 
         internal List<Profissao> GetListProfissoes(string pBuscaGeral)
         {
-            return  MODEL_GetList<Profissao>(pBuscaGeral) as List<Profissao>;
+            return  MODEL_GetList<Profissao>(pBuscaGeral);
         }
 
         internal List<Profissao> GetListProfissoes(Profissao pProfissao)
         {
-            return MODEL_GetList<Profissao>(pProfissao) as List<Profissao>;
+            return MODEL_GetList<Profissao>(pProfissao);
         }
 
 
