@@ -28,24 +28,22 @@ namespace Main.MODELS._Servicos
             if (!pBuscaInativos)
                 filtro = " ativo = 1";
 
-            IEnumerable list = db.Select<Profissional>(TABELA, filtro: filtro);
-
-            return list;
+            return db.Select<Profissional>(TABELA, filtro: filtro);
         }
 
         internal List<Profissional> GetListProfissionais(string pBuscaGeral)
         {
-            return this.MODEL_GetList<Profissional>(pBuscaGeral, "ativo = 1") as List<Profissional>;
+            return this.MODEL_GetList<Profissional>(pBuscaGeral, "ativo = 1");
         }
 
         internal List<Profissional> GetListProfissionais(Profissional pProfissional)
         {
-            return this.MODEL_GetList<Profissional>(pProfissional) as List<Profissional>;
+            return this.MODEL_GetList<Profissional>(pProfissional);
         }
 
         internal List<Profissional> GetListProfissionaisInativos(string pBuscaGeral)
         {
-            return this.MODEL_GetList<Profissional>(pBuscaGeral, "ativo = 0") as List<Profissional>;
+            return this.MODEL_GetList<Profissional>(pBuscaGeral, "ativo = 0");
         }
 
         public void SetProfissional(Profissional pProfissional)
@@ -91,16 +89,12 @@ namespace Main.MODELS._Servicos
 
         internal List<ServicosProfissional> GetServicos(Profissional pProfissional, int pAtivo)
         {
-            List<ServicosProfissional> list = db.Select<ServicosProfissional>("tservicos_profissional", filtro: "profissional_id = " + pProfissional.id + " AND ativo = " + pAtivo);
-
-            return list;
+            return db.Select<ServicosProfissional>("tservicos_profissional", filtro: "profissional_id = " + pProfissional.id + " AND ativo = " + pAtivo);
         }
 
         internal List<ServicosProfissional> GetServicos(Profissional pProfissional)
         {
-            List<ServicosProfissional> list = db.Select<ServicosProfissional>("tservicos_profissional", filtro: "profissional_id = " + pProfissional.id);
-
-            return list;
+            return db.Select<ServicosProfissional>("tservicos_profissional", filtro: "profissional_id = " + pProfissional.id);
         }
 
         internal List<Servico> GetServicosDoProfissional(Profissional pProfissional)
@@ -116,9 +110,7 @@ namespace Main.MODELS._Servicos
                 "tservicos_profissional.servico_id = tservicos.id"
             };
 
-            List<Servico> list = db.SelectJoin<Servico>("tservicos.*", tabelas, joins, "tservicos_profissional.profissional_id = " + pProfissional.id);
-
-            return list; 
+            return db.SelectJoin<Servico>("tservicos.*", tabelas, joins, "tservicos_profissional.profissional_id = " + pProfissional.id);
         }
 
         internal double GetPercentualComissao(Profissional profissional, Servico servico)
@@ -179,9 +171,7 @@ namespace Main.MODELS._Servicos
         {
             try
             {
-                double taxa = db.SelectOneRow<double>("tservicos_profissional", "taxa_comissao", "profissional_id = " + pProfissional.id + " AND servico_id = " + pServico_id);
-
-                return taxa;
+                return db.SelectOneRow<double>("tservicos_profissional", "taxa_comissao", "profissional_id = " + pProfissional.id + " AND servico_id = " + pServico_id);
             }
             catch (Exception ex)
             {
@@ -232,21 +222,17 @@ namespace Main.MODELS._Servicos
                                        AND srv_prof.servico_id = {0} 
                                        AND srv_prof.ativo = 1;", pServicoId);
 
-            List<Profissional> listaRetorno = this.MODEL_GetListFromSQL<Profissional>(sql) as List<Profissional>; 
-
-            return listaRetorno;
+            return this.MODEL_GetListFromSQL<Profissional>(sql);
         }
 
         internal Profissional GetProfissionalByCodigo(long pProfissionalCodigo)
         {
-            Profissional profissiona  = base.MODEL_Get<Profissional>("codigo =  " + pProfissionalCodigo);
-            return profissiona;
+            return base.MODEL_Get<Profissional>("codigo =  " + pProfissionalCodigo);
         }
 
         internal Profissional GetProfissionalById(long pProfissionalId)
         {
-            Profissional profissiona = base.MODEL_Get<Profissional>("id = " + pProfissionalId);
-            return profissiona;
+            return base.MODEL_Get<Profissional>("id = " + pProfissionalId);
         }
 
         internal long GetProximoCodigo()
@@ -263,9 +249,7 @@ namespace Main.MODELS._Servicos
             string[] arrCampos = pColunas.Split(',');
 
             ListaParaSelecaoView listaBusca = new ListaParaSelecaoView();
-            Profissional serServico = listaBusca.ShowLista<Profissional>(this, arrCampos, pFiltro, pWhere, pOrderBy) as Profissional;
-
-            return serServico;
+            return listaBusca.ShowLista<Profissional>(this, arrCampos, pFiltro, pWhere, pOrderBy) as Profissional;
         }
     }
 }
