@@ -22,9 +22,7 @@ namespace Main.CONTROLLERS
 
         public IEnumerable GetListProfissionais(string pBuscaProfissional = null)
         {
-            var lista = (List<Profissional>)profissionais.MODEL_GetList<Profissional>(pBuscaProfissional);
-
-            return lista;
+            return profissionais.MODEL_GetList<Profissional>(pBuscaProfissional);
         }
 
         /// <summary>
@@ -42,9 +40,7 @@ namespace Main.CONTROLLERS
 
         internal Cliente ChamaListaClientes()
         {
-            Cliente cliente = Cliente.ChamaLista();
-
-            return cliente;
+            return Cliente.ChamaLista();
         }
 
         /// <summary>
