@@ -116,12 +116,11 @@ namespace Main.MODELS._Servicos
         public Servico ListaSelecao(string pColunas, string pFiltro = null, string pWhere = null, string pOrderBy = null)
         {
             // pColunas is split on commas with no trimming, so "a, b" yields the column " b".
-            string[] aux = pColunas.Split(',');
-            Main.VIEWS.ListaParaSelecaoView list = new Main.VIEWS.ListaParaSelecaoView();
+            string[] colunas = pColunas.Split(',');
+            Main.VIEWS.ListaParaSelecaoView listaSelecao = new Main.VIEWS.ListaParaSelecaoView();
             // The picker gets a new ServicoModel rather than this one, so the objeto set here is
             // not used. The result is null when nothing is picked.
-            Servico retorno = list.ShowLista<Servico>(new Main.MODELS._Servicos.ServicoModel(), aux, pFiltro,pWhere,pOrderBy) as Servico;
-            return retorno;
+            return listaSelecao.ShowLista<Servico>(new Main.MODELS._Servicos.ServicoModel(), colunas, pFiltro,pWhere,pOrderBy) as Servico;
         }
         #endregion
     }
