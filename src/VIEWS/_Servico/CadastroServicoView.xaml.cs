@@ -56,8 +56,7 @@ namespace Main.VIEWS._Servico
             }
             catch (ServicoException serEx)
             {
-                Exception ex = serEx;
-                Mensagem.DeleteFalho("Serviço", "Atenção", ex);
+                Mensagem.DeleteFalho("Serviço", "Atenção", serEx);
             }
             catch (Exception)
             {
