@@ -184,7 +184,7 @@ namespace Main.VIEWS
         }
 
         /// <summary>
-        /// FunĂ§ĂŁo para deletar um Cliente
+        /// Função para deletar um Cliente
         /// </summary>
         public override void VIEW_ApagarDados(object sender, RoutedEventArgs e)
         {
@@ -203,7 +203,7 @@ namespace Main.VIEWS
         }
 
         /// <summary>
-        /// FunĂ§ĂŁo para selecionar um cliente na lista e mostrĂˇ-lo na view
+        /// Função para selecionar um cliente na lista e mostrá-lo na view
         /// </summary>
         private void MostraCliente(Cliente cli)
         {
@@ -341,8 +341,8 @@ namespace Main.VIEWS
             return cli;
         }
 
-        // FunĂ§Ăµes comuns de seleĂ§ĂŁo dos Combobox
-        // Funcao para selecionar uma cidade de acordo com o Estado atravĂŠs do Controller
+        // Funções comuns de seleção dos Combobox
+        // Funcao para selecionar uma cidade de acordo com o Estado através do Controller
         private void cbxEstado_SelectionChanged(object sender = null, SelectionChangedEventArgs e = null)
         {
             // Reloads cities for the chosen state; it is also called directly with no event
@@ -485,7 +485,7 @@ namespace Main.VIEWS
         private void btnSelecaoClienteResp_Click(object sender = null, RoutedEventArgs e = null)
         {
             // Verifica se cliente ja foi selecionado, caso sim carrega a seleção.
-            //Lista de selĂŠĂŁo, utilizada pelos botĂľes de seleĂ§ĂŁo
+            //Lista de seleção, utilizada pelos botões de seleção
             ListaParaSelecaoView Listagem = new ListaParaSelecaoView();
             // The current code in the box is passed so the picker can start at it; a cancelled
             // pick yields null and is replaced by an empty client, clearing the responsible
