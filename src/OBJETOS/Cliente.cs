@@ -61,7 +61,7 @@ namespace Main.OBJETOS
         /// Returns the name of the first required field that is empty, in the order name, email,
         /// phone, sex, or null when all are filled.
         /// </summary>
-        public String IsValid()
+        public String ValidaObjeto()
         {
             
             if (this.nome == null || nome == "")
