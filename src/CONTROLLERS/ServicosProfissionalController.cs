@@ -32,16 +32,16 @@ namespace Main.CONTROLLERS
 
             foreach (ServicosProfissional servPro in listParente)
             {
-                AuxServicosProfissional temp = new AuxServicosProfissional();
-                temp.SetParente(servPro);
+                AuxServicosProfissional auxServico = new AuxServicosProfissional();
+                auxServico.SetParente(servPro);
 
-                if (temp != null)
+                if (auxServico != null)
                 {
-                    temp.servico = servicos.GetServicoById(temp.servico_id);
-                    temp.profissional = profissionais.GetProfissionalById(temp.profissional_id);
+                    auxServico.servico = servicos.GetServicoById(auxServico.servico_id);
+                    auxServico.profissional = profissionais.GetProfissionalById(auxServico.profissional_id);
                 }
 
-                retorno.Add(temp);
+                retorno.Add(auxServico);
             }
             
             return retorno;
