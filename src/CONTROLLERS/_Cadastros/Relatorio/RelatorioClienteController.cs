@@ -100,8 +100,8 @@ namespace Main.CONTROLLERS._Cadastros.Relatorio
 
             // The report definition and dataset name must match the embedded rdlc resource, or the
             // report renders empty.
-            TelaReport T = new TelaReport("Main.REPORTS.RCliente.ClienteRelatorio.rdlc", "ClienteDataSet", dtCliente);
-            T.ShowDialog();
+            TelaReport tela = new TelaReport("Main.REPORTS.RCliente.ClienteRelatorio.rdlc", "ClienteDataSet", dtCliente);
+            tela.ShowDialog();
         }
     }
 }
