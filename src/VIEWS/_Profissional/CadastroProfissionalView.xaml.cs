@@ -120,10 +120,10 @@ namespace Main.VIEWS._Profissional {
         {
             // With no selected row nothing is deleted, but the form is still cleared and the grid
             // reloaded.
-            Profissional t = (Profissional)dgdProfissionais.SelectedItem;
-            if (t != null) {
+            Profissional prof = (Profissional)dgdProfissionais.SelectedItem;
+            if (prof != null) {
 
-                this.controller.DeleteProfissional(t);
+                this.controller.DeleteProfissional(prof);
             }
 
             this.VIEW_LimparDados();
@@ -372,12 +372,12 @@ namespace Main.VIEWS._Profissional {
 
         private void dgdClientes_SelectedCellsChanged(object sender = null, System.Windows.Controls.SelectedCellsChangedEventArgs e = null)
         {
-            Profissional t = null;
+            Profissional prof = null;
             try
             {
                 if (dgdProfissionais.SelectedItem != null)
                 {
-                    t = (Profissional)dgdProfissionais.SelectedItem;
+                    prof = (Profissional)dgdProfissionais.SelectedItem;
                 }
             }
             catch (InvalidCastException) { }
@@ -386,7 +386,7 @@ namespace Main.VIEWS._Profissional {
                 System.Windows.MessageBox.Show("Erro inesperado ao selecionar profissional. Motivo: " + ex.Message);
             }
 
-            this.MostraProfissional(t);
+            this.MostraProfissional(prof);
         }
         #endregion
 
@@ -497,12 +497,12 @@ namespace Main.VIEWS._Profissional {
         /// </summary>
         private void dgdProfissionais_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            Profissional t = null;
+            Profissional prof = null;
             try
             {
                 if (dgdProfissionais.SelectedItem != null)
                 {
-                    t = (Profissional)dgdProfissionais.SelectedItem;
+                    prof = (Profissional)dgdProfissionais.SelectedItem;
                 }
             }
             catch (InvalidCastException) { }
@@ -511,7 +511,7 @@ namespace Main.VIEWS._Profissional {
                 System.Windows.MessageBox.Show("Erro inesperado ao selecionar fornecedor. Motivo: " + ex.Message);
             }
 
-            this.MostraProfissional(t);
+            this.MostraProfissional(prof);
         }
 
     }
