@@ -116,9 +116,9 @@ namespace Main.VIEWS._Servico
                 {
                     // Matches the description case-insensitively or any part of the code. A null
                     // description matches by code only.
-                    List<Servico> servico = servicos.Where(x => (x.descricao != null && x.descricao.ToLower().Contains(pesquisa.ToLower()))
+                    List<Servico> servicosFiltrados = servicos.Where(x => (x.descricao != null && x.descricao.ToLower().Contains(pesquisa.ToLower()))
                         || (x.codigo.ToString().Contains(pesquisa))).ToList();
-                    dgdServicos.ItemsSource = servico;
+                    dgdServicos.ItemsSource = servicosFiltrados;
                     
                 }
                 catch (InvalidCastException)
