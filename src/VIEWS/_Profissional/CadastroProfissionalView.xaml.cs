@@ -120,10 +120,10 @@ namespace Main.VIEWS._Profissional {
         {
             // With no selected row nothing is deleted, but the form is still cleared and the grid
             // reloaded.
-            Profissional t = (Profissional)dgdProfissionais.SelectedItem;
-            if (t != null) {
+            Profissional prof = (Profissional)dgdProfissionais.SelectedItem;
+            if (prof != null) {
 
-                this.controller.DeleteProfissional(t);
+                this.controller.DeleteProfissional(prof);
             }
 
             this.VIEW_LimparDados();
@@ -209,10 +209,10 @@ namespace Main.VIEWS._Profissional {
         {
             Profissional profReturn = null;
 
-            Profissional profle = this.DataContext as Profissional;
-            if (profle == null)
+            Profissional profExibido = this.DataContext as Profissional;
+            if (profExibido == null)
             {
-                profle = new Profissional();
+                profExibido = new Profissional();
             }
 
 
@@ -228,9 +228,9 @@ namespace Main.VIEWS._Profissional {
                 profReturn = new Profissional();
             }
 
-            if (profle == null)
+            if (profExibido == null)
             {
-                profle = profReturn;
+                profExibido = profReturn;
             }
             // "0" is passed as the fallback value for the code box.
             profReturn.codigo = viewHelper.GetLongValue(txtCodigo, "0");
@@ -268,7 +268,7 @@ namespace Main.VIEWS._Profissional {
 
             // The commission rate is not on the form. It is copied from the displayed record so
             // that saving does not drop it.
-            profReturn.taxa_comissao = profle.taxa_comissao;
+            profReturn.taxa_comissao = profExibido.taxa_comissao;
 
             // A reference comparison with the picture captured at start-up: if the default picture
             // is still shown, an empty photo path is saved.
@@ -372,12 +372,12 @@ namespace Main.VIEWS._Profissional {
 
         private void dgdClientes_SelectedCellsChanged(object sender = null, System.Windows.Controls.SelectedCellsChangedEventArgs e = null)
         {
-            Profissional t = null;
+            Profissional prof = null;
             try
             {
                 if (dgdProfissionais.SelectedItem != null)
                 {
-                    t = (Profissional)dgdProfissionais.SelectedItem;
+                    prof = (Profissional)dgdProfissionais.SelectedItem;
                 }
             }
             catch (InvalidCastException) { }
@@ -386,7 +386,7 @@ namespace Main.VIEWS._Profissional {
                 System.Windows.MessageBox.Show("Erro inesperado ao selecionar profissional. Motivo: " + ex.Message);
             }
 
-            this.MostraProfissional(t);
+            this.MostraProfissional(prof);
         }
         #endregion
 
@@ -497,12 +497,12 @@ namespace Main.VIEWS._Profissional {
         /// </summary>
         private void dgdProfissionais_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            Profissional t = null;
+            Profissional prof = null;
             try
             {
                 if (dgdProfissionais.SelectedItem != null)
                 {
-                    t = (Profissional)dgdProfissionais.SelectedItem;
+                    prof = (Profissional)dgdProfissionais.SelectedItem;
                 }
             }
             catch (InvalidCastException) { }
@@ -511,7 +511,7 @@ namespace Main.VIEWS._Profissional {
                 System.Windows.MessageBox.Show("Erro inesperado ao selecionar fornecedor. Motivo: " + ex.Message);
             }
 
-            this.MostraProfissional(t);
+            this.MostraProfissional(prof);
         }
 
     }

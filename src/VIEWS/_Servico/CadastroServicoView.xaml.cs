@@ -56,8 +56,7 @@ namespace Main.VIEWS._Servico
             }
             catch (ServicoException serEx)
             {
-                Exception ex = serEx;
-                Mensagem.DeleteFalho("Serviço", "Atenção", ex);
+                Mensagem.DeleteFalho("Serviço", "Atenção", serEx);
             }
             catch (Exception)
             {
@@ -103,7 +102,7 @@ namespace Main.VIEWS._Servico
         /// <summary>
         /// Fires on every key release, so the filter updates as the user types.
         /// </summary>
-        private void txtBuscaGeral_KeyDown(object sender, System.Windows.Input.KeyEventArgs e)
+        private void txtBuscaGeral_PreviewKeyUp(object sender, System.Windows.Input.KeyEventArgs e)
         {
             btnPesquisar_Click(sender, null);
         }
@@ -117,9 +116,9 @@ namespace Main.VIEWS._Servico
                 {
                     // Matches the description case-insensitively or any part of the code. A null
                     // description matches by code only.
-                    List<Servico> servico = servicos.Where(x => (x.descricao != null && x.descricao.ToLower().Contains(pesquisa.ToLower()))
+                    List<Servico> servicosFiltrados = servicos.Where(x => (x.descricao != null && x.descricao.ToLower().Contains(pesquisa.ToLower()))
                         || (x.codigo.ToString().Contains(pesquisa))).ToList();
-                    dgdServicos.ItemsSource = servico;
+                    dgdServicos.ItemsSource = servicosFiltrados;
                     
                 }
                 catch (InvalidCastException)
