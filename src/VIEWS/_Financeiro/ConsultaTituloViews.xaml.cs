@@ -9,7 +9,7 @@ using Core.HELPERS;
 namespace Main.VIEWS._Financeiro
 {
     /// <summary>
-    /// Interaction logic for ConsultaTitulosView.xaml
+    /// Interaction logic for ConsultaTituloViews.xaml
     /// </summary>
     public partial class ConsultaTituloViews : VIEW
     {
