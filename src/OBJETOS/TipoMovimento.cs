@@ -13,7 +13,7 @@ namespace Main.OBJETOS
 
         public TipoMovimento() { }
         
-        public TipoMovimento(long pid, long pcodigo, string pdescricao, string pind_cred_deb, long pind_ativo_inativo, long pmovimenta_fluxo_caixa)
+        public TipoMovimento(long pid, long pcodigo, string pdescricao, string pind_cred_deb, long pind_ativo_inativo, long pmovimento_transferencia)
         {
             
             id = pid;
@@ -21,8 +21,7 @@ namespace Main.OBJETOS
             descricao = pdescricao;
             ind_cred_deb = pind_cred_deb;
             ind_ativo_inativo = pind_ativo_inativo;
-            // The pmovimenta_fluxo_caixa argument is stored in movimento_transferencia.
-            movimento_transferencia = pmovimenta_fluxo_caixa;
+            movimento_transferencia = pmovimento_transferencia;
         }
 
 

@@ -118,7 +118,7 @@ namespace Main.CONTROLLERS._Financeiro
         /// <summary>
         /// Função para deletar um Caixa
         /// </summary>
-        public void DeleteFornecedor(Caixa pCaixa)
+        public void DeleteCaixa(Caixa pCaixa)
         {
             try
             {

@@ -22,7 +22,7 @@ namespace Main.CONTROLLERS._Financeiro
         /// <summary>
         /// The cast throws if the model returns a non-List collection.
         /// </summary>
-        public List<Conta> GetListTipoMvtoCaixa(string pBuscaGeral = null) 
+        public List<Conta> GetListContas(string pBuscaGeral = null) 
         {
             return (List<Conta>)model.GetList(pBuscaGeral);
         }       

@@ -39,9 +39,9 @@ namespace Main.CONTROLLERS._Financeiro
         /// A zero conta_id means no account was chosen; only contaDestino 1 fills it, from the
         /// account whose code is in parameter 0009.
         /// </summary>
-        public bool SalvarLancamentoCaixa(LancamentosFluxoCaixa pCaixa , long contaDestino = 1)
+        public bool SalvarLancamentoCaixa(LancamentosFluxoCaixa pLancamento , long contaDestino = 1)
         {   
-            if (pCaixa.conta_id == 0)
+            if (pLancamento.conta_id == 0)
             {
                 try
                 {
@@ -49,7 +49,7 @@ namespace Main.CONTROLLERS._Financeiro
                     {
                         case 1:
                             Conta conta = contaModel.GetContaByCodigo(long.Parse(parametrosModel.GetParametro("0009")));
-                            pCaixa.conta_id = conta.id;
+                            pLancamento.conta_id = conta.id;
                             break;
                         
                         default:
@@ -69,7 +69,7 @@ namespace Main.CONTROLLERS._Financeiro
             // propagating.
             try
 			{
-                model.SetLancamentoCaixa(pCaixa);
+                model.SetLancamentoCaixa(pLancamento);
                 return model.Salvar();                
 			}
 			catch (Exception ex)
@@ -147,10 +147,10 @@ namespace Main.CONTROLLERS._Financeiro
 
         }
 
-        internal List<LancamentosFluxoCaixa> GetListCaixas(string pFiltroCaixa = null)
+        internal List<LancamentosFluxoCaixa> GetListLancamentos(string pFiltro = null)
         {
-            if (!String.IsNullOrEmpty(pFiltroCaixa))
-                listLancamentosCaixa = model.BuscaGeralLancamentosCaixa(pFiltroCaixa);
+            if (!String.IsNullOrEmpty(pFiltro))
+                listLancamentosCaixa = model.BuscaGeralLancamentosCaixa(pFiltro);
             else
                 listLancamentosCaixa = model.BuscaAllLancamentosCaixa();
 

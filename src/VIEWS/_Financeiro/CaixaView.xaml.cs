@@ -119,7 +119,7 @@ namespace Main.VIEWS._Financeiro
         /// <summary>
         /// Obtem caixas da base de dados e atualiza datagrid
         /// </summary>
-        public void GetCaixaFromView()
+        public void AtualizaListaCaixas()
         {
             this.controller.ListCaixasRefresh();            
             this.controller.CONTROLLER_PropriedadeAlterada("");
