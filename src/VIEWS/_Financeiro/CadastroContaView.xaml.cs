@@ -86,7 +86,7 @@ namespace Main.VIEWS._Financeiro
         /// Keeps the controller's current account in step with the grid selection; it receives null
         /// when nothing is selected.
         /// </summary>
-        private void dgdServicos_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void dgdContas_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             Conta conta = this.dgdContas.SelectedItem as Conta;
             controller.SetConta(conta);

@@ -45,7 +45,7 @@ namespace Main.VIEWS._Financeiro
             }           
 
             // Every date picker must hold a date, or the nullable cast throws.
-            dgdLancamentos.ItemsSource = controller.GetListTitulos(NumeroDoTitulo, parcelaDoTitulo, (DateTime)dtpDataEmissaoIni.SelectedDate, (DateTime)dtpDataEmissaoFim.SelectedDate, (DateTime)dtpVencimentoIni.SelectedDate, (DateTime)dtpVencimentoFim.SelectedDate);
+            dgdTitulos.ItemsSource = controller.GetListTitulos(NumeroDoTitulo, parcelaDoTitulo, (DateTime)dtpDataEmissaoIni.SelectedDate, (DateTime)dtpDataEmissaoFim.SelectedDate, (DateTime)dtpVencimentoIni.SelectedDate, (DateTime)dtpVencimentoFim.SelectedDate);
         }        
         #endregion
     }

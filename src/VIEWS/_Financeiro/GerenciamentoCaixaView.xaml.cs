@@ -242,7 +242,7 @@ namespace Main.VIEWS._Financeiro
             }
         }
 
-        private void btnMovimento_Click_1(object sender, RoutedEventArgs e)
+        private void btnMovimento_Click(object sender, RoutedEventArgs e)
         {
             // Movements always go to the register the controller reports as open, not necessarily
             // the one shown on screen.

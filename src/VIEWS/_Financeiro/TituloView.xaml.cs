@@ -30,8 +30,8 @@ namespace Main.VIEWS._Financeiro
 
     public override void VIEW_SalvarDados(object sender, RoutedEventArgs e)
     {
-      TiposTitulo selecic =  cbxTipo.SelectedItem as TiposTitulo;
-      if (selecic != null)
+      TiposTitulo tipoSelecionado =  cbxTipo.SelectedItem as TiposTitulo;
+      if (tipoSelecionado != null)
       {
         // If either date is empty the comparison is false, so saving continues.
         if (dtpDataEmissao.SelectedDate  > this.dtpDataVencimento.SelectedDate)
@@ -41,7 +41,7 @@ namespace Main.VIEWS._Financeiro
         }
         // Reads the data context rather than the field, because VIEW_NovoDado replaces it.
         Titulo titulo = this.DataContext as Titulo;
-        titulo.tipo = selecic.valor;
+        titulo.tipo = tipoSelecionado.valor;
         this.controller.SalvaTitulo(titulo);
       }
       else

@@ -178,7 +178,7 @@ namespace Main.VIEWS._Financeiro
             txtCodigoContaOrigem.DataContext = txtDescricaoContaOrigem.DataContext = contaOrigem;
         }
 
-        private void btnSelecaoConta_Click(object sender, RoutedEventArgs e)
+        private void btnSelecaoContaDestino_Click(object sender, RoutedEventArgs e)
         {
             ListaParaSelecaoView viewLista = new ListaParaSelecaoView();
             contaDestino = (Conta)viewLista.ShowLista<Conta>(new ContaModel(), new string[] { "codigo", "descricao" }, txtCodigoContaDestino.Text, null, null, null);
