@@ -167,7 +167,7 @@ namespace Tests
             Assert.Equal(new[] { "Dinheiro", "Cartão" }, controller.GetPagamentosComanda(gravada).OrderBy(x => x.sequencia).Select(x => x.descricao));
 
             // Cada pagamento é uma receita de comanda (parâmetro 0006) na conta caixa (0009) do caixa aberto.
-            long tipoComanda = new TipoMvtoCaixaModel().GetDefaulMovimentoComanda().id;
+            long tipoComanda = new TipoMvtoCaixaModel().GetDefaultMovimentoComanda().id;
             long contaCaixa = new ContaModel().ContaDefaultCaixa().id;
             string lctos = $"FROM tlancamentos_fluxo_caixa l JOIN thist_pagamentos_comanda p ON p.id = l.hist_mov_comanda_id WHERE l.comanda_id = {gravada.id}";
             Assert.Equal(2, BancoDeTeste.Conta($"SELECT COUNT(*) {lctos} AND l.vlr_lcto = p.vlr_movimento AND l.caixa_id = {caixa.id} AND l.cliente_id = {cliente.id} AND l.ind_cred_deb = 'C' AND l.status_lcto = 'INC' AND l.tipo_mvto_caixa_id = {tipoComanda} AND l.conta_id = {contaCaixa}"));

@@ -30,7 +30,7 @@ namespace Main.CONTROLLERS._Financeiro
             {
                 model.SalvarAbertura();
             }else{
-                model.SalvarFehamento();
+                model.SalvarFechamento();
             }
         }
 
@@ -48,7 +48,7 @@ namespace Main.CONTROLLERS._Financeiro
                     return model.SalvarAbertura();
                 }else{
                     model.SetCaixa(pCaixa);
-                    return model.SalvarFehamento();
+                    return model.SalvarFechamento();
                 }
             }
             catch (Exception e)

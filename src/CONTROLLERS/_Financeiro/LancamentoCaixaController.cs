@@ -187,13 +187,13 @@ namespace Main.CONTROLLERS._Financeiro
 
             // Parameter 0007 holds the movement-type code for professional advances; a non-numeric
             // value throws here.
-            var tiposMovimentoREts = listTiposMvto.Where(x => x.codigo == long.Parse(parametro)).ToList();
+            var tiposMovimento = listTiposMvto.Where(x => x.codigo == long.Parse(parametro)).ToList();
 
             // With no match, falls back to the first debit type; an empty list throws.
-            if (tiposMovimentoREts.Count == 0)
-                tiposMovimentoREts = listTiposMvto.Where(x => x.id == listTiposMvto[0].id).ToList();
+            if (tiposMovimento.Count == 0)
+                tiposMovimento = listTiposMvto.Where(x => x.id == listTiposMvto[0].id).ToList();
 
-            return tiposMovimentoREts;
+            return tiposMovimento;
         }
 
         internal Conta GetConta(Int64 pCodigoContaDestino)

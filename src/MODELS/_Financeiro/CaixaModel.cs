@@ -109,7 +109,7 @@ namespace Main.MODELS._Financeiro
 
 
 
-        internal Int64 SalvarFehamento()
+        internal Int64 SalvarFechamento()
         {
             return this.MODEL_SalvaReturnID(this.objeto);
         }

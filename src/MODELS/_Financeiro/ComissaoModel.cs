@@ -89,11 +89,11 @@ namespace Main.MODELS._Financeiro
             // included.
             sqlBuilder.Append($" AND titens_comanda.data_movimento BETWEEN '{pInicio.ToString("yyyy-MM-dd")}' AND '{pFim.ToString("yyyy-MM-dd")}' ");
 
-            var listaComandas = new List<AuxItensComanda>();
+            var listaItens = new List<AuxItensComanda>();
             // Professionals, services, clients and orders are loaded once and matched in memory,
             // so each row needs no extra query.
-            var profissionalModel = new ProfissionalModel().GetAll(false) as List<Profissional>;
-            var servicoModel = new ServicoModel().GetAll() as List<Servico>;
+            var profissionais = new ProfissionalModel().GetAll(false) as List<Profissional>;
+            var servicos = new ServicoModel().GetAll() as List<Servico>;
             espera.Processando("Buscando Itens");
 
             var debugger = new DebugHelper(CodDebug: "Performance_Comissao");
@@ -112,12 +112,12 @@ namespace Main.MODELS._Financeiro
 
                 if (it.profissional_id != 0)
                 {
-                    it.profissional = profissionalModel.Where(x => x.id == it.profissional_id).FirstOrDefault();
+                    it.profissional = profissionais.Where(x => x.id == it.profissional_id).FirstOrDefault();
                 }
 
                 if (it.servico_id != 0)
                 {
-                    it.servico = servicoModel.Where(x => x.id == it.servico_id).FirstOrDefault();
+                    it.servico = servicos.Where(x => x.id == it.servico_id).FirstOrDefault();
                 }
 
                 if (it.comanda.cliente_id != 0)
@@ -128,12 +128,12 @@ namespace Main.MODELS._Financeiro
                 // Every item starts selected, so paying without changes pays the whole list.
                 it.selecionado = true;
 
-                listaComandas.Add(it);
+                listaItens.Add(it);
             }
             espera.Close();
             debugger.ExibirDebugs();
 
-            return listaComandas;
+            return listaItens;
 
         }
 

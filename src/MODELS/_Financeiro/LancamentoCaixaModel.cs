@@ -302,7 +302,7 @@ namespace Main.MODELS._Financeiro
 
         internal LancamentosFluxoCaixa GetNewLancamento(HistPagamentoComanda item, Comanda comanda, Caixa pCaixa)
         {
-            TipoMovimento tipoMov = new TipoMvtoCaixaModel().GetDefaulMovimentoComanda();
+            TipoMovimento tipoMov = new TipoMvtoCaixaModel().GetDefaultMovimentoComanda();
             Conta conta = new ContaModel().ContaDefaultCaixa();
             LancamentosFluxoCaixa lcto = this.GetNewLancamento(item.vlr_movimento,tipoMov.id,conta.id,
                 "Recebimento da Comanda Num:" +comanda.num_comanda, "INC", "", item.id, comanda.id, comanda.cliente_id,0,0,pCaixa.id);

@@ -101,7 +101,7 @@ namespace Main.MODELS._Financeiro
         }
 
 
-        internal TipoMovimento GetDefaulMovimentoComanda()
+        internal TipoMovimento GetDefaultMovimentoComanda()
         {
             return GetTipoMvtoCaixaByCodigo(new ParametrosModel().GetParametroToLong("0006"));
         }
