@@ -98,8 +98,7 @@ namespace Main.CONTROLLERS._Financeiro
             // Replaces the current caixa with whatever the model reports as open, or null when
             // none is open.
             caixa = GetCaixaAberto();
-            Boolean result = (caixa == null) ? false : true;
-            return result;
+            return caixa != null;
         }
 
         internal List<Caixa> GetListCaixas(string pFiltroCaixa = null)

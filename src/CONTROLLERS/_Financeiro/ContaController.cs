@@ -95,9 +95,7 @@ namespace Main.CONTROLLERS._Financeiro
             }
             else
             {
-                bool Sucesso = model.SalvaListaContas(listContas);
-
-                return Sucesso;
+                return model.SalvaListaContas(listContas);
             }
 
             return false;

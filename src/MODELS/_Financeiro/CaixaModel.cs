@@ -122,10 +122,8 @@ namespace Main.MODELS._Financeiro
             ListaParaSelecaoView vListaParaSelecaoView = new ListaParaSelecaoView();
 
             // Returns null when the selection list yields no Caixa.
-            Caixa vCaixa = (vListaParaSelecaoView.ShowLista<Caixa>(this, colunaFonte, pFiltro, pWhere, pOrderBy))
+            return (vListaParaSelecaoView.ShowLista<Caixa>(this, colunaFonte, pFiltro, pWhere, pOrderBy))
                 as Caixa;
-
-            return vCaixa;
         }
     }
 }

@@ -140,10 +140,7 @@ namespace Main.MODELS._Financeiro
         internal IEnumerable GetItensAPagarComissao(Profissional pProfissional, Servico pServico, DateTime pInicio, DateTime pFim)
         {
             var comandaModel = new ComandaModel();
-            var itens = comandaModel.GetListItensComanda(pProfissional, pServico, pInicio, pFim, null);
-
-
-            return itens;
+            return comandaModel.GetListItensComanda(pProfissional, pServico, pInicio, pFim, null);
         }
     }
 }

@@ -84,16 +84,14 @@ namespace Main.MODELS._Financeiro
         public Conta ContaDefaultCaixa()
         {
             // Parameter 0009 must hold a numeric account code; long.Parse throws if it does not.
-            var result = GetContaByCodigo(long.Parse(parametros.GetParametroObrigatorio("0009")));
-            return result;
+            return GetContaByCodigo(long.Parse(parametros.GetParametroObrigatorio("0009")));
         }
 
         public Conta ContaDefaultSangria()
         {
             // Parameter 0010 holds the withdrawal account code, under the same numeric rule as
             // 0009.
-            var result = GetContaByCodigo(long.Parse(parametros.GetParametroObrigatorio("0010")));
-            return result;
+            return GetContaByCodigo(long.Parse(parametros.GetParametroObrigatorio("0010")));
         }
 
         internal bool SalvaListaContas(List<Conta> listContas)

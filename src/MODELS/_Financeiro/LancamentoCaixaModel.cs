@@ -56,8 +56,7 @@ namespace Main.MODELS._Financeiro
 
         internal long GetProximoNumLcto()
         {
-            string where = null;
-            return db.GetProximo("num_lcto", this.TABELA, where);
+            return db.GetProximo("num_lcto", this.TABELA, null);
         }
 
         /// <summary>

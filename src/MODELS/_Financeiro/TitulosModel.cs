@@ -21,7 +21,6 @@ namespace Main.MODELS._Financeiro
         internal List<Titulo> GetListTitulos(long numero, long parcela, DateTime dtEmissaoIni, DateTime dtEmissaoFim, DateTime dtVencimentoIni, DateTime dtVencimentofim)
         {
             StringBuilder filtro = new StringBuilder();
-            List<Titulo> retorno = new List<Titulo>();
             
 
 
@@ -38,9 +37,7 @@ namespace Main.MODELS._Financeiro
             filtro.Append(String.Format(" AND data_emissao BETWEEN {0} AND {1} ", DataBaseAdapter.FormatDateToSql(dtEmissaoIni), DataBaseAdapter.FormatDateToSql(dtEmissaoFim)));
             filtro.Append(String.Format(" AND data_vencimento BETWEEN {0} AND {1} ", DataBaseAdapter.FormatDateToSql(dtVencimentoIni), DataBaseAdapter.FormatDateToSql(dtVencimentofim)));
 
-            retorno = db.Select<Titulo>(TABELA, filtro: filtro.ToString().Substring(4));
-
-            return retorno;
+            return db.Select<Titulo>(TABELA, filtro: filtro.ToString().Substring(4));
         }
     }
 }

@@ -39,9 +39,7 @@ namespace Main.VIEWS._Financeiro
 
         public override void VIEW_PesquisarDados(object sender, RoutedEventArgs e)
         {
-            List<TipoMovimento> list = new List<TipoMovimento>();
-
-            list = controller.GetListTipoMvtoCaixa(txtBuscaGeral.Text);
+            List<TipoMovimento> list = controller.GetListTipoMvtoCaixa(txtBuscaGeral.Text);
 
             dgdTipoMvtoCaixa.ItemsSource = list;
         }

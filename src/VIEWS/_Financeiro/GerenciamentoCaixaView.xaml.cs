@@ -293,9 +293,7 @@ namespace Main.VIEWS._Financeiro
         {
             try
             {
-                CadastroComandaView cadastraComandaView = null;
-
-                cadastraComandaView = new CadastroComandaView();
+                CadastroComandaView cadastraComandaView = new CadastroComandaView();
                 cadastraComandaView.ShowDialog();
 
                 VIEW_PesquisarDados(sender, e);

@@ -169,9 +169,8 @@ namespace Main.VIEWS._Financeiro
                 if (lancamento.id == 0)
                     lancamento.num_lcto = controller.GetProximoNumLcto();
                 controller.SalvarLancamentoCaixa(lancamento, 1L);
-                Main.OBJETOS.LancamentosFluxoCaixa auxLcto = new Main.OBJETOS.LancamentosFluxoCaixa();
                 // The id is looked up again by num_lcto after saving, so num_lcto must be unique.
-                auxLcto = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
+                Main.OBJETOS.LancamentosFluxoCaixa auxLcto = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
                 lancamento.id = auxLcto.id;
             }
         }
@@ -222,7 +221,6 @@ namespace Main.VIEWS._Financeiro
 
         private void MontaLancamento()
         {
-            LancamentosFluxoCaixa lcto = new LancamentosFluxoCaixa();
             // Takes the bound object, which holds what the user typed, and overwrites the field.
             this.lancamento = this.DataContext as LancamentosFluxoCaixa;
             if (cliente == null)
@@ -285,9 +283,7 @@ namespace Main.VIEWS._Financeiro
 
         private void btnComanda_Click(object sender, RoutedEventArgs e)
         {
-            CadastroComandaView cadastroComanda = null;
-
-            cadastroComanda = new CadastroComandaView(comanda);
+            CadastroComandaView cadastroComanda = new CadastroComandaView(comanda);
             cadastroComanda.ShowDialog();
         }
 

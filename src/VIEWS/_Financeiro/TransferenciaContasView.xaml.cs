@@ -107,8 +107,7 @@ namespace Main.VIEWS._Financeiro
                 // on the launch only through this argument.
                 controller.SalvarTransferenciaContas(contaOrigem, contaDestino, lancamento);
 
-                LancamentosFluxoCaixa pLancAux = new LancamentosFluxoCaixa();
-                pLancAux = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
+                LancamentosFluxoCaixa pLancAux = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
                 lancamento.id = pLancAux.id;
             }
         }
@@ -124,10 +123,9 @@ namespace Main.VIEWS._Financeiro
 
         private void MontaLancamento()
         {
-            LancamentosFluxoCaixa pLancAux = new LancamentosFluxoCaixa();
             lancamento = this.DataContext as LancamentosFluxoCaixa;
             //no caso de alteracao vou tentar recuperar o ID
-            pLancAux = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
+            LancamentosFluxoCaixa pLancAux = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
             if (pLancAux != null)
                 lancamento.id = pLancAux.id;
             if (cliente == null)

@@ -92,8 +92,7 @@ namespace Main.VIEWS._Financeiro
 
                 // The id is read back by num_lcto after saving, so num_lcto must identify a single
                 // launch.
-                LancamentosFluxoCaixa pLancAux = new LancamentosFluxoCaixa();
-                pLancAux = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
+                LancamentosFluxoCaixa pLancAux = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
                 lancamento.id = pLancAux.id;
                 this.Close();
             }
@@ -160,7 +159,6 @@ namespace Main.VIEWS._Financeiro
 
         private void MontaLancamento()
         {
-            LancamentosFluxoCaixa lcto = new LancamentosFluxoCaixa();
             // The launch is read back from DataContext so the values typed into bound fields are
             // kept.
             lancamento = this.DataContext as LancamentosFluxoCaixa;
@@ -170,7 +168,7 @@ namespace Main.VIEWS._Financeiro
             if (lancamento.id == 0)
                 lancamento.num_lcto = controller.GetProximoNumLcto();
             //no caso de alteracao vou tentar recuperar o ID
-            lcto = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
+            LancamentosFluxoCaixa lcto = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
             if (lcto != null)
                 lancamento.id = lcto.id;
             if (profissional == null)
@@ -191,8 +189,7 @@ namespace Main.VIEWS._Financeiro
 
         private void btnComanda_Click(object sender, RoutedEventArgs e)
         {
-            CadastroComandaView telaComanda = null;
-            telaComanda = new CadastroComandaView(comanda);
+            CadastroComandaView telaComanda = new CadastroComandaView(comanda);
             telaComanda.ShowDialog();
 
         }
