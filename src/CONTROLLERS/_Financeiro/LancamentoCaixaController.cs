@@ -143,7 +143,7 @@ namespace Main.CONTROLLERS._Financeiro
 
             esperaProc.Close();
 
-            return (List<LacamentosFluxoCaixaOBJ>)newList;
+            return newList;
 
         }
 

@@ -96,13 +96,13 @@ namespace Main.MODELS._Financeiro
         public double CalculaCreditosCaixa(long pCaixaId)
         {
             // Cancelled entries ('CAN') are excluded; only credits ('C') for this box are summed.
-            return double.Parse((db.Sum(" tlancamentos_fluxo_caixa ", " vlr_lcto ", " status_lcto<>'CAN' and ind_cred_deb='C' and caixa_id=" + pCaixaId)).ToString());
+            return db.Sum(" tlancamentos_fluxo_caixa ", " vlr_lcto ", " status_lcto<>'CAN' and ind_cred_deb='C' and caixa_id=" + pCaixaId);
         }
 
         public double CalculaDebitosCaixa(long pCaixaId)
         {
             // Same filter as credits, but for debits ('D').
-            return double.Parse((db.Sum(" tlancamentos_fluxo_caixa ", " vlr_lcto ", " status_lcto<>'CAN' and ind_cred_deb='D' and caixa_id=" + pCaixaId)).ToString());
+            return db.Sum(" tlancamentos_fluxo_caixa ", " vlr_lcto ", " status_lcto<>'CAN' and ind_cred_deb='D' and caixa_id=" + pCaixaId);
         }
 
 

@@ -115,7 +115,7 @@ namespace Main.MODELS._Financeiro
             System.Collections.IEnumerable list;
             try
             {
-                list = this.MODEL_GetListWhere<LancamentosFluxoCaixa>(where.ToString().Substring(4));
+                list = this.MODEL_GetListWhere<LancamentosFluxoCaixa>(where.Substring(4));
             }
             finally
             {
@@ -364,7 +364,7 @@ namespace Main.MODELS._Financeiro
         internal double GetSaldoAteData(DateTime dtInicio)
         {
             // Credits minus debits of the entries before the date; cancelled ones ('CAN') are left out.
-            return double.Parse(db.Sum(TABELA, "CASE ind_cred_deb WHEN 'C' THEN vlr_lcto WHEN 'D' THEN -vlr_lcto ELSE 0 END", "status_lcto<>'CAN' and data_lcto < " + DataBaseAdapter.FormatDateToSql(dtInicio)).ToString());
+            return db.Sum(TABELA, "CASE ind_cred_deb WHEN 'C' THEN vlr_lcto WHEN 'D' THEN -vlr_lcto ELSE 0 END", "status_lcto<>'CAN' and data_lcto < " + DataBaseAdapter.FormatDateToSql(dtInicio));
         }
     }
 }

@@ -108,7 +108,7 @@ namespace Main.VIEWS._Financeiro
                 // When the typed code differs from the loaded register and is not blank, the
                 // selection list is reopened with that code. It re-runs this search once the user
                 // picks.
-                if (!txtCaixaCodigo.Text.Equals(caixa.codigo.ToString()) && !txtCaixaCodigo.Text.ToString().Equals(""))
+                if (!txtCaixaCodigo.Text.Equals(caixa.codigo.ToString()) && !txtCaixaCodigo.Text.Equals(""))
                 {
                     btnSelecaoCaixa_Click(null, null);
                 }

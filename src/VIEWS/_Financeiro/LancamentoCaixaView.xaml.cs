@@ -275,7 +275,7 @@ namespace Main.VIEWS._Financeiro
             foreach (var item in tiposMvtoCaixa)
             {
                 cbxCaixaTipoMvto.Items.Add(item.descricao);
-                if (lancamento.tipo_mvto_caixa_id == (long)item.id)
+                if (lancamento.tipo_mvto_caixa_id == item.id)
                     cbxCaixaTipoMvto.SelectedIndex = i;
                 i++;
             }
