@@ -334,11 +334,11 @@ namespace Main.VIEWS._Financeiro
         {
             // A withdrawal always moves money from the default cash account to the default
             // withdrawal account, with the default withdrawal movement type.
-            Conta ContaDeOrigemDesc = controller.contaModel.ContaDefaultCaixa();
-            Conta ContaDestinoDesc = controller.contaModel.ContaDefaultSangria();
+            Conta contaOrigem = controller.contaModel.ContaDefaultCaixa();
+            Conta contaDestino = controller.contaModel.ContaDefaultSangria();
             TipoMovimento tipoMvto = controller.tipoMvtoCaixaModel.GetTipoMvtoDefaultSangria();
 
-            new TransferenciaContasView(ContaDeOrigemDesc.codigo, ContaDestinoDesc.codigo, tipoMvto.id,0).ShowDialog();
+            new TransferenciaContasView(contaOrigem.codigo, contaDestino.codigo, tipoMvto.id,0).ShowDialog();
             VIEW_PesquisarDados(sender, e);
 
         }

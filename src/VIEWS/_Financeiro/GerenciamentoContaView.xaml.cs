@@ -46,7 +46,7 @@ namespace Main.VIEWS._Financeiro
         LancamentoCaixaController controller = new LancamentoCaixaController();
         ClienteController clienteController = new ClienteController();
         CaixaController caixaController = new CaixaController();
-        FornecedorController fornecedorControler = new FornecedorController();
+        FornecedorController fornecedorController = new FornecedorController();
         TipoMvtoCaixaController tpmcController = new TipoMvtoCaixaController();
         Cliente cliente = new Cliente();
         Fornecedor fornecedor = new Fornecedor();

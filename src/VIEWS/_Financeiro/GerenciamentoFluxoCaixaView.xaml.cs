@@ -38,7 +38,7 @@ namespace Main.VIEWS._Financeiro
         LancamentoCaixaController controller = new LancamentoCaixaController();
         ClienteController clienteController = new ClienteController();
         CaixaController caixaController = new CaixaController();
-        FornecedorController fornecedorControler = new FornecedorController();
+        FornecedorController fornecedorController = new FornecedorController();
         TipoMvtoCaixaController tpmcController = new TipoMvtoCaixaController();
 
         Cliente cliente = new Cliente();
@@ -79,20 +79,20 @@ namespace Main.VIEWS._Financeiro
             txtSaldoAteData.Text = saldoAteData.ToString("0.00");
 
             totais.Zera();
-            var v = controller.GetListLancamentosCaixa(null, cliente, fornecedor, caixa, dtInicio, dtFim, null, 0, conta.id);
+            var lancamentos = controller.GetListLancamentosCaixa(null, cliente, fornecedor, caixa, dtInicio, dtFim, null, 0, conta.id);
             // Cancelled entries ("CAN") count in no total and are also left out of the grid below.
-            foreach (LacamentosFluxoCaixaOBJ pcBase in v.Where<LacamentosFluxoCaixaOBJ>(x => x.status_lcto != "CAN"))
+            foreach (LacamentosFluxoCaixaOBJ lancamento in lancamentos.Where<LacamentosFluxoCaixaOBJ>(x => x.status_lcto != "CAN"))
             {
 
 
                 // Entries marked neither "C" nor "D" are shown but add to neither total.
-                if (pcBase.ind_cred_deb == "C")
+                if (lancamento.ind_cred_deb == "C")
                 {
-                    totais.credito += pcBase.vlr_lcto;
+                    totais.credito += lancamento.vlr_lcto;
                 }
-                else if (pcBase.ind_cred_deb == "D")
+                else if (lancamento.ind_cred_deb == "D")
                 {
-                    totais.debito += pcBase.vlr_lcto;
+                    totais.debito += lancamento.vlr_lcto;
                 }
 
             }
@@ -103,7 +103,7 @@ namespace Main.VIEWS._Financeiro
             txtTotalDebito.Text = totais.debito.ToString("0.00");
             txtTotalCredito.Text = totais.credito.ToString("0.00");
 
-            dgdLancamentos.ItemsSource = v.Where(x => x.status_lcto != "CAN");
+            dgdLancamentos.ItemsSource = lancamentos.Where(x => x.status_lcto != "CAN");
         }
 
         /// <summary>
