@@ -84,7 +84,7 @@ namespace Main.VIEWS._Financeiro
             lancamento.hora_lcto = DateTime.Now.TimeOfDay;                    
             cbxIndCredDeb.SelectedIndex = 0;
             // Each account pair of boxes binds codigo and descricao of a Conta, so they need their
-            // own DataContext apart from the launch.
+            // own DataContext apart from the entry.
             txtCodigoContaOrigem.DataContext = txtDescricaoContaOrigem.DataContext = contaOrigem;
             txtCodigoContaDestino.DataContext = txtDescricaoContaDestino.DataContext = contaDestino;
             // A preset movement type, for example one passed in with id 7, is preselected. Id 0
@@ -103,8 +103,8 @@ namespace Main.VIEWS._Financeiro
             if (Core.UTIL.Valida.AllByTag(this))
             {
                 MontaLancamento();
-                // Both accounts go in one call together with the launch. The destination appears
-                // on the launch only through this argument.
+                // Both accounts go in one call together with the entry. The destination appears
+                // on the entry only through this argument.
                 controller.SalvarTransferenciaContas(contaOrigem, contaDestino, lancamento);
 
                 LancamentosFluxoCaixa pLancAux = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
@@ -143,7 +143,7 @@ namespace Main.VIEWS._Financeiro
             tipoMovimento = cbxCaixaTipoMvto.SelectedItem as TipoMovimento;
             if(tipoMovimento != null)
                 lancamento.tipo_mvto_caixa_id = tipoMovimento.id;
-            // The launch is always a debit charged to the origin account.
+            // The entry is always a debit charged to the origin account.
             lancamento.ind_cred_deb = "D"; 
             if (contaOrigem != null)
                 lancamento.conta_id = contaOrigem.id;

@@ -66,7 +66,7 @@ namespace Main.VIEWS._Financeiro
         #endregion
         #region Comportamento da view
         /// <summary>
-        /// A new record takes the next launch number from the controller and the current date and
+        /// A new record takes the next entry number from the controller and the current date and
         /// time. Its till is whatever VIEW_Loaded found open.
         /// </summary>
         public override void VIEW_NovoDado(object sender = null, RoutedEventArgs e = null)
@@ -91,7 +91,7 @@ namespace Main.VIEWS._Financeiro
                 controller.SalvarLancamentoCaixa(lancamento, 1);
 
                 // The id is read back by num_lcto after saving, so num_lcto must identify a single
-                // launch.
+                // entry.
                 LancamentosFluxoCaixa pLancAux = controller.GetLancamentoByNumLcto(lancamento.num_lcto);
                 lancamento.id = pLancAux.id;
                 this.Close();
@@ -114,7 +114,7 @@ namespace Main.VIEWS._Financeiro
             Core.UTIL.Valida.SetObrigatorio(txtProfissionalCodigo, "Profissional");
             Core.UTIL.Valida.SetObrigatorio(txtValorLcto, "valor_unitario");
             
-            // A new launch needs an open till. Without one the window closes before any record is
+            // A new entry needs an open till. Without one the window closes before any record is
             // created.
             if (lancamento == null)//evita carregar novo lancamento, em caso de edicão
             {
@@ -136,7 +136,7 @@ namespace Main.VIEWS._Financeiro
                 }
                 else
                     cbxIndCredDeb.SelectedIndex = 1;
-                // A closed till ("F") or a blocked ("BLQ") or cancelled ("CAN") launch leaves only
+                // A closed till ("F") or a blocked ("BLQ") or cancelled ("CAN") entry leaves only
                 // the "C" menu and locks every field.
                 if (caixa.situacao.Equals("F")||lancamento.status_lcto.Equals("BLQ")||lancamento.status_lcto.Equals("CAN"))
                 {
@@ -152,14 +152,14 @@ namespace Main.VIEWS._Financeiro
             txtCodigoCaixa.Text = caixa.codigo.ToString();
             dtpDataCaixa.SelectedDate = caixa.dt_caixa;
             // The code and name boxes bind to Profissional fields (codigo, nome), so they get
-            // their own DataContext apart from the launch.
+            // their own DataContext apart from the entry.
             txtProfissionalCodigo.DataContext = txtProfissionalNome.DataContext = profissional;
             this.DataContext = lancamento;
         }
 
         private void MontaLancamento()
         {
-            // The launch is read back from DataContext so the values typed into bound fields are
+            // The entry is read back from DataContext so the values typed into bound fields are
             // kept.
             lancamento = this.DataContext as LancamentosFluxoCaixa;
             // A new advance takes the next number now, not the one shown when the form opened,
