@@ -30,7 +30,7 @@ namespace Main.CONTROLLERS._Financeiro
             {
                 model.SalvarAbertura();
             }else{
-                model.SalvarFehamento();
+                model.SalvarFechamento();
             }
         }
 
@@ -48,7 +48,7 @@ namespace Main.CONTROLLERS._Financeiro
                     return model.SalvarAbertura();
                 }else{
                     model.SetCaixa(pCaixa);
-                    return model.SalvarFehamento();
+                    return model.SalvarFechamento();
                 }
             }
             catch (Exception e)
@@ -98,8 +98,7 @@ namespace Main.CONTROLLERS._Financeiro
             // Replaces the current caixa with whatever the model reports as open, or null when
             // none is open.
             caixa = GetCaixaAberto();
-            Boolean result = (caixa == null) ? false : true;
-            return result;
+            return caixa != null;
         }
 
         internal List<Caixa> GetListCaixas(string pFiltroCaixa = null)
@@ -118,7 +117,7 @@ namespace Main.CONTROLLERS._Financeiro
         /// <summary>
         /// Função para deletar um Caixa
         /// </summary>
-        public void DeleteFornecedor(Caixa pCaixa)
+        public void DeleteCaixa(Caixa pCaixa)
         {
             try
             {

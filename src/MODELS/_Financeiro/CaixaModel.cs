@@ -96,20 +96,20 @@ namespace Main.MODELS._Financeiro
         public double CalculaCreditosCaixa(long pCaixaId)
         {
             // Cancelled entries ('CAN') are excluded; only credits ('C') for this box are summed.
-            return double.Parse((db.Sum(" tlancamentos_fluxo_caixa ", " vlr_lcto ", " status_lcto<>'CAN' and ind_cred_deb='C' and caixa_id=" + pCaixaId)).ToString());
+            return db.Sum(" tlancamentos_fluxo_caixa ", " vlr_lcto ", " status_lcto<>'CAN' and ind_cred_deb='C' and caixa_id=" + pCaixaId);
         }
 
         public double CalculaDebitosCaixa(long pCaixaId)
         {
             // Same filter as credits, but for debits ('D').
-            return double.Parse((db.Sum(" tlancamentos_fluxo_caixa ", " vlr_lcto ", " status_lcto<>'CAN' and ind_cred_deb='D' and caixa_id=" + pCaixaId)).ToString());
+            return db.Sum(" tlancamentos_fluxo_caixa ", " vlr_lcto ", " status_lcto<>'CAN' and ind_cred_deb='D' and caixa_id=" + pCaixaId);
         }
 
 
 
 
 
-        internal Int64 SalvarFehamento()
+        internal Int64 SalvarFechamento()
         {
             return this.MODEL_SalvaReturnID(this.objeto);
         }
@@ -122,10 +122,8 @@ namespace Main.MODELS._Financeiro
             ListaParaSelecaoView vListaParaSelecaoView = new ListaParaSelecaoView();
 
             // Returns null when the selection list yields no Caixa.
-            Caixa vCaixa = (vListaParaSelecaoView.ShowLista<Caixa>(this, colunaFonte, pFiltro, pWhere, pOrderBy))
+            return (vListaParaSelecaoView.ShowLista<Caixa>(this, colunaFonte, pFiltro, pWhere, pOrderBy))
                 as Caixa;
-
-            return vCaixa;
         }
     }
 }

@@ -56,8 +56,7 @@ namespace Main.MODELS._Financeiro
 
         internal long GetProximoNumLcto()
         {
-            string where = null;
-            return db.GetProximo("num_lcto", this.TABELA, where);
+            return db.GetProximo("num_lcto", this.TABELA, null);
         }
 
         /// <summary>
@@ -116,7 +115,7 @@ namespace Main.MODELS._Financeiro
             System.Collections.IEnumerable list;
             try
             {
-                list = this.MODEL_GetListWhere<LancamentosFluxoCaixa>(where.ToString().Substring(4));
+                list = this.MODEL_GetListWhere<LancamentosFluxoCaixa>(where.Substring(4));
             }
             finally
             {
@@ -302,7 +301,7 @@ namespace Main.MODELS._Financeiro
 
         internal LancamentosFluxoCaixa GetNewLancamento(HistPagamentoComanda item, Comanda comanda, Caixa pCaixa)
         {
-            TipoMovimento tipoMov = new TipoMvtoCaixaModel().GetDefaulMovimentoComanda();
+            TipoMovimento tipoMov = new TipoMvtoCaixaModel().GetDefaultMovimentoComanda();
             Conta conta = new ContaModel().ContaDefaultCaixa();
             LancamentosFluxoCaixa lcto = this.GetNewLancamento(item.vlr_movimento,tipoMov.id,conta.id,
                 "Recebimento da Comanda Num:" +comanda.num_comanda, "INC", "", item.id, comanda.id, comanda.cliente_id,0,0,pCaixa.id);
@@ -365,7 +364,7 @@ namespace Main.MODELS._Financeiro
         internal double GetSaldoAteData(DateTime dtInicio)
         {
             // Credits minus debits of the entries before the date; cancelled ones ('CAN') are left out.
-            return double.Parse(db.Sum(TABELA, "CASE ind_cred_deb WHEN 'C' THEN vlr_lcto WHEN 'D' THEN -vlr_lcto ELSE 0 END", "status_lcto<>'CAN' and data_lcto < " + DataBaseAdapter.FormatDateToSql(dtInicio)).ToString());
+            return db.Sum(TABELA, "CASE ind_cred_deb WHEN 'C' THEN vlr_lcto WHEN 'D' THEN -vlr_lcto ELSE 0 END", "status_lcto<>'CAN' and data_lcto < " + DataBaseAdapter.FormatDateToSql(dtInicio));
         }
     }
 }

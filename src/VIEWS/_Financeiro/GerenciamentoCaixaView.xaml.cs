@@ -108,7 +108,7 @@ namespace Main.VIEWS._Financeiro
                 // When the typed code differs from the loaded register and is not blank, the
                 // selection list is reopened with that code. It re-runs this search once the user
                 // picks.
-                if (!txtCaixaCodigo.Text.Equals(caixa.codigo.ToString()) && !txtCaixaCodigo.Text.ToString().Equals(""))
+                if (!txtCaixaCodigo.Text.Equals(caixa.codigo.ToString()) && !txtCaixaCodigo.Text.Equals(""))
                 {
                     btnSelecaoCaixa_Click(null, null);
                 }
@@ -242,7 +242,7 @@ namespace Main.VIEWS._Financeiro
             }
         }
 
-        private void btnMovimento_Click_1(object sender, RoutedEventArgs e)
+        private void btnMovimento_Click(object sender, RoutedEventArgs e)
         {
             // Movements always go to the register the controller reports as open, not necessarily
             // the one shown on screen.
@@ -293,9 +293,7 @@ namespace Main.VIEWS._Financeiro
         {
             try
             {
-                CadastroComandaView cadastraComandaView = null;
-
-                cadastraComandaView = new CadastroComandaView();
+                CadastroComandaView cadastraComandaView = new CadastroComandaView();
                 cadastraComandaView.ShowDialog();
 
                 VIEW_PesquisarDados(sender, e);
@@ -336,11 +334,11 @@ namespace Main.VIEWS._Financeiro
         {
             // A withdrawal always moves money from the default cash account to the default
             // withdrawal account, with the default withdrawal movement type.
-            Conta ContaDeOrigemDesc = controller.contaModel.ContaDefaultCaixa();
-            Conta ContaDestinoDesc = controller.contaModel.ContaDefaultSangria();
+            Conta contaOrigem = controller.contaModel.ContaDefaultCaixa();
+            Conta contaDestino = controller.contaModel.ContaDefaultSangria();
             TipoMovimento tipoMvto = controller.tipoMvtoCaixaModel.GetTipoMvtoDefaultSangria();
 
-            new TransferenciaContasView(ContaDeOrigemDesc.codigo, ContaDestinoDesc.codigo, tipoMvto.id,0).ShowDialog();
+            new TransferenciaContasView(contaOrigem.codigo, contaDestino.codigo, tipoMvto.id,0).ShowDialog();
             VIEW_PesquisarDados(sender, e);
 
         }
