@@ -83,10 +83,10 @@ namespace Main.MODELS._Suprimentos
         /// <summary>
         /// Saves the given subcategory list for this category, scoped by the category id filter.
         /// </summary>
-        public bool SalvaSubCategorias(List<SubCategoriaItens>  pListCidades, CategoriaItens pCategoria)
+        public bool SalvaSubCategorias(List<SubCategoriaItens>  pListSubCategorias, CategoriaItens pCategoria)
         {
             string filtro  = "categoria_itens_id="+pCategoria.id;
-            return MODEL_AtualizaListaSemConfirmacao<SubCategoriaItens>(TABELA_FILHA,pListCidades,filtro);
+            return MODEL_AtualizaListaSemConfirmacao<SubCategoriaItens>(TABELA_FILHA,pListSubCategorias,filtro);
 
             
         }
