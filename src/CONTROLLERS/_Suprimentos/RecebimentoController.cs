@@ -100,8 +100,8 @@ namespace Main.CONTROLLERS._Suprimentos
             }                
 
             if (recebimento.obj_ListMovimentos != null)
-                foreach (var item in recebimento.obj_ListMovimentos)
-                    if (item.quantidade == 0)
+                foreach (var movimento in recebimento.obj_ListMovimentos)
+                    if (movimento.quantidade == 0)
                     {
                         Mensagem.Show("Não é permitido realizar movimentos com a quantidade igual a 0(zero). Favor verificar.");
                         return false;
