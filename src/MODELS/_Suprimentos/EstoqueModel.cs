@@ -89,11 +89,11 @@ namespace Main.MODELS._Suprimentos
             }
         }
 
-        public Int64 SalvaMovimento(MovimentoEstoque pMovimentosEstoque)
+        public Int64 SalvaMovimento(MovimentoEstoque pMovimentoEstoque)
         {
             if (Mensagem.ConfirmaSalvar())
             {           
-                Int64 ret = MODEL_SalvaSemConfirmacao(TABELA, pMovimentosEstoque);
+                Int64 ret = MODEL_SalvaSemConfirmacao(TABELA, pMovimentoEstoque);
                 if (ret != 0)
                     Mensagem.SalvarSucesso();
                 return ret;
