@@ -76,7 +76,7 @@ namespace Tests
                 movimento.recebimento_id = id;
                 movimento.data_movimento = DateTime.Now;
                 movimento.id = model.MODEL_SalvaSemConfirmacao(MOVIMENTOS, movimento);
-                if (itemModel.GetItemById(movimento.item_id).atualizaPrecoCompra())
+                if (itemModel.GetItemById(movimento.item_id).isAtualizaPrecoCompra())
                     itemModel.SetPrecoCompra(itemModel.GetItemById(movimento.item_id), movimento.valor_unitario);
             }
             model.MODEL_AtualizaListaSemConfirmacao(MOVIMENTOS, pRecebimento.obj_ListMovimentos, "recebimento_id = " + id);

@@ -61,7 +61,7 @@ namespace Main.OBJETOS
             return consumo == 1;
         }
 
-        public bool atualizaPrecoCompra()
+        public bool isAtualizaPrecoCompra()
         {
             return atualiza_preco_compra == 1;
         }

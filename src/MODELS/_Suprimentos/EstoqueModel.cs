@@ -52,7 +52,7 @@ namespace Main.MODELS._Suprimentos
                         if (retMov != 0)
                         {
                             pMovimentosEstoque[i].id = retMov;
-                            if (itemModel.GetItemById(pMovimentosEstoque[i].item_id).atualizaPrecoCompra())
+                            if (itemModel.GetItemById(pMovimentosEstoque[i].item_id).isAtualizaPrecoCompra())
                             {
                                 itemModel.SetPrecoCompra(itemModel.GetItemById(pMovimentosEstoque[i].item_id),pMovimentosEstoque[i].valor_unitario);
                             }
