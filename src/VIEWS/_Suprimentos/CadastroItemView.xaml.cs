@@ -83,7 +83,7 @@ namespace Main.VIEWS._Suprimentos
             dgdItens.SelectedItem = null;
             cbxCategoriaItens.SelectedItem = null;
             cbxSubCategoriaItens.SelectedItem = null;
-            validaItensAtivoInativo();
+            AtualizaTelaAtivoInativo();
             Keyboard.Focus(txtCodigo);
         }
         #endregion             
@@ -143,7 +143,7 @@ namespace Main.VIEWS._Suprimentos
                 //Carrega a Imagem do Item selecionado
                 imgItem.Source = FileHelper.GetImagem(pItemSelecionado.url_imagem);
                 // Re-applies the lock state for the item just loaded.
-                validaItensAtivoInativo();
+                AtualizaTelaAtivoInativo();
             }
         }
         #endregion       
@@ -196,7 +196,7 @@ namespace Main.VIEWS._Suprimentos
         /// types, the search box and the image button. Inactive items get the opposite lock and no
         /// image upload, and the INATIVO label is shown.
         /// </summary>
-        private void validaItensAtivoInativo()
+        private void AtualizaTelaAtivoInativo()
         {
             if (controller.item.ativo == 1)
             {
