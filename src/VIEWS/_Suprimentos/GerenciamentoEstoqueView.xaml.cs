@@ -40,7 +40,7 @@ namespace Main.VIEWS._Suprimentos
         {
             controller.SelecionaItem();
             dgdMovimentosEstoque.Items.Refresh();
-            ValidaConsumo();
+            AtualizaBloqueioConsumo();
         }
 
         private void dgdMovimentosEstoque_LoadingRow(object sender, DataGridRowEventArgs e)
@@ -68,7 +68,7 @@ namespace Main.VIEWS._Suprimentos
         /// <summary>
         /// The consumption button is locked while the selected item's consumo is zero.
         /// </summary>
-        private void ValidaConsumo()
+        private void AtualizaBloqueioConsumo()
         {
             List<object> lista = new List<object>();
             lista.Add(this.btnConsumoMaterial);
