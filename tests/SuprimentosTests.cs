@@ -115,7 +115,7 @@ namespace Tests
             var tela = new CategoriaItensController();
             tela.ListCategoriaItensRefresh(TAG + " CABELO");
             var achada = Assert.Single(tela.listCategoriaItens);
-            tela.SetCategoraItens(achada);
+            tela.SetCategoriaItens(achada);
             Assert.Equal(new[] { TAG + " CABELO SUB A", TAG + " CABELO SUB B" }, tela.listSubCategoriaItens.Select(s => s.descricao).OrderBy(s => s));
 
             // A subcategoria tirada da grade sai do banco na gravação; a nova entra na categoria.

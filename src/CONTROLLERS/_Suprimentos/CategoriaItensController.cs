@@ -117,7 +117,7 @@ namespace Main.CONTROLLERS._Suprimentos
             }
         }
 
-        internal void SetCategoraItens(CategoriaItens pCategoriaItens)
+        internal void SetCategoriaItens(CategoriaItens pCategoriaItens)
         {
             if (pCategoriaItens != null)
             {

@@ -54,10 +54,10 @@ namespace Main.VIEWS._Suprimentos
         /// </summary>
         private void dgdCategoriaItens_SelectedCellsChanged(object sender, SelectedCellsChangedEventArgs e)
         {
-            CategoriaItens categoraitens = dgdCategoriaItens.SelectedItem as CategoriaItens;
-            if (categoraitens != null)
+            CategoriaItens categoriaItens = dgdCategoriaItens.SelectedItem as CategoriaItens;
+            if (categoriaItens != null)
             {
-                controller.SetCategoraItens(categoraitens);
+                controller.SetCategoriaItens(categoriaItens);
             }
             
         }
@@ -130,7 +130,7 @@ namespace Main.VIEWS._Suprimentos
             return 0;
         }
 
-        private void btnAdionarSubcategoria_Click(object sender, RoutedEventArgs e)
+        private void btnAdicionarSubcategoria_Click(object sender, RoutedEventArgs e)
         {
             controller.AdicionaSubcategoria();
             dgdSubCategoriaItens.Items.Refresh();
