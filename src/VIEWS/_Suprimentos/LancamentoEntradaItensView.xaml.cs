@@ -56,7 +56,7 @@ namespace Main.VIEWS._Suprimentos
                 this.Close();
         }
         #endregion
-        private void btnAdcionar_Click(object sender, RoutedEventArgs e)
+        private void btnAdicionar_Click(object sender, RoutedEventArgs e)
         {
             this.controller.AdicionaItem();
             dgdItens.Items.Refresh();
