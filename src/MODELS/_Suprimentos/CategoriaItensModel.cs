@@ -30,12 +30,12 @@ namespace Main.MODELS._Suprimentos
 
 	    public List<CategoriaItens> BuscaCategoriaItens(string pFiltro)
 	    {
-		    return MODEL_GetList<CategoriaItens>(pFiltro) as List<CategoriaItens>;
+		    return MODEL_GetList<CategoriaItens>(pFiltro);
 	    }
 
 	    public List<CategoriaItens> BuscaGeralCategoriaItens(string pFiltro)
 	    {
-		    return MODEL_GetList<CategoriaItens>(pFiltro) as List<CategoriaItens>;
+		    return MODEL_GetList<CategoriaItens>(pFiltro);
 	    }
 
 	    public void SetCategoriaItens(CategoriaItens pCategoriaItens)

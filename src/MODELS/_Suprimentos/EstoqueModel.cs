@@ -126,7 +126,7 @@ namespace Main.MODELS._Suprimentos
 
         internal List<MovimentoEstoque> GetListMovimentos(Item pItem)
         {
-            var list = MODEL_GetList<MovimentoEstoque>(null,("item_id = " + pItem.id)) as List<MovimentoEstoque>;
+            var list = MODEL_GetList<MovimentoEstoque>(null,("item_id = " + pItem.id));
             for (int i = 0; i < list.Count; i++) {
                 list[i].obj_Item = pItem;
             }
@@ -135,7 +135,7 @@ namespace Main.MODELS._Suprimentos
 
         internal List<MovimentoEstoque> GetListMovimentos(Item pItem, DateTime pDataInicial, DateTime pDataFinal)
         {
-            var list = MODEL_GetList<MovimentoEstoque>(null, ("item_id = " + pItem.id + " AND data_movimento >= " + DataBaseAdapter.FormatDateToSql(pDataInicial) + " AND data_movimento <= " + DataBaseAdapter.FormatDateToSql(pDataFinal))) as List<MovimentoEstoque>;
+            var list = MODEL_GetList<MovimentoEstoque>(null, ("item_id = " + pItem.id + " AND data_movimento >= " + DataBaseAdapter.FormatDateToSql(pDataInicial) + " AND data_movimento <= " + DataBaseAdapter.FormatDateToSql(pDataFinal)));
             for (int i = 0; i < list.Count; i++)
             {
                 list[i].obj_Item = pItem;
@@ -145,7 +145,7 @@ namespace Main.MODELS._Suprimentos
 
         internal List<MovimentoEstoque> GetListMovimentos(Recebimento pRecebimento)
         {
-            var list = MODEL_GetList<MovimentoEstoque>(null, ("recebimento_id = " + pRecebimento.id)) as List<MovimentoEstoque>;
+            var list = MODEL_GetList<MovimentoEstoque>(null, ("recebimento_id = " + pRecebimento.id));
             for (int i = 0; i < list.Count; i++)
             {
                 list[i].obj_Recebimento = pRecebimento;

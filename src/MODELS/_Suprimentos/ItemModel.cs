@@ -28,13 +28,13 @@ namespace Main.MODELS._Suprimentos
         //Lista de itens com todos os dados dos itens de acordo com o filtro
         public List<Item> BuscaItens(string pFiltro)
         {
-            return this.MODEL_GetList<Item>(pFiltro) as List<Item>;
+            return this.MODEL_GetList<Item>(pFiltro);
         }
 
         public List<Item> BuscaGeralItens(string pFiltro)
         {
 
-            return this.MODEL_GetList<Item>(pFiltro) as List<Item>;
+            return this.MODEL_GetList<Item>(pFiltro);
         }
 
         public void SetItem(Item pItem)
