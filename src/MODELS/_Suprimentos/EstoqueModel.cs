@@ -211,7 +211,7 @@ namespace Main.MODELS._Suprimentos
 
         internal DataTable GetItensEstoqueDataTable(string pWhere)
         {
-            DataTable dt = db.SelectDataTable(String.Format(@"
+            return db.SelectDataTable(String.Format(@"
             SELECT it.codigo                                 codigo
                  , it.descricao                              descricao
                  , ROUND(SUM(mov.quantidade),3)              saldo_estoque
@@ -225,7 +225,6 @@ namespace Main.MODELS._Suprimentos
              WHERE mov.item_id = it.id {0}
              GROUP BY it.codigo
              ORDER BY it.codigo*1 ASC",pWhere));
-            return dt;
         }
 
         internal Double GetSaldoItemEstqDataReferencia(Item pItem,DateTime pDate)
