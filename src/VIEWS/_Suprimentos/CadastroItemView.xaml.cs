@@ -48,10 +48,8 @@ namespace Main.VIEWS._Suprimentos
         /// </summary>
         public override void VIEW_SalvarDados(object sender, System.Windows.RoutedEventArgs e)
         {
-            int sucesso = 1;
-            // sucesso is always 1, so only the result of Salva decides. After saving, the grid is
-            // reloaded and the same item is reselected by code.
-            if (controller.Salva() && sucesso == 1)
+            // After saving, the grid is reloaded and the same item is reselected by code.
+            if (controller.Salva())
             {
                 var itemNovo = controller.item;
                 AtualizaDataGridItens();
@@ -234,8 +232,7 @@ namespace Main.VIEWS._Suprimentos
         {
             if (controller.item.id != 0)
             {
-                Item item = new Item();
-                item = controller.item;
+                Item item = controller.item;
                 if (controller.item.ativo == 1)
                 {
                     controller.item.ativo = 0;
