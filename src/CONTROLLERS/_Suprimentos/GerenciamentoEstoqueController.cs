@@ -36,7 +36,7 @@ namespace Main.CONTROLLERS._Suprimentos
             // With no item selected, the previous movement list is kept, but listeners are still
             // told that properties changed.
             if (this.item != null)
-                this.listMovimentosEstoque = this.estoqueModel.GetListMovimentos(item); ;
+                this.listMovimentosEstoque = this.estoqueModel.GetListMovimentos(item);
 
             CONTROLLER_PropriedadeAlterada("");
         }
