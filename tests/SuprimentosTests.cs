@@ -76,7 +76,7 @@ namespace Tests
                 movimento.recebimento_id = id;
                 movimento.data_movimento = DateTime.Now;
                 movimento.id = model.MODEL_SalvaSemConfirmacao(MOVIMENTOS, movimento);
-                if (itemModel.GetItemById(movimento.item_id).atualizaPrecoCompra())
+                if (itemModel.GetItemById(movimento.item_id).isAtualizaPrecoCompra())
                     itemModel.SetPrecoCompra(itemModel.GetItemById(movimento.item_id), movimento.valor_unitario);
             }
             model.MODEL_AtualizaListaSemConfirmacao(MOVIMENTOS, pRecebimento.obj_ListMovimentos, "recebimento_id = " + id);
@@ -115,7 +115,7 @@ namespace Tests
             var tela = new CategoriaItensController();
             tela.ListCategoriaItensRefresh(TAG + " CABELO");
             var achada = Assert.Single(tela.listCategoriaItens);
-            tela.SetCategoraItens(achada);
+            tela.SetCategoriaItens(achada);
             Assert.Equal(new[] { TAG + " CABELO SUB A", TAG + " CABELO SUB B" }, tela.listSubCategoriaItens.Select(s => s.descricao).OrderBy(s => s));
 
             // A subcategoria tirada da grade sai do banco na gravação; a nova entra na categoria.

@@ -52,7 +52,7 @@ namespace Main.MODELS._Suprimentos
                         if (retMov != 0)
                         {
                             pMovimentosEstoque[i].id = retMov;
-                            if (itemModel.GetItemById(pMovimentosEstoque[i].item_id).atualizaPrecoCompra())
+                            if (itemModel.GetItemById(pMovimentosEstoque[i].item_id).isAtualizaPrecoCompra())
                             {
                                 itemModel.SetPrecoCompra(itemModel.GetItemById(pMovimentosEstoque[i].item_id),pMovimentosEstoque[i].valor_unitario);
                             }
@@ -89,11 +89,11 @@ namespace Main.MODELS._Suprimentos
             }
         }
 
-        public Int64 SalvaMovimento(MovimentoEstoque pMovimentosEstoque)
+        public Int64 SalvaMovimento(MovimentoEstoque pMovimentoEstoque)
         {
             if (Mensagem.ConfirmaSalvar())
             {           
-                Int64 ret = MODEL_SalvaSemConfirmacao(TABELA, pMovimentosEstoque);
+                Int64 ret = MODEL_SalvaSemConfirmacao(TABELA, pMovimentoEstoque);
                 if (ret != 0)
                     Mensagem.SalvarSucesso();
                 return ret;
@@ -126,7 +126,7 @@ namespace Main.MODELS._Suprimentos
 
         internal List<MovimentoEstoque> GetListMovimentos(Item pItem)
         {
-            var list = MODEL_GetList<MovimentoEstoque>(null,("item_id = " + pItem.id)) as List<MovimentoEstoque>;
+            var list = MODEL_GetList<MovimentoEstoque>(null,("item_id = " + pItem.id));
             for (int i = 0; i < list.Count; i++) {
                 list[i].obj_Item = pItem;
             }
@@ -135,7 +135,7 @@ namespace Main.MODELS._Suprimentos
 
         internal List<MovimentoEstoque> GetListMovimentos(Item pItem, DateTime pDataInicial, DateTime pDataFinal)
         {
-            var list = MODEL_GetList<MovimentoEstoque>(null, ("item_id = " + pItem.id + " AND data_movimento >= " + DataBaseAdapter.FormatDateToSql(pDataInicial) + " AND data_movimento <= " + DataBaseAdapter.FormatDateToSql(pDataFinal))) as List<MovimentoEstoque>;
+            var list = MODEL_GetList<MovimentoEstoque>(null, ("item_id = " + pItem.id + " AND data_movimento >= " + DataBaseAdapter.FormatDateToSql(pDataInicial) + " AND data_movimento <= " + DataBaseAdapter.FormatDateToSql(pDataFinal)));
             for (int i = 0; i < list.Count; i++)
             {
                 list[i].obj_Item = pItem;
@@ -145,7 +145,7 @@ namespace Main.MODELS._Suprimentos
 
         internal List<MovimentoEstoque> GetListMovimentos(Recebimento pRecebimento)
         {
-            var list = MODEL_GetList<MovimentoEstoque>(null, ("recebimento_id = " + pRecebimento.id)) as List<MovimentoEstoque>;
+            var list = MODEL_GetList<MovimentoEstoque>(null, ("recebimento_id = " + pRecebimento.id));
             for (int i = 0; i < list.Count; i++)
             {
                 list[i].obj_Recebimento = pRecebimento;
@@ -211,7 +211,7 @@ namespace Main.MODELS._Suprimentos
 
         internal DataTable GetItensEstoqueDataTable(string pWhere)
         {
-            DataTable dt = db.SelectDataTable(String.Format(@"
+            return db.SelectDataTable(String.Format(@"
             SELECT it.codigo                                 codigo
                  , it.descricao                              descricao
                  , ROUND(SUM(mov.quantidade),3)              saldo_estoque
@@ -225,7 +225,6 @@ namespace Main.MODELS._Suprimentos
              WHERE mov.item_id = it.id {0}
              GROUP BY it.codigo
              ORDER BY it.codigo*1 ASC",pWhere));
-            return dt;
         }
 
         internal Double GetSaldoItemEstqDataReferencia(Item pItem,DateTime pDate)

@@ -48,10 +48,8 @@ namespace Main.VIEWS._Suprimentos
         /// </summary>
         public override void VIEW_SalvarDados(object sender, System.Windows.RoutedEventArgs e)
         {
-            int sucesso = 1;
-            // sucesso is always 1, so only the result of Salva decides. After saving, the grid is
-            // reloaded and the same item is reselected by code.
-            if (controller.Salva() && sucesso == 1)
+            // After saving, the grid is reloaded and the same item is reselected by code.
+            if (controller.Salva())
             {
                 var itemNovo = controller.item;
                 AtualizaDataGridItens();
@@ -83,7 +81,7 @@ namespace Main.VIEWS._Suprimentos
             dgdItens.SelectedItem = null;
             cbxCategoriaItens.SelectedItem = null;
             cbxSubCategoriaItens.SelectedItem = null;
-            validaItensAtivoInativo();
+            AtualizaTelaAtivoInativo();
             Keyboard.Focus(txtCodigo);
         }
         #endregion             
@@ -143,7 +141,7 @@ namespace Main.VIEWS._Suprimentos
                 //Carrega a Imagem do Item selecionado
                 imgItem.Source = FileHelper.GetImagem(pItemSelecionado.url_imagem);
                 // Re-applies the lock state for the item just loaded.
-                validaItensAtivoInativo();
+                AtualizaTelaAtivoInativo();
             }
         }
         #endregion       
@@ -196,7 +194,7 @@ namespace Main.VIEWS._Suprimentos
         /// types, the search box and the image button. Inactive items get the opposite lock and no
         /// image upload, and the INATIVO label is shown.
         /// </summary>
-        private void validaItensAtivoInativo()
+        private void AtualizaTelaAtivoInativo()
         {
             if (controller.item.ativo == 1)
             {
@@ -234,8 +232,7 @@ namespace Main.VIEWS._Suprimentos
         {
             if (controller.item.id != 0)
             {
-                Item item = new Item();
-                item = controller.item;
+                Item item = controller.item;
                 if (controller.item.ativo == 1)
                 {
                     controller.item.ativo = 0;
