@@ -46,9 +46,9 @@ namespace Main.VIEWS._Servicos._Relatorio
         }
 
         /// <summary>
-        /// Despite the button name, this selects clients, matching the "Clientes" label beside it.
+        /// Selects clients, matching the "Clientes" label beside the button.
         /// </summary>
-        private void btnSelecionaProfissional_Click(object sender, RoutedEventArgs e)
+        private void btnSelecionaCliente_Click(object sender, RoutedEventArgs e)
         {
             controller.SelecionaCliente();
         }
