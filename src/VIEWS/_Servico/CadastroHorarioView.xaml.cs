@@ -142,8 +142,8 @@ namespace Main.VIEWS._Servico
                 // An empty date or time throws InvalidOperationException or
                 // NullReferenceException, caught below as missing fields.
                 DateTime data = dpkDataAgenda.SelectedDate.Value;
-                TimeSpan dataIni = (TimeSpan)cbxHoraInicio.SelectedItem;
-                TimeSpan dataFim = (TimeSpan)cbxHoraFim.SelectedItem;
+                TimeSpan horaIni = (TimeSpan)cbxHoraInicio.SelectedItem;
+                TimeSpan horaFim = (TimeSpan)cbxHoraFim.SelectedItem;
                 // The step comes from the agenda model, not from parameter "0003" used when
                 // opening.
                 TimeSpan intervalo = agendaModel.GetIntervaloHorarios();
@@ -155,7 +155,7 @@ namespace Main.VIEWS._Servico
                 // Saves one record per interval from start up to but not including the end: 09:00
                 // to 10:00 at 30 minutes saves 09:00 and 09:30. An end not after the start saves
                 // nothing.
-                for (TimeSpan i = dataIni; i < dataFim; i += intervalo)
+                for (TimeSpan i = horaIni; i < horaFim; i += intervalo)
                 {
                     
                     // Only the slot whose start equals the loaded one reuses that record; every
