@@ -87,7 +87,7 @@ namespace Main.VIEWS._Servico
             AtualizaDataGridHorarios();
         }
 
-        private void btnDeletar_CLick(object sender, RoutedEventArgs e)
+        private void btnDeletar_Click(object sender, RoutedEventArgs e)
         {
 
             Core.HELPERS.DataGridMatriz item = dgdHoraDoDia.CurrentItem as Core.HELPERS.DataGridMatriz;
@@ -104,7 +104,7 @@ namespace Main.VIEWS._Servico
         private void dgdHoraDoDia_PreviewKeyDown(object sender, KeyEventArgs e)
         {
             // Any exception here is not caught, unlike the booking path.
-            if (e.Key == Key.Delete) btnDeletar_CLick(sender, e);
+            if (e.Key == Key.Delete) btnDeletar_Click(sender, e);
         }
 
         private void btnMarcaHora_Click(object sender, RoutedEventArgs e)
@@ -114,7 +114,7 @@ namespace Main.VIEWS._Servico
 
         private void btnApagarHora_Click(object sender, RoutedEventArgs e)
         {
-            btnDeletar_CLick(sender, e);
+            btnDeletar_Click(sender, e);
         }
 
         
