@@ -105,8 +105,7 @@ namespace Main.CONTROLLERS
 
         internal void ChamaCadastroHorarios(Horario pHorario)
         {
-            CadastroHorarioView wind = new CadastroHorarioView(pHorario);            
-            wind.ShowDialog();
+            new CadastroHorarioView(pHorario).ShowDialog();
         }
 
         internal bool ExisteProfissional()

@@ -60,9 +60,6 @@ namespace Main.VIEWS._Servico
 
         private OBJETOS.Horario GetHorarioFromView()
         {
-
-            OBJETOS.Servico serv = new OBJETOS.Servico();
-
             DataGridColumn coluna = dgdHoraDoDia.CurrentColumn;
             Core.HELPERS.DataGridMatriz item = dgdHoraDoDia.CurrentItem as Core.HELPERS.DataGridMatriz;
             if (item == null) item = dgdHoraDoDia.SelectedValue as Core.HELPERS.DataGridMatriz;
@@ -72,9 +69,7 @@ namespace Main.VIEWS._Servico
 
             // Index is DisplayIndex minus one because the first column holds no slot; that column
             // gives index -1 and throws.
-            OBJETOS.Horario h = ((object[])item.objeto_valor)[(coluna.DisplayIndex - 1)] as OBJETOS.Horario;
-
-            return h;
+            return item.objeto_valor[(coluna.DisplayIndex - 1)] as OBJETOS.Horario;
         }
 
         private void lsbServicos_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -93,7 +88,7 @@ namespace Main.VIEWS._Servico
             Core.HELPERS.DataGridMatriz item = dgdHoraDoDia.CurrentItem as Core.HELPERS.DataGridMatriz;
             // No current cell, or the hour column (no slot): nothing to delete.
             if (item == null || dgdHoraDoDia.CurrentColumn == null || dgdHoraDoDia.CurrentColumn.DisplayIndex < 1) return;
-            OBJETOS.Horario h = ((object[])item.objeto_valor)[(dgdHoraDoDia.CurrentColumn.DisplayIndex - 1)] as OBJETOS.Horario;
+            OBJETOS.Horario h = item.objeto_valor[(dgdHoraDoDia.CurrentColumn.DisplayIndex - 1)] as OBJETOS.Horario;
 
             // An id of zero marks an empty slot, so nothing is deleted.
             if(h != null && h.id != 0) controller.DeleteHorario(h);
