@@ -33,7 +33,7 @@ namespace Main.CONTROLLERS._Servicos._Relatorios {
 
         public void SelecionaServico()
         {
-            Servico servico = (Servico)new ServicoModel().ListaSelecao("codigo,descricao,valor");
+            Servico servico = new ServicoModel().ListaSelecao("codigo,descricao,valor");
             if (string.IsNullOrEmpty(intervaloCodigosServicos)) {
                 intervaloCodigosServicos = servico.codigo.ToString();
             } else {
@@ -46,7 +46,7 @@ namespace Main.CONTROLLERS._Servicos._Relatorios {
 
         public void SelecionaCliente()
         {
-            Cliente cliente = (Cliente)new ClienteModel().ListaSelecao("codigo,nome");
+            Cliente cliente = new ClienteModel().ListaSelecao("codigo,nome");
             if (string.IsNullOrEmpty(intervaloCodigosClientes)) {
                 intervaloCodigosClientes = cliente.codigo.ToString();
             }
