@@ -95,20 +95,20 @@ namespace Main.OBJETOS
         /// and keep their defaults. With null, everything stays at defaults, and hora and dado are
         /// left for the caller to fill.
         /// </summary>
-        public HorasDoDiaAgenda(HorarioClienteAgenda Decendente = null)
+        public HorasDoDiaAgenda(HorarioClienteAgenda pHorario = null)
         {
-            if (Decendente != null)
+            if (pHorario != null)
             {
-                id = Decendente.id;
-                servicos_id = Decendente.servicos_id;
-                profissional_id = Decendente.profissional_id;
-                data = Decendente.data;
-                hora_inicio = Decendente.hora_inicio;
-                observacao = Decendente.observacao;
-                nome_cliente = Decendente.nome_cliente;
-                codigo_cliente = Decendente.codigo_cliente;
-                codigo_servico = Decendente.codigo_servico;
-                descricao_servico = Decendente.descricao_servico;
+                id = pHorario.id;
+                servicos_id = pHorario.servicos_id;
+                profissional_id = pHorario.profissional_id;
+                data = pHorario.data;
+                hora_inicio = pHorario.hora_inicio;
+                observacao = pHorario.observacao;
+                nome_cliente = pHorario.nome_cliente;
+                codigo_cliente = pHorario.codigo_cliente;
+                codigo_servico = pHorario.codigo_servico;
+                descricao_servico = pHorario.descricao_servico;
             }
         }
     }
