@@ -107,10 +107,10 @@ namespace Main.VIEWS._Servico._Comissoes
             double total = 0;
             double valor = 0;
             double percentual = 0;
-            foreach (AuxItensComanda comanda in itensComanda)
+            foreach (AuxItensComanda item in itensComanda)
             {
-                total += comanda._valor_comissao;
-                valor += comanda._valor;
+                total += item._valor_comissao;
+                valor += item._valor;
             }
 
             if (valor > 0)
