@@ -201,7 +201,7 @@ namespace Main.VIEWS._Servico
             txtClienteCodigo.DataContext = txtClienteNome.DataContext = clienteSelecionado;
         }
 
-        private void button1_Click(object sender, RoutedEventArgs e)
+        private void btnAjuda_Click(object sender, RoutedEventArgs e)
         {
             Mensagem.Show("Para utilizar a agenda é necessário cadastrar os servicos do profissional.\r\nVá em: Cadastros>Profissional>Servicos");
         }
