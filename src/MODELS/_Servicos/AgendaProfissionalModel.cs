@@ -140,10 +140,8 @@ namespace Main.MODELS._Servicos
         }
         public TimeSpan GetIntervaloHorarios()
         {
-            var parametros = parametrosAgenda.Where(x => x.codigo == "0003").Select(x => x).FirstOrDefault();
-            TimeSpan intervalo = TimeSpan.Parse(parametros.resposta);
-
-            return intervalo;
+            var parIntervalo = parametrosAgenda.Where(x => x.codigo == "0003").Select(x => x).FirstOrDefault();
+            return TimeSpan.Parse(parIntervalo.resposta);
         }
         public Cliente GetClienteNesteHorario(DateTime pData, TimeSpan pHoraIni, long pProfissionalId)
         {
