@@ -187,7 +187,7 @@ namespace Main.VIEWS._Servico
             alterado = true;
         }
 
-        private void dgdServicos_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void dgdItensComanda_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             AtualizaTotais();
             // Putting comanda back as DataContext refreshes the bound ticket fields after the
