@@ -79,7 +79,7 @@ namespace Main.VIEWS._Servico._Pacote
                 dgdItensPacoteCliente.Items.Refresh();
             }
         }
-        private void button2_Click(object sender, RoutedEventArgs e)
+        private void btnAbrirComanda_Click(object sender, RoutedEventArgs e)
         {
             if (Valida.IsObjetoSelecionado(dgdItensPacoteCliente.SelectedItem, "Item do pacote"))
             {
