@@ -138,7 +138,7 @@ namespace Main.VIEWS._Servico._Comanda
             }
             // Recalculates value and commission after the choice, so the new rate applies right
             // away.
-            btnCalcularValore_Click(sender, e);
+            btnCalcularValores_Click(sender, e);
 
             PropriedadeAlterada();
         }
@@ -155,7 +155,7 @@ namespace Main.VIEWS._Servico._Comanda
             // Recalculates with the new professional's rate for the chosen service.
             if (itemSelecionado.servico != null && itemSelecionado.profissional != null)
                 taxaComissao = (float)new ProfissionalModel().GetPercentualComissao(itemSelecionado.profissional, itemSelecionado.servico);
-            btnCalcularValore_Click(sender, e);
+            btnCalcularValores_Click(sender, e);
             PropriedadeAlterada();
         }
         #endregion
@@ -172,7 +172,7 @@ namespace Main.VIEWS._Servico._Comanda
             this.Close();
         }
 
-        private void btnCalcularValore_Click(object sender, RoutedEventArgs e)
+        private void btnCalcularValores_Click(object sender, RoutedEventArgs e)
         {
             // The service price is used only when no unit value is set or the value box is empty,
             // so a typed price is kept.

@@ -113,10 +113,10 @@ namespace Main.VIEWS._Servico._Comanda
             ListaParaSelecaoView busca = new ListaParaSelecaoView();
             profissional = busca.ShowLista<Profissional>(new ProfissionalModel(), new string[] { "codigo", "nome" }, txtProfissionalCodigo_ItemComanda.Text) as Profissional;
             // Recalculates the commission as soon as the professional changes.
-            btnCalcularValore_Click(sender, e);
+            btnCalcularValores_Click(sender, e);
             PropriedadeAlterada(null, "");
         }
-        private void btnCalcularValore_Click(object sender, RoutedEventArgs e)
+        private void btnCalcularValores_Click(object sender, RoutedEventArgs e)
         {
             // Uses the service of the chosen package's first item when there is one; otherwise an
             // empty Servico is passed to the rate lookup.

@@ -76,7 +76,7 @@ namespace Main.VIEWS._Servico._Pacote
     /// <summary>
     /// Values already typed are kept; only zero values are filled from the service.
     /// </summary>
-    private void btnCalcularValore_Click(object sender, RoutedEventArgs e)
+    private void btnCalcularValores_Click(object sender, RoutedEventArgs e)
     {
       Main.OBJETOS.AuxItensComanda item = (Main.OBJETOS.AuxItensComanda)this.DataContext;
       
