@@ -402,7 +402,7 @@ namespace Main.VIEWS._Servico
             { }
         }
 
-        private void btnAdcionarItensComanda_Click(object sender, RoutedEventArgs e)
+        private void btnAdicionarItensComanda_Click(object sender, RoutedEventArgs e)
         {
             AuxItensComanda item = new AuxItensComanda();
             Aux_ItemCadastroComandaVIEW view = new Aux_ItemCadastroComandaVIEW(item);
@@ -459,7 +459,7 @@ namespace Main.VIEWS._Servico
             if (DataGridHelper.isKeyDeletar())
                 btnDeletar_Click(sender, e);
             if (DataGridHelper.isKeyNovo())
-                btnAdcionarItensComanda_Click(sender,e);
+                btnAdicionarItensComanda_Click(sender,e);
         }
 
         private void txtClienteCodigo_KeyDown(object sender, KeyEventArgs e)
@@ -476,7 +476,7 @@ namespace Main.VIEWS._Servico
             if (dgdItensComanda.Items.Count == 0 && !retornoDialogoItem)
             {
                 retornoDialogoItem = true;
-                btnAdcionarItensComanda_Click(sender, e);
+                btnAdicionarItensComanda_Click(sender, e);
             }
             else
                 retornoDialogoItem = false;
