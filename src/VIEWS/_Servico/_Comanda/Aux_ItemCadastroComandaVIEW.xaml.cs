@@ -178,7 +178,7 @@ namespace Main.VIEWS._Servico._Comanda
             // so a typed price is kept.
             if (itemSelecionado.servico != null)
             {
-                if (itemSelecionado.valor_unitario == 0 || string.IsNullOrEmpty(txtValor__ItemComanda.Text))
+                if (itemSelecionado.valor_unitario == 0 || string.IsNullOrEmpty(txtValor_ItemComanda.Text))
                     itemSelecionado._valor = itemSelecionado.servico.valor;
             }
 
@@ -290,7 +290,7 @@ namespace Main.VIEWS._Servico._Comanda
             PropriedadeAlterada();
         }
 
-        private void txtValor__ItemComanda_LostFocus(object sender, RoutedEventArgs e)
+        private void txtValor_ItemComanda_LostFocus(object sender, RoutedEventArgs e)
         {
             PropriedadeAlterada();
         }
