@@ -120,14 +120,14 @@ namespace Main.VIEWS._Servico._Comanda
         {
             // Uses the service of the chosen package's first item when there is one; otherwise an
             // empty Servico is passed to the rate lookup.
-            Servico serivco = new Servico();
+            Servico servico = new Servico();
             try
             {
-                serivco = listItensPacote[0].obj_Servico;
+                servico = listItensPacote[0].obj_Servico;
             }
             catch(Exception ex) { }
 
-            taxaComissao = (float)new ProfissionalModel().GetPercentualComissao(profissional, serivco);
+            taxaComissao = (float)new ProfissionalModel().GetPercentualComissao(profissional, servico);
             // The rate is a percentage: a total of 130 at 10 gives a commission of 13.
             valorComissao = valorTotal * ((float)taxaComissao / 100);
             PropriedadeAlterada(null, "");
