@@ -160,10 +160,10 @@ namespace Main.CONTROLLERS
         internal List<Cliente_Comanda> GetListComandas(string pIntervaloComandaNumeros, Cliente cliente, Profissional profissional, Servico servico, DateTime dtInicio, DateTime dtFim, string pTipoPendencia, bool pMostrarPacotes = false)
         {
             List<Cliente_Comanda> lista = new List<Cliente_Comanda>();
-            var lra =  model.GetListComandas(pIntervaloComandaNumeros, cliente, profissional, servico, dtInicio, dtFim, pTipoPendencia, pMostrarPacotes);
+            var comandas =  model.GetListComandas(pIntervaloComandaNumeros, cliente, profissional, servico, dtInicio, dtFim, pTipoPendencia, pMostrarPacotes);
             Cliente_Comanda itemaux;
 
-            foreach (Comanda item in lra)
+            foreach (Comanda item in comandas)
             {
                 itemaux = new Cliente_Comanda(item);
                 itemaux.cliente = clientes.GetClienteById(item.cliente_id);
@@ -175,10 +175,10 @@ namespace Main.CONTROLLERS
         internal List<Cliente_Comanda> GetListPacotes(string pIntervaloComandaNumeros, Cliente cliente, Profissional profissional, Servico servico, DateTime dtInicio, DateTime dtFim, string pTipoPendencia)
         {
             List<Cliente_Comanda> lista = new List<Cliente_Comanda>();
-            var lra = model.GetListPacotes(pIntervaloComandaNumeros, cliente, profissional, servico, dtInicio, dtFim, pTipoPendencia);
+            var comandas = model.GetListPacotes(pIntervaloComandaNumeros, cliente, profissional, servico, dtInicio, dtFim, pTipoPendencia);
             Cliente_Comanda itemaux;
 
-            foreach (Comanda item in lra)
+            foreach (Comanda item in comandas)
             {
                 itemaux = new Cliente_Comanda(item);
                 itemaux.cliente = clientes.GetClienteById(item.cliente_id);
@@ -187,7 +187,7 @@ namespace Main.CONTROLLERS
             return lista;
         }
 
-        internal List<Servico> GetServicosDoProfisional(Profissional profissional)
+        internal List<Servico> GetServicosDoProfissional(Profissional profissional)
         {
             // Returns null rather than an empty list when no professional is given; callers must
             // handle null.
