@@ -66,9 +66,9 @@ namespace Main.MODELS._Servicos
             return Mensagem.ValidacaoObjeto(refPacote.ValidaObjeto()) && this.MODEL_Salva(refPacote);
         }
 
-        internal Pacote GetPacoteByCodigo(long p)
+        internal Pacote GetPacoteByCodigo(long pCodigo)
         {
-            return this.MODEL_Get<Pacote>("codigo = " + p);
+            return this.MODEL_Get<Pacote>("codigo = " + pCodigo);
         }
 
         internal List<ItensPacoteCliente> GetItensPacoteCliente(Cliente cliente)
