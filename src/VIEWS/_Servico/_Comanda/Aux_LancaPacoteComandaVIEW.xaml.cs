@@ -136,10 +136,10 @@ namespace Main.VIEWS._Servico._Comanda
         private void PropriedadeAlterada(object sender = null, string propertyName = "")
         {
             if (sender == null) sender = this;
-            var tem = PropertyChanged;
-            if (tem != null)
+            var handler = PropertyChanged;
+            if (handler != null)
             {
-                tem(sender, new PropertyChangedEventArgs(propertyName));
+                handler(sender, new PropertyChangedEventArgs(propertyName));
             }
         }
         #endregion
