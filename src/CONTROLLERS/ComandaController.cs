@@ -40,7 +40,7 @@ namespace Main.CONTROLLERS
         public List<Profissional> GetProfissionais(long pServicoId)
         {
             if (pServicoId != 0)
-                return profissionais.GetProfissionaisParaServico(pServicoId) as List<Profissional>;
+                return profissionais.GetProfissionaisParaServico(pServicoId);
             else
                 return profissionais.GetAll(false) as List<Profissional>;
          }

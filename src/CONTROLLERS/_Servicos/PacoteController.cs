@@ -58,7 +58,7 @@ namespace Main.CONTROLLERS._Servicos
 
         internal void ListPacotesRefresh()
         {
-            listaPacotes = (model.MODEL_GetAll<Pacote>() as List<Pacote>);
+            listaPacotes = model.MODEL_GetAll<Pacote>();
         }
 
         internal void NovoPacote()

@@ -491,7 +491,7 @@ namespace Main.MODELS._Servicos
     {
       ClienteModel clienteModel = new ClienteModel();
 
-      var comandas = MODEL_GetList<Comanda>(null, "caixa_id = " + caixa.id) as List<Comanda>;
+      var comandas = MODEL_GetList<Comanda>(null, "caixa_id = " + caixa.id);
       var listComandasCliente = new List<Cliente_Comanda>();
       //Apenas as que ainda não foram fechadas
       var comandasEmAberto = (from x in comandas

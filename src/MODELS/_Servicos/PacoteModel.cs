@@ -27,7 +27,7 @@ namespace Main.MODELS._Servicos
             {
                 // Items come from titens_pacote filtered by the package id; a null package returns
                 // an empty list.
-                list = this.MODEL_GetListWhere<ItemPacote>(this.TB_ITENS_PACOTE, "pacote_id = " + pacote.id) as List<ItemPacote>;
+                list = this.MODEL_GetListWhere<ItemPacote>(this.TB_ITENS_PACOTE, "pacote_id = " + pacote.id);
                 // Loads every service once and matches in memory; an item whose service is missing
                 // gets a null obj_Servico.
                 var listServicos = servicoModel.GetAll() as List<Servico>;

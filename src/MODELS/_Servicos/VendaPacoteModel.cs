@@ -28,14 +28,14 @@ namespace Main.MODELS._Servicos
 
         public List<PacoteCliente> GetListVendaPacote()
         {
-            return MODEL_GetList<PacoteCliente>() as List<PacoteCliente>;
+            return MODEL_GetList<PacoteCliente>();
         }
 
         public List<ItensPacoteCliente> GetItensVendaPacote(PacoteCliente pVendaPacote)
         {
             // Filters by id, so an unsaved package (id 0) matches only items with id 0.
             string pFiltro = "pacote_cliente_id = " + pVendaPacote.id;
-            return MODEL_GetList<ItensPacoteCliente>(null, pFiltro) as List<ItensPacoteCliente>;
+            return MODEL_GetList<ItensPacoteCliente>(null, pFiltro);
         }
     }
 }

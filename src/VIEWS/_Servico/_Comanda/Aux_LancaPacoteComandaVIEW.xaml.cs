@@ -129,7 +129,7 @@ namespace Main.VIEWS._Servico._Comanda
 
             taxaComissao = (float)new ProfissionalModel().GetPercentualComissao(profissional, servico);
             // The rate is a percentage: a total of 130 at 10 gives a commission of 13.
-            valorComissao = valorTotal * ((float)taxaComissao / 100);
+            valorComissao = valorTotal * (taxaComissao / 100);
             PropriedadeAlterada(null, "");
         }
 

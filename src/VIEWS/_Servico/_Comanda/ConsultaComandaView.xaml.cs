@@ -171,7 +171,7 @@ namespace Main.VIEWS._Servico._Comanda
                 Mensagem.Show("Ocorreu um erro inesperado ao tentar abrir comanda. Entre em contato com o Administrador do sistema.");
             }
             // Reloads after the editor closes so edits show in the grid.
-            VIEW_PesquisarDados(sender, e as RoutedEventArgs);
+            VIEW_PesquisarDados(sender, e);
         }
 
         private void txtProfissionalCodigo_KeyDown(object sender, KeyEventArgs e)

@@ -81,7 +81,7 @@ namespace Main.VIEWS._Servicos._Servico._Comanda
                 new CadastroComandaView(comanda).ShowDialog();
 
                 if (pesquisaDados)
-                    this.VIEW_PesquisarDados(sender, (RoutedEventArgs)e);
+                    this.VIEW_PesquisarDados(sender, e);
             }
             else
             {
