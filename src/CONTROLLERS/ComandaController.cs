@@ -209,9 +209,6 @@ namespace Main.CONTROLLERS
 
             foreach (ItensComanda item in itens)
             {
-                itemAux = new AuxItensComanda();
-                // The instance created on the previous line is discarded; only the copy built by
-                // ParseToParent is used.
                 itemAux = Core.HELPERS.ObjetoHelper.ParseToParent(typeof(AuxItensComanda), item) as AuxItensComanda;
                 itemAux.profissional = profissionais.GetProfissionalById(item.profissional_id);
                 itemAux.servico = servicos.GetServicoById(item.servico_id);
@@ -243,8 +240,7 @@ namespace Main.CONTROLLERS
 
         internal List<HistPagamentoComanda> GetPagamentosComanda(Comanda pComanda)
         {
-            List<HistPagamentoComanda> lista= model.GetPagamentosComanda(pComanda);
-            return lista;
+            return model.GetPagamentosComanda(pComanda);
           
         }
 
@@ -356,7 +352,7 @@ namespace Main.CONTROLLERS
         {
             // caixaAberto is set only by VerificaCaixaAberto; calling this first dereferences
             // null.
-            Comanda comanda =  new Comanda
+            return new Comanda
             {
                 num_comanda = GetProximoNumeroComanda(),
                 dt_emis = DateTime.Now,
@@ -364,8 +360,6 @@ namespace Main.CONTROLLERS
                 fechada = 0,
                 caixa_id = this.caixaAberto.id
             };
-
-            return comanda;
         }
     }
 
