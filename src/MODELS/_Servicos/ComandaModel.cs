@@ -42,8 +42,7 @@ namespace Main.MODELS._Servicos
 
     public long GetProximoNumeroComanda()
     {
-      long res = db.GetProximo("num_comanda", TABELA);
-      return res;
+      return db.GetProximo("num_comanda", TABELA);
     }
 
     public bool IsNumeroComandaDuplicado(long numComanda)
@@ -267,9 +266,7 @@ namespace Main.MODELS._Servicos
 
     internal List<ItensComanda> GetItensComanda(Comanda pComanda)
     {
-      var itens = db.Select<ItensComanda>(TB_ITENS, null, "comanda_id = " + pComanda.id);
-
-      return itens;
+      return db.Select<ItensComanda>(TB_ITENS, null, "comanda_id = " + pComanda.id);
     }
 
     internal void DeletaItemComanda(ItensComanda item)
@@ -305,8 +302,7 @@ namespace Main.MODELS._Servicos
 
     internal List<HistPagamentoComanda> GetPagamentosComanda(Comanda pComanda)
     {
-      var pagamentos = db.Select<HistPagamentoComanda>(TB_PAGAMENTOS, null, string.Format("comanda_id = {0}", pComanda.id));
-      return pagamentos;
+      return db.Select<HistPagamentoComanda>(TB_PAGAMENTOS, null, string.Format("comanda_id = {0}", pComanda.id));
     }
 
     /// <summary>
@@ -468,8 +464,7 @@ namespace Main.MODELS._Servicos
         {
           if (lctoCaixa.id == 0)
           {
-            var temp = lancamentoCaixaModel.GetNewLancamento(pagamento, pComanda, caixa);
-            lctoCaixa = temp;
+            lctoCaixa = lancamentoCaixaModel.GetNewLancamento(pagamento, pComanda, caixa);
           }
           else
           {

@@ -43,7 +43,7 @@ namespace Main.MODELS._Servicos
 
         public void SalvaItensPacote(List<ItemPacote> pItensPacote, Pacote pPacote)
         {
-            pItensPacote = this.MODEL_AtualizaListaSemConfirmacao_Return<ItemPacote>(this.TB_ITENS_PACOTE, pItensPacote, "pacote_id = " + pPacote.id);
+            this.MODEL_AtualizaListaSemConfirmacao_Return<ItemPacote>(this.TB_ITENS_PACOTE, pItensPacote, "pacote_id = " + pPacote.id);
         }
 
         internal void DeletaPacote(Pacote pPacote)
@@ -89,9 +89,8 @@ namespace Main.MODELS._Servicos
 
         internal List<PacoteCliente> GetPacotesCliente(Cliente pCliente)
         {
-            MysqlConnect _banco = db;
             string where = "cliente_id=" + pCliente.id;
-            return _banco.Select<PacoteCliente>(TB_PACOTE_CLIENTE, null, where, null);
+            return db.Select<PacoteCliente>(TB_PACOTE_CLIENTE, null, where, null);
         }
     }
 }

@@ -34,8 +34,7 @@ namespace Main.MODELS._Servicos
         public List<ItensPacoteCliente> GetItensVendaPacote(PacoteCliente pVendaPacote)
         {
             // Filters by id, so an unsaved package (id 0) matches only items with id 0.
-            string pFiltro = "pacote_cliente_id = " + pVendaPacote.id;
-            return MODEL_GetList<ItensPacoteCliente>(null, pFiltro);
+            return MODEL_GetList<ItensPacoteCliente>(null, "pacote_cliente_id = " + pVendaPacote.id);
         }
     }
 }
