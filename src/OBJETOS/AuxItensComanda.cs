@@ -22,7 +22,7 @@ namespace Main.OBJETOS
         /// </summary>
         public ItensComanda GetItemComanda()
         {
-            var itm = new ItensComanda
+            return new ItensComanda
             {
                 id = this.id,
                 data_movimento = this.data_movimento,
@@ -33,7 +33,6 @@ namespace Main.OBJETOS
                 valor_unitario = this.valor_unitario,
                 valor_comissao = this.valor_comissao
             };
-            return itm;
         }                
         public Comanda comanda { get; set; }
         public Cliente cliente { get; set; }
@@ -195,7 +194,7 @@ namespace Main.OBJETOS
         /// </summary>
         public ItensComanda GetParente()
         {
-            var itm = new ItensComanda()
+            return new ItensComanda()
             {
                 comanda_id = this.comanda_id,
                 servico_id = this.servico.id,
@@ -206,8 +205,6 @@ namespace Main.OBJETOS
                 horario_id = this.horario_id,
                 pacote_id = this.pacote_id
             };
-
-            return itm;
         }
 
         #region IMPLEMENTA NOTIFY PROPERTY CHANGED

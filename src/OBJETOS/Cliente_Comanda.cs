@@ -36,8 +36,7 @@ namespace Main.OBJETOS
 
         public Comanda GetParente()
         {
-            Comanda comanda = ObjetoHelper.GetBase<Comanda>(typeof(Comanda), this) as Comanda;
-            return comanda;
+            return ObjetoHelper.GetBase<Comanda>(typeof(Comanda), this) as Comanda;
         }
     }
 }
