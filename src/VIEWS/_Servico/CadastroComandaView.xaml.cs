@@ -203,7 +203,6 @@ namespace Main.VIEWS._Servico
 
         private void dgdPagamentos_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var itens = dgdPagamentos.ItemsSource;
             AtualizaTotais();
             base.DataContext = comanda;
         }
@@ -272,10 +271,8 @@ namespace Main.VIEWS._Servico
         {
             this.comanda = comanda;
             clienteSelecionado = controller.GetClienteComanda(comanda);
-            List<AuxItensComanda> itensComanda = controller.GetItensComanda(comanda);
-            this.itensComanda = itensComanda;
-            List<HistPagamentoComanda> pagamentos = controller.GetPagamentosComanda(comanda);
-            this.pagamentos = pagamentos;
+            this.itensComanda = controller.GetItensComanda(comanda);
+            this.pagamentos = controller.GetPagamentosComanda(comanda);
             DataGridsRefresh();
         }
 

@@ -122,8 +122,7 @@ namespace Main.VIEWS._Servico._Pacote
         for (int i = 0; i < this.itemSelecionado.qtde_servicos; i++)
         {
           // Each line is cloned so that later edits to one do not change the others.
-          AuxItensComanda auxItem = (AuxItensComanda)ObjetoHelper.Clone(this.itemSelecionado);
-          lista.Add(auxItem);
+          lista.Add((AuxItensComanda)ObjetoHelper.Clone(this.itemSelecionado));
         }
       }
       return lista;
