@@ -275,7 +275,7 @@ namespace Main.CONTROLLERS
             return model.MODEL_Get<Comanda>("num_comanda = " + pComandaNumero);
         }
 
-        public List<AuxItensComanda> GetListaComissoesApagar(Profissional pProfissional, Servico pServico, DateTime pInicio, DateTime pFim)
+        public List<AuxItensComanda> GetListaComissoesAPagar(Profissional pProfissional, Servico pServico, DateTime pInicio, DateTime pFim)
         {
             EsperaProcessoView esperaView = new EsperaProcessoView("Buscando Comissões...");
             esperaView.Show();

@@ -57,7 +57,7 @@ namespace Main.VIEWS._Servico._Comissoes
             }
             else fim = DateTime.MinValue;
 
-            itensComanda = controller.GetListaComissoesApagar(profissional, servico, inicio, fim);
+            itensComanda = controller.GetListaComissoesAPagar(profissional, servico, inicio, fim);
 
             AtualizaDataContext();
         }
