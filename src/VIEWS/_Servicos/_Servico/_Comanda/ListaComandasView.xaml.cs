@@ -69,7 +69,7 @@ namespace Main.VIEWS._Servicos._Servico._Comanda
 
         }
 
-        private void dgdComandas_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
+        private void dgdListComandas_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             if (dgdListComandas.SelectedItem != null)
             {
@@ -94,7 +94,7 @@ namespace Main.VIEWS._Servicos._Servico._Comanda
         private void btnEditar_Click(object sender, RoutedEventArgs e)
         {
             // Reuses the double-click handler; a null event argument is passed on to the search.
-            dgdComandas_PreviewMouseDoubleClick(sender, null);
+            dgdListComandas_PreviewMouseDoubleClick(sender, null);
         }
     }
 
