@@ -40,7 +40,7 @@ namespace Main.CONTROLLERS
         public List<Profissional> GetProfissionais(long pServicoId)
         {
             if (pServicoId != 0)
-                return profissionais.GetProfissionaisParaServico(pServicoId) as List<Profissional>;
+                return profissionais.GetProfissionaisParaServico(pServicoId);
             else
                 return profissionais.GetAll(false) as List<Profissional>;
          }
@@ -160,10 +160,10 @@ namespace Main.CONTROLLERS
         internal List<Cliente_Comanda> GetListComandas(string pIntervaloComandaNumeros, Cliente cliente, Profissional profissional, Servico servico, DateTime dtInicio, DateTime dtFim, string pTipoPendencia, bool pMostrarPacotes = false)
         {
             List<Cliente_Comanda> lista = new List<Cliente_Comanda>();
-            var lra =  model.GetListComandas(pIntervaloComandaNumeros, cliente, profissional, servico, dtInicio, dtFim, pTipoPendencia, pMostrarPacotes);
+            var comandas =  model.GetListComandas(pIntervaloComandaNumeros, cliente, profissional, servico, dtInicio, dtFim, pTipoPendencia, pMostrarPacotes);
             Cliente_Comanda itemaux;
 
-            foreach (Comanda item in lra)
+            foreach (Comanda item in comandas)
             {
                 itemaux = new Cliente_Comanda(item);
                 itemaux.cliente = clientes.GetClienteById(item.cliente_id);
@@ -175,10 +175,10 @@ namespace Main.CONTROLLERS
         internal List<Cliente_Comanda> GetListPacotes(string pIntervaloComandaNumeros, Cliente cliente, Profissional profissional, Servico servico, DateTime dtInicio, DateTime dtFim, string pTipoPendencia)
         {
             List<Cliente_Comanda> lista = new List<Cliente_Comanda>();
-            var lra = model.GetListPacotes(pIntervaloComandaNumeros, cliente, profissional, servico, dtInicio, dtFim, pTipoPendencia);
+            var comandas = model.GetListPacotes(pIntervaloComandaNumeros, cliente, profissional, servico, dtInicio, dtFim, pTipoPendencia);
             Cliente_Comanda itemaux;
 
-            foreach (Comanda item in lra)
+            foreach (Comanda item in comandas)
             {
                 itemaux = new Cliente_Comanda(item);
                 itemaux.cliente = clientes.GetClienteById(item.cliente_id);
@@ -187,7 +187,7 @@ namespace Main.CONTROLLERS
             return lista;
         }
 
-        internal List<Servico> GetServicosDoProfisional(Profissional profissional)
+        internal List<Servico> GetServicosDoProfissional(Profissional profissional)
         {
             // Returns null rather than an empty list when no professional is given; callers must
             // handle null.
@@ -209,9 +209,6 @@ namespace Main.CONTROLLERS
 
             foreach (ItensComanda item in itens)
             {
-                itemAux = new AuxItensComanda();
-                // The instance created on the previous line is discarded; only the copy built by
-                // ParseToParent is used.
                 itemAux = Core.HELPERS.ObjetoHelper.ParseToParent(typeof(AuxItensComanda), item) as AuxItensComanda;
                 itemAux.profissional = profissionais.GetProfissionalById(item.profissional_id);
                 itemAux.servico = servicos.GetServicoById(item.servico_id);
@@ -243,8 +240,7 @@ namespace Main.CONTROLLERS
 
         internal List<HistPagamentoComanda> GetPagamentosComanda(Comanda pComanda)
         {
-            List<HistPagamentoComanda> lista= model.GetPagamentosComanda(pComanda);
-            return lista;
+            return model.GetPagamentosComanda(pComanda);
           
         }
 
@@ -279,7 +275,7 @@ namespace Main.CONTROLLERS
             return model.MODEL_Get<Comanda>("num_comanda = " + pComandaNumero);
         }
 
-        public List<AuxItensComanda> GetListaComissoesApagar(Profissional pProfissional, Servico pServico, DateTime pInicio, DateTime pFim)
+        public List<AuxItensComanda> GetListaComissoesAPagar(Profissional pProfissional, Servico pServico, DateTime pInicio, DateTime pFim)
         {
             EsperaProcessoView esperaView = new EsperaProcessoView("Buscando Comissões...");
             esperaView.Show();
@@ -356,7 +352,7 @@ namespace Main.CONTROLLERS
         {
             // caixaAberto is set only by VerificaCaixaAberto; calling this first dereferences
             // null.
-            Comanda comanda =  new Comanda
+            return new Comanda
             {
                 num_comanda = GetProximoNumeroComanda(),
                 dt_emis = DateTime.Now,
@@ -364,8 +360,6 @@ namespace Main.CONTROLLERS
                 fechada = 0,
                 caixa_id = this.caixaAberto.id
             };
-
-            return comanda;
         }
     }
 

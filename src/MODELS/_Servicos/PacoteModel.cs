@@ -27,7 +27,7 @@ namespace Main.MODELS._Servicos
             {
                 // Items come from titens_pacote filtered by the package id; a null package returns
                 // an empty list.
-                list = this.MODEL_GetListWhere<ItemPacote>(this.TB_ITENS_PACOTE, "pacote_id = " + pacote.id) as List<ItemPacote>;
+                list = this.MODEL_GetListWhere<ItemPacote>(this.TB_ITENS_PACOTE, "pacote_id = " + pacote.id);
                 // Loads every service once and matches in memory; an item whose service is missing
                 // gets a null obj_Servico.
                 var listServicos = servicoModel.GetAll() as List<Servico>;
@@ -43,7 +43,7 @@ namespace Main.MODELS._Servicos
 
         public void SalvaItensPacote(List<ItemPacote> pItensPacote, Pacote pPacote)
         {
-            pItensPacote = this.MODEL_AtualizaListaSemConfirmacao_Return<ItemPacote>(this.TB_ITENS_PACOTE, pItensPacote, "pacote_id = " + pPacote.id);
+            this.MODEL_AtualizaListaSemConfirmacao_Return<ItemPacote>(this.TB_ITENS_PACOTE, pItensPacote, "pacote_id = " + pPacote.id);
         }
 
         internal void DeletaPacote(Pacote pPacote)
@@ -66,9 +66,9 @@ namespace Main.MODELS._Servicos
             return Mensagem.ValidacaoObjeto(refPacote.ValidaObjeto()) && this.MODEL_Salva(refPacote);
         }
 
-        internal Pacote GetPacoteByCodigo(long p)
+        internal Pacote GetPacoteByCodigo(long pCodigo)
         {
-            return this.MODEL_Get<Pacote>("codigo = " + p);
+            return this.MODEL_Get<Pacote>("codigo = " + pCodigo);
         }
 
         internal List<ItensPacoteCliente> GetItensPacoteCliente(Cliente cliente)
@@ -89,9 +89,8 @@ namespace Main.MODELS._Servicos
 
         internal List<PacoteCliente> GetPacotesCliente(Cliente pCliente)
         {
-            MysqlConnect _banco = db;
             string where = "cliente_id=" + pCliente.id;
-            return _banco.Select<PacoteCliente>(TB_PACOTE_CLIENTE, null, where, null);
+            return db.Select<PacoteCliente>(TB_PACOTE_CLIENTE, null, where, null);
         }
     }
 }

@@ -113,33 +113,33 @@ namespace Main.VIEWS._Servico._Comanda
             ListaParaSelecaoView busca = new ListaParaSelecaoView();
             profissional = busca.ShowLista<Profissional>(new ProfissionalModel(), new string[] { "codigo", "nome" }, txtProfissionalCodigo_ItemComanda.Text) as Profissional;
             // Recalculates the commission as soon as the professional changes.
-            btnCalcularValore_Click(sender, e);
+            btnCalcularValores_Click(sender, e);
             PropriedadeAlterada(null, "");
         }
-        private void btnCalcularValore_Click(object sender, RoutedEventArgs e)
+        private void btnCalcularValores_Click(object sender, RoutedEventArgs e)
         {
             // Uses the service of the chosen package's first item when there is one; otherwise an
             // empty Servico is passed to the rate lookup.
-            Servico serivco = new Servico();
+            Servico servico = new Servico();
             try
             {
-                serivco = listItensPacote[0].obj_Servico;
+                servico = listItensPacote[0].obj_Servico;
             }
             catch(Exception ex) { }
 
-            taxaComissao = (float)new ProfissionalModel().GetPercentualComissao(profissional, serivco);
+            taxaComissao = (float)new ProfissionalModel().GetPercentualComissao(profissional, servico);
             // The rate is a percentage: a total of 130 at 10 gives a commission of 13.
-            valorComissao = valorTotal * ((float)taxaComissao / 100);
+            valorComissao = valorTotal * (taxaComissao / 100);
             PropriedadeAlterada(null, "");
         }
 
         private void PropriedadeAlterada(object sender = null, string propertyName = "")
         {
             if (sender == null) sender = this;
-            var tem = PropertyChanged;
-            if (tem != null)
+            var handler = PropertyChanged;
+            if (handler != null)
             {
-                tem(sender, new PropertyChangedEventArgs(propertyName));
+                handler(sender, new PropertyChangedEventArgs(propertyName));
             }
         }
         #endregion

@@ -76,7 +76,7 @@ namespace Main.VIEWS._Servico._Pacote
     /// <summary>
     /// Values already typed are kept; only zero values are filled from the service.
     /// </summary>
-    private void btnCalcularValore_Click(object sender, RoutedEventArgs e)
+    private void btnCalcularValores_Click(object sender, RoutedEventArgs e)
     {
       Main.OBJETOS.AuxItensComanda item = (Main.OBJETOS.AuxItensComanda)this.DataContext;
       
@@ -122,8 +122,7 @@ namespace Main.VIEWS._Servico._Pacote
         for (int i = 0; i < this.itemSelecionado.qtde_servicos; i++)
         {
           // Each line is cloned so that later edits to one do not change the others.
-          AuxItensComanda auxItem = (AuxItensComanda)ObjetoHelper.Clone(this.itemSelecionado);
-          lista.Add(auxItem);
+          lista.Add((AuxItensComanda)ObjetoHelper.Clone(this.itemSelecionado));
         }
       }
       return lista;

@@ -187,7 +187,7 @@ namespace Main.VIEWS._Servico
             alterado = true;
         }
 
-        private void dgdServicos_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void dgdItensComanda_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             AtualizaTotais();
             // Putting comanda back as DataContext refreshes the bound ticket fields after the
@@ -203,7 +203,6 @@ namespace Main.VIEWS._Servico
 
         private void dgdPagamentos_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var itens = dgdPagamentos.ItemsSource;
             AtualizaTotais();
             base.DataContext = comanda;
         }
@@ -272,10 +271,8 @@ namespace Main.VIEWS._Servico
         {
             this.comanda = comanda;
             clienteSelecionado = controller.GetClienteComanda(comanda);
-            List<AuxItensComanda> itensComanda = controller.GetItensComanda(comanda);
-            this.itensComanda = itensComanda;
-            List<HistPagamentoComanda> pagamentos = controller.GetPagamentosComanda(comanda);
-            this.pagamentos = pagamentos;
+            this.itensComanda = controller.GetItensComanda(comanda);
+            this.pagamentos = controller.GetPagamentosComanda(comanda);
             DataGridsRefresh();
         }
 
@@ -402,7 +399,7 @@ namespace Main.VIEWS._Servico
             { }
         }
 
-        private void btnAdcionarItensComanda_Click(object sender, RoutedEventArgs e)
+        private void btnAdicionarItensComanda_Click(object sender, RoutedEventArgs e)
         {
             AuxItensComanda item = new AuxItensComanda();
             Aux_ItemCadastroComandaVIEW view = new Aux_ItemCadastroComandaVIEW(item);
@@ -459,7 +456,7 @@ namespace Main.VIEWS._Servico
             if (DataGridHelper.isKeyDeletar())
                 btnDeletar_Click(sender, e);
             if (DataGridHelper.isKeyNovo())
-                btnAdcionarItensComanda_Click(sender,e);
+                btnAdicionarItensComanda_Click(sender,e);
         }
 
         private void txtClienteCodigo_KeyDown(object sender, KeyEventArgs e)
@@ -476,7 +473,7 @@ namespace Main.VIEWS._Servico
             if (dgdItensComanda.Items.Count == 0 && !retornoDialogoItem)
             {
                 retornoDialogoItem = true;
-                btnAdcionarItensComanda_Click(sender, e);
+                btnAdicionarItensComanda_Click(sender, e);
             }
             else
                 retornoDialogoItem = false;
