@@ -172,7 +172,7 @@ namespace Main.VIEWS
                     this.AtualizaDataGridClientes();
                     // Reselects by code after the refresh because the new list holds new objects,
                     // so the saved one cannot be selected by reference.
-                    this.dgdClientes.SelectedIndex = this.GetIndexDdgClientes(cli);
+                    this.dgdClientes.SelectedIndex = this.GetIndexDgdClientes(cli);
                 }
             }
             return;
@@ -441,7 +441,7 @@ namespace Main.VIEWS
         /// Searches by code, not reference, so it works on a sorted view; when not found it falls
         /// back to index 0.
         /// </summary>
-        private int GetIndexDdgClientes(Cliente pCliente)
+        private int GetIndexDgdClientes(Cliente pCliente)
         {
             // Para loop para encontrar o index selecionado caso ele tenha um sort de itens.
             int Indice = 0;

@@ -156,7 +156,7 @@ namespace Main.VIEWS
                     AtualizaDataGridClientes();
                     // Reselects the saved client by code so the form stays on it after the grid
                     // reloads; falls back to row 0.
-                    this.dgdClientes.SelectedIndex = this.GetIndexDdgClientes(cli);
+                    this.dgdClientes.SelectedIndex = this.GetIndexDgdClientes(cli);
                 }
             }
         }
@@ -228,7 +228,7 @@ namespace Main.VIEWS
         /// Matches on codigo, not id, since a freshly saved Cliente is compared with reloaded grid
         /// items. Returns 0 when no row matches.
         /// </summary>
-        int GetIndexDdgClientes(Cliente pCliente)
+        int GetIndexDgdClientes(Cliente pCliente)
         {
             int i = 0;
             foreach (Cliente item in this.dgdClientes.Items)

@@ -106,7 +106,7 @@ namespace Main.VIEWS._Profissional {
                     this.AtualizaDataGridProfissionais();
                     // After a successful save the grid is reloaded, and the selection is moved
                     // back to the saved record by codigo.
-                    this.dgdProfissionais.SelectedIndex = this.GetIndexDdgProfissional(prof);
+                    this.dgdProfissionais.SelectedIndex = this.GetIndexDgdProfissional(prof);
                 }
             }
         }
@@ -458,7 +458,7 @@ namespace Main.VIEWS._Profissional {
         /// Matches by codigo, because the grid has just been reloaded. Returns 0 when no row
         /// matches, which selects the first row.
         /// </summary>
-        private int GetIndexDdgProfissional(Profissional pProfissional)
+        private int GetIndexDgdProfissional(Profissional pProfissional)
         {
             int index = 0;
             foreach (Profissional it in this.dgdProfissionais.Items)

@@ -53,7 +53,7 @@ namespace Main.VIEWS._Suprimentos
             {
                 var itemNovo = controller.item;
                 AtualizaDataGridItens();
-                dgdItens.SelectedIndex = GetIndexDdgItem(itemNovo);
+                dgdItens.SelectedIndex = GetIndexDgdItem(itemNovo);
             }
         }              
 
@@ -173,7 +173,7 @@ namespace Main.VIEWS._Suprimentos
         /// <summary>
         /// Finds the row whose code matches; if none matches it returns 0, the first row.
         /// </summary>
-        private int GetIndexDdgItem(Item pItem)
+        private int GetIndexDgdItem(Item pItem)
         {
             int i = 0;
             foreach (Item item in dgdItens.Items)
@@ -243,7 +243,7 @@ namespace Main.VIEWS._Suprimentos
                 }
                 controller.Salva();
                 dgdItens.SelectedItem = null;
-                dgdItens.SelectedIndex = GetIndexDdgItem(item);
+                dgdItens.SelectedIndex = GetIndexDgdItem(item);
             }
         }
     }

@@ -75,7 +75,7 @@ namespace Main.VIEWS._Suprimentos
                     // the reloaded list.
                     CategoriaItens categoria = controller.categoriaitens;
                     AtualizaDataGridCategoriaItens();
-                    dgdCategoriaItens.SelectedIndex = GetIndexDdgCategoriaItens(categoria);
+                    dgdCategoriaItens.SelectedIndex = GetIndexDgdCategoriaItens(categoria);
                 }
             }
         }
@@ -116,7 +116,7 @@ namespace Main.VIEWS._Suprimentos
         /// Matches by codigo rather than reference, because the refreshed list holds new instances.
         /// Returns 0 when no row matches, so the first row gets selected.
         /// </summary>
-        private int GetIndexDdgCategoriaItens(CategoriaItens pCategoriaItens)
+        private int GetIndexDgdCategoriaItens(CategoriaItens pCategoriaItens)
         {
             int i = 0;
             foreach (CategoriaItens catItem in dgdCategoriaItens.Items)
