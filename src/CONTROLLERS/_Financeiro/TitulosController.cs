@@ -34,7 +34,7 @@ namespace Main.CONTROLLERS._Financeiro
         {
 
             // The cast throws if the model returns a list of another concrete type.
-            return (List<Titulo>)model.GetListTitulos(numero, parcela, dtEmissaoIni, dtEmissaoFim, dtVencimentoIni, dtVencimentofim);
+            return model.GetListTitulos(numero, parcela, dtEmissaoIni, dtEmissaoFim, dtVencimentoIni, dtVencimentofim);
 
         }
     }

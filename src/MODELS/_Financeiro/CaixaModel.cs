@@ -34,12 +34,12 @@ namespace Main.MODELS._Financeiro
         {
             // The "as" cast yields null if MODEL_GetList returns something other than a
             // List<Caixa>.
-            return this.MODEL_GetList<Caixa>(pFiltro) as List<Caixa>;
+            return this.MODEL_GetList<Caixa>(pFiltro);
         }
 
         public List<Caixa> BuscaGeralCaixas(String pFiltro)
         {
-            return this.MODEL_GetList<Caixa>(pFiltro) as List<Caixa>;
+            return this.MODEL_GetList<Caixa>(pFiltro);
         }
 
         public void SetCaixa(Caixa pCaixa)

@@ -31,12 +31,12 @@ namespace Main.MODELS._Financeiro
 
         public List<LancamentosFluxoCaixa> BuscaLancamentosCaixa(LancamentosFluxoCaixa pFiltro)
         {
-            return this.MODEL_GetList<LancamentosFluxoCaixa>(pFiltro) as List<LancamentosFluxoCaixa>;
+            return this.MODEL_GetList<LancamentosFluxoCaixa>(pFiltro);
         }
 
         public List<LancamentosFluxoCaixa> BuscaGeralLancamentosCaixa(string pFiltro)
         {
-            return this.MODEL_GetList<LancamentosFluxoCaixa>(pFiltro) as List<LancamentosFluxoCaixa>;
+            return this.MODEL_GetList<LancamentosFluxoCaixa>(pFiltro);
         }
 
         public void SetLancamentoCaixa(LancamentosFluxoCaixa pLancamentoCaixa)
@@ -206,7 +206,7 @@ namespace Main.MODELS._Financeiro
               FROM tlancamentos_fluxo_caixa lcto
               WHERE lcto.id = {0}"
             ,pLctoID);
-            return this.MODEL_GetListFromSQL<LancamentosFluxoCaixa>(sql) as List<LancamentosFluxoCaixa>;
+            return this.MODEL_GetListFromSQL<LancamentosFluxoCaixa>(sql);
         }
 
         public void SalvaLancamentosCaixaFromPagamentoComanda( LancamentosFluxoCaixa pLcto)
