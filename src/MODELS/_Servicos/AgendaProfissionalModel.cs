@@ -115,14 +115,14 @@ namespace Main.MODELS._Servicos
         private List<Horario> GetHorariosNaData(DateTime pData)
         {
             string where = " data = '" + pData.ToString("yyyy-MM-dd") + "'";
-            return MODEL_GetList<Horario>(null, where) as List<Horario>;
+            return MODEL_GetList<Horario>(null, where);
         }
         public List<Horario> GetHorariosProfissional(long pProfissionalId)
         {
             var lista = new List<Horario>();
             if (pProfissionalId != 0)
             {
-                lista = MODEL_GetListWhere<Horario>(string.Format("profissional_id = {0}", pProfissionalId)) as List<Horario>;
+                lista = MODEL_GetListWhere<Horario>(string.Format("profissional_id = {0}", pProfissionalId));
             }
             return lista;
         }
@@ -157,7 +157,7 @@ namespace Main.MODELS._Servicos
                                                                                 DataBaseAdapter.FormatDateToSql(pData),
                                                                                 pProfissionalId));
             sql.Append(string.Format(" AND thorarios.hora_inicio = '{0}'", pHoraIni.ToString()));
-            _clientes = MODEL_GetListFromSQL<Cliente>(sql.ToString()) as List<Cliente>;
+            _clientes = MODEL_GetListFromSQL<Cliente>(sql.ToString());
 
             return _clientes.FirstOrDefault();
         }
@@ -183,7 +183,7 @@ namespace Main.MODELS._Servicos
                                     AND serv.id = horario.servicos_id
                                     AND horario.data = '" + pData.ToString("yyyy-MM-dd") + "'";
 
-            return MODEL_GetListFromSQL<HorarioClienteAgenda>(sql) as List<HorarioClienteAgenda>;
+            return MODEL_GetListFromSQL<HorarioClienteAgenda>(sql);
         }
         internal Horario GetHorario(long pServicoId, long pProfissionalId, long pClientId, DateTime pData, TimeSpan pHoraIni)
         {
@@ -228,7 +228,7 @@ namespace Main.MODELS._Servicos
                 sqlBusca += string.Format(" AND serv.codigo=  {0}", pServicoCodigo);
             }
 
-            return (MODEL_GetListFromSQL<Horario>(sqlBusca + " ORDER BY thorarios.hora_inicio") as List<Horario>).FirstOrDefault();
+            return MODEL_GetListFromSQL<Horario>(sqlBusca + " ORDER BY thorarios.hora_inicio").FirstOrDefault();
         }
         #endregion
         
@@ -248,7 +248,7 @@ namespace Main.MODELS._Servicos
                                           WHERE thorarios.cliente_id = tclientes.id 
                                             AND thorarios.id = {1} ;", DataBaseAdapter.GetCamposSelectDaClass<Cliente>("tclientes")
                                                                                 , pHorario.id);
-            var lista = MODEL_GetListFromSQL<Cliente>(sqlFind) as List<Cliente>;
+            var lista = MODEL_GetListFromSQL<Cliente>(sqlFind);
             return lista != null ? lista.FirstOrDefault() : null;
         }        
         #endregion
