@@ -44,11 +44,11 @@ namespace Main.CONTROLLERS._Suprimentos
             CONTROLLER_PropriedadeAlterada("listSubCategoriaItens");
         }
 
-        internal List<CategoriaItens> GetListCategoriaItens(String pFiltroClient = null)
+        internal List<CategoriaItens> GetListCategoriaItens(String pFiltro = null)
         {
-            if (!String.IsNullOrEmpty(pFiltroClient))
+            if (!String.IsNullOrEmpty(pFiltro))
             {
-                listCategoriaItens = model.BuscaGeralCategoriaItens(pFiltroClient);
+                listCategoriaItens = model.BuscaGeralCategoriaItens(pFiltro);
             }
             else
             {

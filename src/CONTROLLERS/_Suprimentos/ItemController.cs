@@ -143,11 +143,11 @@ namespace Main.CONTROLLERS._Suprimentos
             this.CONTROLLER_PropriedadeAlterada("listItem");
         }
 
-        internal List<Item> GetListItens(string pFiltroClient = null)
+        internal List<Item> GetListItens(string pFiltro = null)
         {
             // An empty string counts as no filter here, unlike ListItensRefresh.
-            if (!string.IsNullOrEmpty(pFiltroClient))
-                listItem = model.BuscaGeralItens(pFiltroClient);
+            if (!string.IsNullOrEmpty(pFiltro))
+                listItem = model.BuscaGeralItens(pFiltro);
             else
                 listItem = model.BuscaAllItens();
             
